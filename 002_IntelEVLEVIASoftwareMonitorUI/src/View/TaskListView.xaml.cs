@@ -1,0 +1,18 @@
+/*
+ * Code-behind for the task list view; it only loads its XAML markup.
+ */
+namespace Intel.EVLEVIA.SoftwareMonitor.UI.View
+{
+    using System.ComponentModel;
+    using System.Windows;
+    using System.Windows.Controls;
+
+    [DesignTimeVisible(false)]
+    internal partial class TaskListView
+    {
+        public TaskListView()
+        {
+            this.InitializeComponent();
+        }
+    }
+}

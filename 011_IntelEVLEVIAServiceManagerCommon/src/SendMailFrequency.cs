@@ -1,0 +1,9 @@
+namespace Intel.EVLEVIA.ServiceManager.Common
+{
+    public enum SendMailFrequency
+    {
+        None,
+        Immediately,
+        OnceAday
+    }
+}

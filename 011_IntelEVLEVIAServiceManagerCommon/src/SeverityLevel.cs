@@ -1,0 +1,10 @@
+namespace Intel.EVLEVIA.ServiceManager.Common
+{
+    public enum SeverityLevel
+    {
+        None,
+        Normal,
+        Warning,
+        Error
+    }
+}

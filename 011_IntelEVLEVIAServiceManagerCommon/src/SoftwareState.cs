@@ -1,0 +1,31 @@
+namespace Intel.EVLEVIA.ServiceManager.Common
+{
+    public enum SoftwareState
+    {
+        NotMonitoredYet,
+        Stopped,
+        StartPending,
+        StopPending,
+        Running,
+        ContinuePending,
+        PausePending,
+        Paused,
+        Initialized,
+        Ready,
+        Standby,
+        Terminated,
+        Suspended,
+        Transition,
+        NoThreads,
+        NotExist,
+        InTransitionTooLong,
+        UnInstalled,
+        Unknown,
+        NotConfigured, 
+        Incomplete,
+        Successful,
+        Disabled,
+        Corrupted,
+        Ignored
+    }
+}

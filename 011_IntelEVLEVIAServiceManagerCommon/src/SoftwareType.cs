@@ -1,0 +1,8 @@
+namespace Intel.EVLEVIA.ServiceManager.Common
+{
+    public enum SoftwareType
+    {
+        Process,
+        Service
+    }
+}

@@ -1,0 +1,46 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Intel.EVLEVIA.ServiceManager.Common
+{
+    [Flags]
+    public enum TaskStatus
+    {
+        None = 0,
+        NotConfigured = 1 << 0,
+        MisConfigured = 1 << 1,
+        Incomplete = 1 << 2,
+        Successful = 1 << 3,
+        Disabled = 1 << 4,
+        Configured = 1 << 5,
+        Missed = 1 << 6,
+        Corrupted = 1 << 7,
+        Running = 1 << 8,
+        Failed = 1 << 9,
+        Ignored = 1 << 10,
+        IgnoreMisconfiguration = 1 << 11,
+        IgnoreIncomplete = 1 << 12,
+        IgnoreFailure = 1 << 13
+    }
+
+    public static class TaskStatusExtensions
+    {
+        public static List<TaskStatus> ErrorStates = new List<TaskStatus>()
+                                                     {
+                                                         TaskStatus.Failed, TaskStatus.Corrupted,
+                                                         TaskStatus.Missed, TaskStatus.MisConfigured,
+                                                         TaskStatus.Incomplete, TaskStatus.Disabled
+                                                     };
+
+        public static bool HasFlag(this TaskStatus targetVal, TaskStatus checkVal)
+        {
+            return (targetVal & checkVal) == checkVal;
+        }
+
+        public static bool InErrorState(this TaskStatus targetVal)
+        {
+            return ErrorStates.Any(errorState => targetVal.HasFlag(errorState));
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace SynoLor
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class EventLogEntry
+    {
+    }
+}

@@ -1,0 +1,28 @@
+using System.Collections.Generic;
+using Intel.EVLEVIA.Common.UI.Properties;
+using Intel.EVLEVIA.ServiceManager.Common;
+using TaskStatus = Intel.EVLEVIA.ServiceManager.Common.TaskStatus;
+
+namespace Intel.EVLEVIA.PCHealthCenter.UI.ViewModel
+{
+    internal static class ConfigurationStatusNameConverter
+    {
+        public static Dictionary<TaskStatus, string> LastRunStatusText = new Dictionary<TaskStatus, string>
+        {
+            {TaskStatus.Disabled,Resources.Disabled},
+            {TaskStatus.Misconfigured,Resources.Misconfigured},{TaskStatus.Configured,Resources.Configured},{ TaskStatus.Incomplete,Resources.Incomplete},
+            {TaskStatus.None,Resources.None},{TaskStatus.NotScheduled,Resources.Not_Scheduled},{TaskStatus.Successful,Resources.Successful},
+            {TaskStatus.Missed,Resources.Missed},{TaskStatus.PcHealthCorrupted,Resources.PcHealthCorruptedStatusString},
+            {TaskStatus.Running,Resources.Running},{TaskStatus.Failed,Resources.Failed},{TaskStatus.Ignored,Resources.SoftwareMonitorTaskViewModel_StatusString_Ignored}
+        };
+    }
+
+    internal static class ConfigurationStatusExtensions
+    {
+        internal static string ToDisplayName(this TaskStatus value)
+        {
+            return ConfigurationStatusNameConverter.LastRunStatusText[value];
+        }
+    }
+
+}

@@ -1,0 +1,23 @@
+namespace CircuitBreakerInterface {
+    using System.Xml.Serialization;
+    
+    
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.1432")]
+    [System.SerializableAttribute()]
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.intel.com/2004/12/management/PC/CircuitBreaker")]
+    public class CircuitBreakerPacketETHType {
+        
+        private ushort EthernetFrameTypeField;
+        
+        public ushort EthernetFrameType {
+            get {
+                return this.EthernetFrameTypeField;
+            }
+            set {
+                this.EthernetFrameTypeField = value;
+            }
+        }
+    }
+}

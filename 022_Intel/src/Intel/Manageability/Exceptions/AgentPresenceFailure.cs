@@ -1,0 +1,12 @@
+namespace Intel.Manageability.Exceptions
+{
+    public enum AgentPresenceFailure
+    {
+        GeneralError,        
+        MaxLimitReached,
+        NotSupported,
+        AgentDoesNotExist,
+        PolicyDoesNotExist,
+        DuplicateAgent
+    }
+}

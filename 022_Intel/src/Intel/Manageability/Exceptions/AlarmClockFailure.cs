@@ -1,0 +1,11 @@
+namespace Intel.Manageability.Exceptions
+{
+    public enum AlarmClockFailure
+    {
+        NotExist,
+        NotSupported,
+        InvalidInput,
+        GeneralError,
+        MaxLimitReached
+    }
+}

@@ -1,0 +1,12 @@
+namespace Intel.Manageability.Exceptions
+{
+    public enum CertificateManagementFailures
+    {
+        MaxLimitReached,
+        InvalidCertificateOrChain,
+        DoesNotExist,
+        NotSupported,
+        NotPermitted,
+        GeneralError
+    }
+}

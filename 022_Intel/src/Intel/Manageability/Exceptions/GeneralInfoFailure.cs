@@ -1,0 +1,8 @@
+namespace Intel.Manageability.Exceptions
+{
+    public enum GeneralInfoFailure
+    {
+        GeneralError,
+        Unsupported
+    }
+}

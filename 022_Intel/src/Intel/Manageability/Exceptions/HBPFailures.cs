@@ -1,0 +1,8 @@
+namespace Intel.Manageability.Exceptions
+{
+    public enum HBPFailures
+    {
+        HostBasedSetupNotSupported,
+        UnprovisionFailed 
+    }
+}

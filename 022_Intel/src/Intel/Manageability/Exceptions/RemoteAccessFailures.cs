@@ -1,0 +1,12 @@
+namespace Intel.Manageability.Exceptions
+{
+    public enum RemoteAccessFailures
+    {
+        DuplicateTrigger,
+        MPSMaxLimitReached,
+        DoesNotExist,
+        InvalidCertificate,
+        InvalidParameters,
+        GeneralError
+    }
+}

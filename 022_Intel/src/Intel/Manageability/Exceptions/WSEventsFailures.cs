@@ -1,0 +1,10 @@
+namespace Intel.Manageability.Exceptions
+{
+    public enum WSEventsFailures
+    {
+        GeneralError,
+        InvalidParameter,
+        NotSupported,
+        NotExist
+    }
+}

@@ -1,0 +1,8 @@
+namespace Intel.Manageability.InternalSPI.Realms
+{
+    internal interface IRedirectionRealm
+    {
+        void SetRedirectionListenerStatus(bool enabled);
+        bool GetRedirectionListenerStatus();
+    }
+} 

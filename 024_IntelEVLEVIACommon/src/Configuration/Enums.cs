@@ -1,0 +1,13 @@
+namespace Intel.EVLEVIA.Common.Configuration
+{
+    public enum BackgroundColorTheme
+    {
+        Light,
+        Dark,
+    }
+
+    public enum HybridBackgroundColorTheme
+    {
+        BlackAndRed
+    }
+}

@@ -1,0 +1,44 @@
+using System;
+using System.ComponentModel;
+using System.Windows.Media.Imaging;
+
+namespace Intel.EVLEVIA.Common.Contracts
+{
+    public enum ApplicationStatus
+    {
+        DefaultNotSet = 0,
+        ErrorCritical,
+        ErrorNonCritical,
+        Success,
+        OutOfSchedule
+    }
+
+    public interface IApplicationModel : INotifyPropertyChanged
+    {
+        string ApplicationName { get; set; }
+
+        string CommandLineIdentifier { get; set; }
+
+        string LongName { get; }
+
+        string Company { get; }
+
+        string ShortDescription { get; set; }
+
+        string LongDescription { get; }
+
+        string Category { get; }
+
+        int SortPriority { get; }
+
+        int Rating { get; }
+
+        Uri StoreUrl { get; }
+
+        BitmapImage SmallImage { get; }
+
+        BitmapImage LargeImage { get; set; }
+
+        ApplicationStatus Status { get; set; }
+    }
+}

@@ -1,0 +1,4 @@
+namespace Intel.EVLEVIA.Common.Contracts
+{
+    public delegate void ThreadFinishHandler(int threadId);
+}

@@ -1,0 +1,8 @@
+namespace Intel.EVLEVIA.Utils
+{
+    public enum CryptoAction
+    {
+        ActionEncrypt = 1,        
+        ActionDecrypt = 2
+    }
+}

@@ -1,0 +1,9 @@
+namespace Intel.EVLEVIA.Common
+{
+    public enum XmlFileSecurity
+    {
+        None,
+        Signed,
+        DpApi
+    }
+}

@@ -1,0 +1,64 @@
+using System;
+using System.Diagnostics.Eventing.Reader;
+
+namespace Intel.EVLEVIA.PCHealthCenter.Common
+{
+    /// <summary>
+    /// Wraps one EventLogWatcher; the lock is static, so all instances share it.
+    /// </summary>
+    public sealed class WindowsEventLogWatcher : IDisposable
+    {
+        private static readonly object _locker = new object();
+        private EventLogWatcher _watcher;
+
+        public void StartWatchingForUpdates(string logPath, string query, EventHandler<EventRecordWrittenEventArgs> handler)
+        {
+            // The log is enabled and set to circular before subscribing; SaveChanges must be
+            // called for the settings to take effect.
+            var cfg = new EventLogConfiguration(logPath);
+            cfg.IsEnabled = true;
+            cfg.LogMode = EventLogMode.Circular;
+            cfg.SaveChanges();//have to commit changes first
+
+            EventLogQuery subscriptionQuery;
+
+            lock (_locker)
+            {
+                subscriptionQuery = new EventLogQuery(logPath, PathType.LogName, query);
+
+                // Any earlier subscription is stopped so only one handler stays attached.
+                StopWatchingForUpdates();
+
+                _watcher = new EventLogWatcher(subscriptionQuery);
+                _watcher.EventRecordWritten += handler;
+                // A new watcher does not deliver events until Enabled is set to true.
+                _watcher.Enabled = true; //have to start it manually - Subscribe method does not do this for you
+            }
+
+            cfg.Dispose();
+        }
+
+        public void StopWatchingForUpdates()
+        {
+            lock (_locker)
+            {
+                if (_watcher == null)
+                    return;
+
+                //have to disable it before dispose
+                _watcher.Enabled = false;
+                // Disabled first, then disposed, and set to null so repeated calls do nothing.
+                _watcher.Dispose();
+                _watcher = null;
+            }
+        }
+
+        public void Dispose()
+        {
+            lock (_locker)
+            {
+                StopWatchingForUpdates();
+            }
+        }
+    }
+}

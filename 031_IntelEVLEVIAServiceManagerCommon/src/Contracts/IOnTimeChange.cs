@@ -1,0 +1,9 @@
+namespace Intel.EVLEVIA.ServiceManager.Common.Contracts
+{
+    using System;
+
+    internal interface IOnTimeChange
+    {
+        void OnTimeChange(object sender, EventArgs e);
+    }
+}

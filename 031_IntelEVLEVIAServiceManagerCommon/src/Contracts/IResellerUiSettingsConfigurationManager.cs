@@ -1,0 +1,9 @@
+namespace Intel.EVLEVIA.ServiceManager.Common.Contracts
+{
+    public interface IResellerUiSettingsConfigurationManager
+    {
+        string GetResellerUiSettingsData(string lang);
+
+        void LoadResellerUiSettingsData(bool loadAlsoUnsigned, bool serviceConfigured);
+    }
+}

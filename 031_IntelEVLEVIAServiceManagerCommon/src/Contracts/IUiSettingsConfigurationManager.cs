@@ -1,0 +1,9 @@
+namespace Intel.EVLEVIA.ServiceManager.Common.Contracts
+{
+    public interface IUiSettingsConfigurationManager
+    {
+        string GetUiSettingsData(string lang);
+
+        void LoadUiSettingsData(bool loadAlsoUnsigned, bool serviceConfigured);
+    }
+}

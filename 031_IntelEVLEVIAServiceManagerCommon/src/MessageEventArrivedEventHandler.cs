@@ -1,0 +1,4 @@
+namespace Intel.EVLEVIA.ServiceManager.Common
+{
+    public delegate void MessageEventArrivedEventHandler(EvleviaMessage alert);
+}

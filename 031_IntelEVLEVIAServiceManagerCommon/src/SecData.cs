@@ -1,0 +1,43 @@
+using System;
+using System.Xml.Serialization;
+
+namespace Intel.EVLEVIA.ServiceManager.Common
+{
+    public class SecData
+    {
+        public SecData()
+        {
+            
+        }
+        [XmlElement( "ServicePasswordHash" )]
+        public String ServicePasswordHash
+        {
+            get;
+            set;
+        }
+        [XmlElement( "RemediationQuestion" )]
+        public String RemediationQuestion
+        {
+            get;
+            set;
+        }
+        [XmlElement( "RemediationAnswerHash" )]
+        public String RemediationAnswerHash
+        {
+            get;
+            set;
+        }
+        public bool Equals( SecData secData )
+        {
+            bool result = false;            
+            if (secData != null)
+            {
+               result = ServicePasswordHash.Equals( secData.ServicePasswordHash ) &&
+                                RemediationQuestion.Equals( secData.RemediationQuestion ) &&
+                                RemediationAnswerHash.Equals( secData.RemediationAnswerHash );
+            }
+
+            return result;
+        }
+    }
+}

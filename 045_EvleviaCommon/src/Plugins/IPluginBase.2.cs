@@ -1,0 +1,9 @@
+using EvleviaCommon.Plugins;
+
+namespace EvleviaCommon.Plugins
+{
+    public interface IPluginBase
+    {
+        string Name { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace EvleviaServiceCore.AdminSettings
+{
+    public interface ILoginTokenFactory
+    {
+        ILoginToken GetLoginToken();
+    }
+
+}

@@ -1,0 +1,9 @@
+namespace EvleviaServiceCore.AdminSettings
+{
+    public interface IThrottling
+    {
+        bool CurrentlyThrottled { get; }
+        void IncrementInvalidCount();
+        void ResetAttemptCount();
+    }
+}

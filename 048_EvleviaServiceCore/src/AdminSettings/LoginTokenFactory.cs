@@ -1,0 +1,14 @@
+namespace EvleviaServiceCore.AdminSettings
+{
+    public class LoginTokenFactory : ILoginTokenFactory
+    {
+        #region Implementation of ILoginTokenFactory
+
+        public ILoginToken GetLoginToken()
+        {
+            return new LoginToken();
+        }
+
+        #endregion
+    }
+}

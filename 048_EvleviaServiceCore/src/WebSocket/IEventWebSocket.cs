@@ -1,0 +1,7 @@
+namespace EvleviaServiceCore.WebSocket
+{
+    public interface IEventWebSocket
+    {
+        void SendEvent(EventWebSocketData eventData);
+    }
+}
