@@ -5,6 +5,7 @@ using System.Security;
 using System.Security.Cryptography;
 using System.Runtime.ConstrainedExecution;
 using System.Runtime.CompilerServices;
+using RuntimeHelpers = Intel.EVLEVIA.Common.Unsafe.GuaranteedCleanup;
 
 namespace Intel.EVLEVIA.Common.Unsafe
 {

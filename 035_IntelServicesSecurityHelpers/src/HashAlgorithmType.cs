@@ -5,7 +5,7 @@ namespace Intel.Services.Security.Helpers
 	/// <summary>
 	/// HashAlgorithms that can be used by the member functions of this utility class.
 	/// </summary>
-	public enum HashAlgorithmType { MinHash, SHA256, SHA384, SHA512, MaxHash }
+	public enum HashAlgorithmType { MinHash, SHA256, SHA384, SHA512, MaxHash, Sha256 = SHA256 }
 
 	#endregion HashAlgorithmType - enum
 }
