@@ -26,7 +26,31 @@ namespace Intel.EVLEVIA.IsvSdk.Common
         InvalidOperation = unchecked((int)0x80090005),
         NotExists = unchecked((int)0xF33419EC),
         AlreadyExists = unchecked((int)0xF33419ED),
-        AppDoesntExist = unchecked((int)0xF33419EE)
+        AppDoesntExist = unchecked((int)0xF33419EE),
+
+        /// <summary>
+        /// Names the proxy (IsvExtensions.ThrowOnError), the service (WMI return values) and the UI
+        /// (pipe replies, sent by name) use for the codes above.
+        /// </summary>
+        Success = Succeed,
+        Fail = Failed,
+        UnhandledError = Failed,
+        UserAborted = UserDeclined,
+        UnauthorizedAccess = Unauthorized,
+        InvalidEvleviaPassword = InvalidPassword,
+        EvleviaNotConfigured = NotConfigured,
+        IsvNotAuthenticated = Unsigned,
+        NotAValidGuid = NotExists,
+        NullOrEmptyApplicationRegistrationInfo = InvalidInput,
+        NullOrEmptyapplicationId = InvalidParameter,
+        AppAlreadyExistException = AlreadyExists,
+        AppDoesntExistException = AppDoesntExist,
+        EVLEVIA_ISV_UNKNOWN_ERROR = Failed,
+        ERROR_REQUIRE_ELEVATION = Unauthorized,
+        ERROR_UNABLE_TO_VERIFY_SIGNATURE = Unsigned,
+        ERROR_ISV_REGISTRATION_WITHOUT_CW_SETUP = NotConfigured,
+        ERROR_ISV_USER_NOT_AUTHENTICATED = Unsigned,
+        ERROR_ISV_USER_NOT_AUTHORIZED_TO_INVITE = UserDeclined
     }
 
     /// <summary>

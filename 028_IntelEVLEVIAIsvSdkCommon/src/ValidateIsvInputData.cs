@@ -4,7 +4,6 @@ using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Windows.Media.Imaging;
-using Intel.EVLEVIA.IsvSdk.Resources;
 
 namespace Intel.EVLEVIA.IsvSdk.Common
 {

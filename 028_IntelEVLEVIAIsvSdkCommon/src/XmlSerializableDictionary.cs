@@ -14,6 +14,18 @@ namespace Intel.EVLEVIA.IsvSdk.Common
 	/// <typeparam name="TValue">The type of the values in the dictionary.</typeparam>
 	public class XmlSerializableDictionary<TKey, TValue> : Dictionary<TKey, TValue>, IXmlSerializable
 	{
+		public XmlSerializableDictionary()
+		{
+		}
+
+		/// <summary>
+		/// Keys are matched with the given comparer, for example StringComparer.InvariantCultureIgnoreCase.
+		/// </summary>
+		public XmlSerializableDictionary(IEqualityComparer<TKey> comparer)
+			: base(comparer)
+		{
+		}
+
 		#region Implementation of IXmlSerializable
 
 		/// <summary>
