@@ -71,6 +71,10 @@ namespace Intel.EVLEVIA.EvleviaCcf
     Conversation_Closed_Remote,  //  4
     Conversation_Closed_Local,   //  5
     Message_Received,            //  6
+    EVLEVIA_CCF_CONV_NOTIFY_CLOSED = Conversation_Closed_Remote,
+    EVLEVIA_CCF_CONV_NOTIFY_NEW_MSG = Message_Received,
+    EVLEVIA_CCF_CONV_NOTIFY_BAD_DATA = 7,
+    EVLEVIA_CCF_CONV_NOTIFY_BROKEN = 8,
   }
 
   public delegate void EvleviaCcfNotificationDelegate(int ID, object data);
