@@ -16,7 +16,25 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         isEmailSettingChanged = 1 << 7,
         isUSBblockerChanged = 1 << 8,
         isSecuritySettingChanged = 1 << 9,
-        isCcfDataChanged = 1 << 10
+        isCcfDataChanged = 1 << 10,
+
+        // Names that the profile check and the CheckData of each area use for the flags above
+        Unknown = None,
+        Verified = isTrusted,
+        SameSignature = isSign,
+        MatchServiceVersion = isVersionMatch,
+        NotConfigured = None,
+        Configured = isEnergySaverChanged,
+        SUCCESS = None,
+        CONFIGURE_PAGE = isSwMonitorChanged,
+        Default = None,
+        EmailAlertSettings = isEmailSettingChanged,
+        BAD_DATA = None,
+        OK = isUSBblockerChanged,
+        ExportFailed = None,
+        AppDataOk = isCcfDataChanged,
+        NoData = None,
+        MatchCurrentProfile = isSecuritySettingChanged
     }
 
     public class ExpImpAppStatus

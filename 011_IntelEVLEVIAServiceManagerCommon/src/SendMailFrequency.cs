@@ -4,6 +4,11 @@ namespace Intel.EVLEVIA.ServiceManager.Common
     {
         None,
         Immediately,
-        OnceAday
+        OnceAday,
+
+        // Names that callers of other versions use for the values above
+        Never = None,
+        ImmediateSent = Immediately,
+        PendingDaily = OnceAday
     }
 }

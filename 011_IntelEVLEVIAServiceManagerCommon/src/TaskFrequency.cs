@@ -6,6 +6,16 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         Daily,
         Weekly,
         Monthly,
-        LastDayOfTheMonth
+        LastDayOfTheMonth,
+        Once,
+        Immediate,
+        EveryTwoWeeks,
+        OnSystemInstallRepairAndEveryMonth,
+
+        // Names that callers of other versions use for the values above
+        Never = None,
+        Off = None,
+        NoSchedule = None,
+        Lastday = LastDayOfTheMonth
     }
 }

@@ -21,7 +21,36 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         Ignored = 1 << 10,
         IgnoreMisconfiguration = 1 << 11,
         IgnoreIncomplete = 1 << 12,
-        IgnoreFailure = 1 << 13
+        IgnoreFailure = 1 << 13,
+        NotScheduled = 1 << 14,
+        NotExecuted = 1 << 15,
+        AdminRequired = 1 << 16,
+        Optional = 1 << 17,
+        Repairing = 1 << 18,
+        Skipped = 1 << 19,
+        AlreadyRepaired = 1 << 20,
+        CriticalFail = 1 << 21,
+        Cancelled = 1 << 22,
+        NonCriticalFail = 1 << 23,
+        HangDection = 1 << 24,
+        ForceOn = 1 << 25,
+        TaskNotExist = 1 << 26,
+        Compromised = 1 << 27,
+        TaskWasNeverSucceeded = 1 << 28,
+
+        // Names that callers of other versions use for the flags above
+        Misconfigured = MisConfigured,
+        Uninitialized = MisConfigured,
+        Success = Successful,
+        Ok = Successful,
+        IgnoreMisconfigured = IgnoreMisconfiguration,
+        IgnoreFailed = IgnoreFailure,
+        TaskIgnored = Ignored,
+        PcHealthCorrupted = Corrupted,
+        Broken = Corrupted,
+        TaskRanWithError = Failed,
+        TaskReady = Configured,
+        NoCorrelatedTask = TaskNotExist
     }
 
     public static class TaskStatusExtensions

@@ -7,6 +7,18 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         DiskDefrag,
         WindowsBackupAndRestore,
         ServiceTools,
-        WindowsMaintenance
+        WindowsMaintenance,
+        IsvTask,
+        Drs,
+        Registry,
+        VendorRegistry,
+        DellDriverUpdates,
+        DellPcHealthCheck,
+
+        // Names that callers of other versions use for the values above
+        WindowsScheduledTask = WindowsTaskScheduler,
+        BackupRestore = WindowsBackupAndRestore,
+        PCHealthServiceTools = ServiceTools,
+        MMT = WindowsMaintenance
     }
 }

@@ -45,7 +45,7 @@ namespace Intel.EVLEVIA.BackupRecover.UI
             // Shows Scanning until ApplicationViewModel resets the status to Neutral.
             _application.Status = ApplicationStatus.Scanning;
 
-            if (WindowsVersion.Version == Intel.EVLEVIA.Utils.Version.Seven)
+            if (WindowsVersion.Version == Intel.EVLEVIA.Utils.OperatingSystemVersion.Seven)
             {
                 _application.ShortDescription = Intel.EVLEVIA.Common.UI.Properties.Resources.ApplicationModel_ApplicationModel_Backup_ShortDescription;
                 backupBehavior = new BackupRestoreBehavior();

@@ -209,7 +209,7 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                 // A nonzero result counts as a failure only if the task has a real last-run time.
                 if (DeleteCacheEntriesTask.LastTaskResult != 0 && DeleteCacheLastTimeTaskRun != DateTime.MinValue)
                 {
-                    if (!(WindowsVersion.Version == Intel.EVLEVIA.Utils.Version.Win7 && DeleteCacheEntriesTask.LastTaskResult == SCHED_S_TASK_QUEUED))
+                    if (!(WindowsVersion.Version == Intel.EVLEVIA.Utils.OperatingSystemVersion.Win7 && DeleteCacheEntriesTask.LastTaskResult == SCHED_S_TASK_QUEUED))
                     {
                         res = true;
                     }

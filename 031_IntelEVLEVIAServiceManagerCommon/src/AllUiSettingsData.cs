@@ -5,6 +5,7 @@
 using System;
 using System.Collections.Generic;
 using Intel.EVLEVIA.Utils;
+using Intel.EVLEVIA.IsvSdk.Common;
 
 namespace Intel.EVLEVIA.ServiceManager.Common
 {

@@ -157,7 +157,7 @@ namespace Intel.EVLEVIA.ServiceManager.Common
 
         public static void PrepareEvleviaToWorkWithDiscoveryZone()
         {
-            if (WindowsVersion.Version < OsVersion.WINDOWS_8)
+            if (WindowsVersion.Version < OperatingSystemVersion.WINDOWS_8)
                 return;
 
             if (GlobalApplicationInfo.IsEvleviaCustomized)

@@ -5,7 +5,7 @@ using System.Xml.Serialization;
 using Intel.EVLEVIA.Common;
 using Intel.EVLEVIA.Common.Security;
 using Intel.EVLEVIA.Utils;
-using Version = Intel.EVLEVIA.Utils.Version;
+using Version = Intel.EVLEVIA.Utils.OperatingSystemVersion;
 
 namespace Intel.EVLEVIA.ServiceManager.Common
 {

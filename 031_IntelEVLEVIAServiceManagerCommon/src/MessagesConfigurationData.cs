@@ -5,6 +5,7 @@ using System.Xml.Serialization;
 using Intel.EVLEVIA.Common;
 using Intel.EVLEVIA.ServiceManager.Common;
 using Intel.EVLEVIA.Utils;
+using Intel.EVLEVIA.IsvSdk.Common;
 
 namespace Intel.EVLEVIA.ServiceManager.Common
 {

@@ -5,6 +5,7 @@ using System.Xml;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using Intel.EVLEVIA.Utils;
+using Intel.EVLEVIA.IsvSdk.Common;
 
 namespace Intel.EVLEVIA.ServiceManager.Common
 {

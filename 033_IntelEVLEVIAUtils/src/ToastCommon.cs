@@ -107,7 +107,15 @@ namespace Intel.EVLEVIA.Utils
       BALLOON = 1,
       TOAST_GENERAL = 2,
       TOAST_SPECIFIC = 3,
-      USB_SPECIAL = 4
+      USB_SPECIAL = 4,
+      AvastRequestReceived = 5,
+
+      // Names that the tray and the toast programs use for the types above
+      BaloonTip = BALLOON,
+      Silent = NONE,
+      Desktop = TOAST_SPECIFIC,
+      Mobile = TOAST_SPECIFIC,
+      Tablet = TOAST_GENERAL
     }
 
     /* Get notification type of the message for the current Windows version */

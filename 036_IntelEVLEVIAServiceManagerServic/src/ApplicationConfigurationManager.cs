@@ -8,6 +8,7 @@ using Intel.EVLEVIA.ConfigurationData;
 using Intel.EVLEVIA.ServiceManager.Common;
 using Intel.EVLEVIA.ServiceManager.Common.Contracts;
 using Intel.EVLEVIA.Utils;
+using Intel.EVLEVIA.IsvSdk.Common;
 
 namespace Intel.EVLEVIA.ServiceManager.Service
 {

@@ -13,6 +13,7 @@ using Intel.EVLEVIA.ServiceManager.Common;
 using Intel.EVLEVIA.ServiceManager.Common.Contracts;
 using Intel.EVLEVIA.Utils;
 using EvleviaLogger = Intel.EVLEVIA.Utils.EvleviaLogger;
+using Intel.EVLEVIA.IsvSdk.Common;
 
 namespace Intel.EVLEVIA.ServiceManager.Service
 {

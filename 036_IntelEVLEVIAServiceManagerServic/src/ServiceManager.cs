@@ -1389,7 +1389,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service
         private bool IsSwKitUpdateNeeded()
         {
             // If HECI is less than 9.0.20, SynoLor should launch its checker.             
-            if (WindowsVersion.Version >= OSVersion.Windows8 && !GlobalApplicationInfo.DontRemindOnDriverUpdate)
+            if (WindowsVersion.Version >= OperatingSystemVersion.Windows8 && !GlobalApplicationInfo.DontRemindOnDriverUpdate)
             {
                 EvleviaLogger.Instance.Verbose("ServiceManager:IsSwKitUpdateNeeded - HECI check will be performed");
                 uint heciMajor = 0;

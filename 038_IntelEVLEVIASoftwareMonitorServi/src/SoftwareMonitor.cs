@@ -461,7 +461,7 @@ namespace Intel.EVLEVIA.SoftwareMonitor.Service
         {
             // File History is added only to the in-memory list here. It is written to SoftwareData
             // later, by CheckAndSetFileHistory, once fhsvc is seen running.
-            if (!_softwareMonitorData.FileHistoryConfigured && WindowsVersion.Version > Intel.EVLEVIA.Utils.Version.Windows7)
+            if (!_softwareMonitorData.FileHistoryConfigured && WindowsVersion.Version > Intel.EVLEVIA.Utils.OperatingSystemVersion.Windows7)
             {
                 if (_softwaresToMonitor.Find(sw => sw.ExecutableName.Contains("fhsvc")) == null)
                 {
@@ -1547,7 +1547,7 @@ namespace Intel.EVLEVIA.SoftwareMonitor.Service
                 }));
 
             // File History and WinDefend entries are not imported on Windows 7.
-            if (WindowsVersion.Version == Intel.EVLEVIA.Utils.Version.Windows7)
+            if (WindowsVersion.Version == Intel.EVLEVIA.Utils.OperatingSystemVersion.Windows7)
             {
                 softwaresToMonitorList.RemoveAll(software => software.ExecutableName.Contains("fhsvc"));
                 softwaresToMonitorList.RemoveAll(software => software.ExecutableName.Contains("WinDefend"));

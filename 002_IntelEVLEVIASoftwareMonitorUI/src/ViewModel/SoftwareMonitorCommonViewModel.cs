@@ -84,7 +84,7 @@ namespace Intel.EVLEVIA.SoftwareMonitor.UI.ViewModel
                     // entry is skipped even if the user already monitors it.
                     if (sw.ExecutableName.Contains("fhsvc"))
                     {
-                        if (WindowsVersion.Version >= Client.OsVersion.Windows8)
+                        if (WindowsVersion.Version >= OperatingSystemVersion.Windows8)
                         {
                             // Matched by substring "fhsvc" rather than Guid, so an existing entry
                             // picks up the XML Guid and name.
@@ -99,7 +99,7 @@ namespace Intel.EVLEVIA.SoftwareMonitor.UI.ViewModel
                                 newSoftwareToMonitor.Add(sw);
                         }
                     }
-                    else if (sw.ExecutableName.Contains("WinDefend") && WindowsVersion.Version >= Client.OsVersion.Windows8)
+                    else if (sw.ExecutableName.Contains("WinDefend") && WindowsVersion.Version >= OperatingSystemVersion.Windows8)
                     {
                         // Defender is added only when its service exists; a NotFound state leaves
                         // the list untouched.

@@ -25,6 +25,7 @@ using Intel.EVLEVIA.ServiceManager.Common;
 using Intel.EVLEVIA.Utils;
 using Microsoft.Win32;
 using ProgressBarDialogView = Intel.EVLEVIA.Common.UI.Controls.ProgressBarDialogView;
+using Intel.EVLEVIA.IsvSdk.Common;
 
 namespace Intel.EVLEVIA.UI.ViewModels
 {

@@ -31,6 +31,7 @@ using Intel.EVLEVIA.Common.UI.Controls;
 using Intel.EVLEVIA.Common.UI.ViewModels;
 using Intel.EVLEVIA.EvleviaCcf;
 using Intel.EVLEVIA.PCHealthCenter.Common;
+using Intel.EVLEVIA.IsvSdk.Common;
 
 #endregion
 

@@ -1,0 +1,412 @@
+// Stand-in for the Task Scheduler COM interop (taskschd, namespace TaskScheduler). The scheduler
+// keeps its folders and registered tasks in memory, shared by every TaskSchedulerClass of the
+// process: tasks are registered, listed, read back and deleted, but never run.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+
+namespace TaskScheduler
+{
+    public enum _TASK_TRIGGER_TYPE2
+    {
+        TASK_TRIGGER_DAILY = 2,
+        TASK_TRIGGER_WEEKLY = 3,
+        TASK_TRIGGER_MONTHLY = 4
+    }
+
+    public enum _TASK_ACTION_TYPE
+    {
+        TASK_ACTION_EXEC = 0
+    }
+
+    public enum _TASK_CREATION
+    {
+        TASK_CREATE_OR_UPDATE = 6
+    }
+
+    public enum _TASK_LOGON_TYPE
+    {
+        TASK_LOGON_NONE = 0,
+        TASK_LOGON_GROUP = 4,
+        TASK_LOGON_SERVICE_ACCOUNT = 5
+    }
+
+    public enum _TASK_RUNLEVEL
+    {
+        TASK_RUNLEVEL_LUA = 0,
+        TASK_RUNLEVEL_HIGHEST = 1
+    }
+
+    public enum _TASK_INSTANCES_POLICY
+    {
+        TASK_INSTANCES_PARALLEL = 0,
+        TASK_INSTANCES_QUEUE = 1,
+        TASK_INSTANCES_IGNORE_NEW = 2
+    }
+
+    public interface IRegistrationInfo
+    {
+        string Author { get; set; }
+        string Description { get; set; }
+    }
+
+    public interface ITaskSettings
+    {
+        bool Hidden { get; set; }
+        bool StartWhenAvailable { get; set; }
+        bool DisallowStartIfOnBatteries { get; set; }
+        bool StopIfGoingOnBatteries { get; set; }
+        _TASK_INSTANCES_POLICY MultipleInstances { get; set; }
+    }
+
+    public interface IPrincipal
+    {
+        string UserId { get; set; }
+        _TASK_LOGON_TYPE LogonType { get; set; }
+        _TASK_RUNLEVEL RunLevel { get; set; }
+    }
+
+    public interface ITrigger
+    {
+        _TASK_TRIGGER_TYPE2 Type { get; }
+        string StartBoundary { get; set; }
+    }
+
+    public interface IDailyTrigger : ITrigger
+    {
+        short DaysInterval { get; set; }
+    }
+
+    public interface ITriggerCollection : IEnumerable
+    {
+        int Count { get; }
+        ITrigger Create(_TASK_TRIGGER_TYPE2 type);
+    }
+
+    public interface IAction
+    {
+        _TASK_ACTION_TYPE Type { get; }
+    }
+
+    public interface IExecAction : IAction
+    {
+        string Path { get; set; }
+        string Arguments { get; set; }
+    }
+
+    public interface IActionCollection : IEnumerable
+    {
+        int Count { get; }
+        IAction Create(_TASK_ACTION_TYPE type);
+    }
+
+    public interface ITaskDefinition
+    {
+        IRegistrationInfo RegistrationInfo { get; }
+        ITaskSettings Settings { get; }
+        IPrincipal Principal { get; }
+        ITriggerCollection Triggers { get; }
+        IActionCollection Actions { get; }
+    }
+
+    public interface IRegisteredTask
+    {
+        string Name { get; }
+        string Path { get; }
+        ITaskDefinition Definition { get; }
+    }
+
+    public interface IRegisteredTaskCollection : IEnumerable
+    {
+        int Count { get; }
+        IRegisteredTask this[int index] { get; }
+    }
+
+    public interface ITaskFolder
+    {
+        string Name { get; }
+        string Path { get; }
+        ITaskFolder CreateFolder(string subFolderName, object sddl);
+        IRegisteredTask GetTask(string path);
+        IRegisteredTaskCollection GetTasks(int flags);
+        IRegisteredTask RegisterTaskDefinition(string path, ITaskDefinition definition, int flags, object userId, object password, _TASK_LOGON_TYPE logonType, object sddl = null);
+        void DeleteTask(string name, int flags);
+    }
+
+    /// <summary>
+    /// The scheduler service: folders are created under the root folder "\" and hold the tasks.
+    /// </summary>
+    public class TaskSchedulerClass
+    {
+        private static readonly object SyncRoot = new object();
+        private static readonly Dictionary<string, Folder> Folders = new Dictionary<string, Folder>(StringComparer.OrdinalIgnoreCase) { { @"\", new Folder(@"\") } };
+
+        public bool Connected { get; private set; }
+
+        public void Connect(object serverName, object user, object domain, object password)
+        {
+            Connected = true;
+        }
+
+        public ITaskDefinition NewTask(uint flags)
+        {
+            CheckConnected();
+            return new TaskDefinition();
+        }
+
+        /// <summary>
+        /// A folder that was never created throws FileNotFoundException, as the service does.
+        /// </summary>
+        public ITaskFolder GetFolder(string path)
+        {
+            CheckConnected();
+            lock (SyncRoot)
+            {
+                Folder folder;
+                if (!Folders.TryGetValue(Normalize(path), out folder))
+                {
+                    throw new FileNotFoundException("The folder does not exist.", path);
+                }
+                return folder;
+            }
+        }
+
+        private void CheckConnected()
+        {
+            if (!Connected)
+            {
+                throw new InvalidOperationException("Connect was not called.");
+            }
+        }
+
+        private static string Normalize(string path)
+        {
+            path = (path ?? string.Empty).Trim('\\');
+            return @"\" + path;
+        }
+
+        private class Folder : ITaskFolder
+        {
+            private readonly Dictionary<string, RegisteredTask> _tasks = new Dictionary<string, RegisteredTask>(StringComparer.OrdinalIgnoreCase);
+
+            public Folder(string path)
+            {
+                Path = path;
+            }
+
+            public string Path { get; private set; }
+
+            public string Name
+            {
+                get { return Path == @"\" ? Path : Path.Substring(Path.LastIndexOf('\\') + 1); }
+            }
+
+            public ITaskFolder CreateFolder(string subFolderName, object sddl)
+            {
+                lock (SyncRoot)
+                {
+                    var path = Normalize(subFolderName.StartsWith(@"\") ? subFolderName : Path.TrimEnd('\\') + @"\" + subFolderName);
+                    if (Folders.ContainsKey(path))
+                    {
+                        throw new IOException("The folder already exists: " + path);
+                    }
+                    var folder = new Folder(path);
+                    Folders.Add(path, folder);
+                    return folder;
+                }
+            }
+
+            public IRegisteredTask GetTask(string path)
+            {
+                lock (SyncRoot)
+                {
+                    RegisteredTask task;
+                    if (!_tasks.TryGetValue(path, out task))
+                    {
+                        throw new FileNotFoundException("The task does not exist.", path);
+                    }
+                    return task;
+                }
+            }
+
+            public IRegisteredTaskCollection GetTasks(int flags)
+            {
+                lock (SyncRoot)
+                {
+                    return new RegisteredTaskCollection(_tasks.Values.OrderBy(task => task.Name).ToList());
+                }
+            }
+
+            /// <summary>
+            /// Create-or-update replaces a task of the same name; the logon user and type given
+            /// here go into the stored principal.
+            /// </summary>
+            public IRegisteredTask RegisterTaskDefinition(string path, ITaskDefinition definition, int flags, object userId, object password, _TASK_LOGON_TYPE logonType, object sddl = null)
+            {
+                if (string.IsNullOrEmpty(path) || definition == null)
+                {
+                    throw new ArgumentException("A task needs a name and a definition.");
+                }
+                definition.Principal.UserId = userId as string;
+                definition.Principal.LogonType = logonType;
+                lock (SyncRoot)
+                {
+                    var task = new RegisteredTask(path, Path.TrimEnd('\\') + @"\" + path, definition);
+                    _tasks[path] = task;
+                    return task;
+                }
+            }
+
+            public void DeleteTask(string name, int flags)
+            {
+                lock (SyncRoot)
+                {
+                    if (!_tasks.Remove(name))
+                    {
+                        throw new FileNotFoundException("The task does not exist.", name);
+                    }
+                }
+            }
+        }
+
+        private class RegisteredTask : IRegisteredTask
+        {
+            public RegisteredTask(string name, string path, ITaskDefinition definition)
+            {
+                Name = name;
+                Path = path;
+                Definition = definition;
+            }
+
+            public string Name { get; private set; }
+            public string Path { get; private set; }
+            public ITaskDefinition Definition { get; private set; }
+        }
+
+        private class RegisteredTaskCollection : IRegisteredTaskCollection
+        {
+            private readonly List<RegisteredTask> _tasks;
+
+            public RegisteredTaskCollection(List<RegisteredTask> tasks)
+            {
+                _tasks = tasks;
+            }
+
+            public int Count
+            {
+                get { return _tasks.Count; }
+            }
+
+            public IRegisteredTask this[int index]
+            {
+                get { return _tasks[index]; }
+            }
+
+            public IEnumerator GetEnumerator()
+            {
+                return _tasks.GetEnumerator();
+            }
+        }
+
+        private class TaskDefinition : ITaskDefinition
+        {
+            public TaskDefinition()
+            {
+                RegistrationInfo = new RegistrationInfoData();
+                Settings = new SettingsData();
+                Principal = new PrincipalData();
+                Triggers = new TriggerCollection();
+                Actions = new ActionCollection();
+            }
+
+            public IRegistrationInfo RegistrationInfo { get; private set; }
+            public ITaskSettings Settings { get; private set; }
+            public IPrincipal Principal { get; private set; }
+            public ITriggerCollection Triggers { get; private set; }
+            public IActionCollection Actions { get; private set; }
+        }
+
+        private class RegistrationInfoData : IRegistrationInfo
+        {
+            public string Author { get; set; }
+            public string Description { get; set; }
+        }
+
+        private class SettingsData : ITaskSettings
+        {
+            public SettingsData()
+            {
+                DisallowStartIfOnBatteries = true;
+                StopIfGoingOnBatteries = true;
+                MultipleInstances = _TASK_INSTANCES_POLICY.TASK_INSTANCES_IGNORE_NEW;
+            }
+
+            public bool Hidden { get; set; }
+            public bool StartWhenAvailable { get; set; }
+            public bool DisallowStartIfOnBatteries { get; set; }
+            public bool StopIfGoingOnBatteries { get; set; }
+            public _TASK_INSTANCES_POLICY MultipleInstances { get; set; }
+        }
+
+        private class PrincipalData : IPrincipal
+        {
+            public string UserId { get; set; }
+            public _TASK_LOGON_TYPE LogonType { get; set; }
+            public _TASK_RUNLEVEL RunLevel { get; set; }
+        }
+
+        private class Trigger : ITrigger
+        {
+            public Trigger(_TASK_TRIGGER_TYPE2 type)
+            {
+                Type = type;
+            }
+
+            public _TASK_TRIGGER_TYPE2 Type { get; private set; }
+            public string StartBoundary { get; set; }
+        }
+
+        private class DailyTrigger : Trigger, IDailyTrigger
+        {
+            public DailyTrigger() : base(_TASK_TRIGGER_TYPE2.TASK_TRIGGER_DAILY)
+            {
+                DaysInterval = 1;
+            }
+
+            public short DaysInterval { get; set; }
+        }
+
+        private class TriggerCollection : List<ITrigger>, ITriggerCollection
+        {
+            public ITrigger Create(_TASK_TRIGGER_TYPE2 type)
+            {
+                var trigger = type == _TASK_TRIGGER_TYPE2.TASK_TRIGGER_DAILY ? new DailyTrigger() : new Trigger(type);
+                Add(trigger);
+                return trigger;
+            }
+        }
+
+        private class ExecAction : IExecAction
+        {
+            public _TASK_ACTION_TYPE Type
+            {
+                get { return _TASK_ACTION_TYPE.TASK_ACTION_EXEC; }
+            }
+
+            public string Path { get; set; }
+            public string Arguments { get; set; }
+        }
+
+        private class ActionCollection : List<IAction>, IActionCollection
+        {
+            public IAction Create(_TASK_ACTION_TYPE type)
+            {
+                var action = new ExecAction();
+                Add(action);
+                return action;
+            }
+        }
+    }
+}
