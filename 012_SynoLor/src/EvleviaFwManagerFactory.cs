@@ -1306,7 +1306,7 @@ namespace SynoLor
                 {
                     return new List<AgentAction>
                     {                        
-                        new AgentAction(AgentState.Cs0Active, AgentState.Cs0Idle, true)
+                        new AgentAction(Intel.Manageability.AgentPresence.AgentState.Cs0Active, Intel.Manageability.AgentPresence.AgentState.Cs0Idle, true)
                     };
                 }
             }
@@ -1320,7 +1320,7 @@ namespace SynoLor
                 {
                     return new List<AgentAction>
                     {                        
-                        new AgentAction(AgentState.Cs0Active, AgentState.Sx, true)
+                        new AgentAction(Intel.Manageability.AgentPresence.AgentState.Cs0Active, Intel.Manageability.AgentPresence.AgentState.Sx, true)
                     };
                 }
             }
@@ -2326,7 +2326,7 @@ namespace SynoLor
                     // Keeps the firmware's current inactivity timeout. If that read fails, 65535
                     // is used instead.
                     uint inactivityTimeout = GetPowerPackageInactivityTimeOut(amt);
-                    var powerPackageDetails = new PowerPackageDetails(inactivityTimeout, SupportedSetPowerPackage.S0);
+                    var powerPackageDetails = new PowerPackageDetails(inactivityTimeout, SupportedSetPowerPackage.MEisActiveOnlyInS0);
                     tempStatus = WsmanRetryIfFail("SetPowerPackageUsingWsman", () => SetPowerPackageUsingWsman(amt, powerPackageDetails));
 
                     if (tempStatus != Status.Success)
@@ -2377,7 +2377,7 @@ namespace SynoLor
                     // Connects to the local LMS endpoint with digest authentication. The
                     // credentials are stored so that AuthorizedEvleviaFwUser can compare later callers
                     // against them.
-                    _ci = new ConnectionInfoEX("127.0.0.1", evleviaCred.User, evleviaCred.Password, false, string.Empty, ConnectionInfoEX.AuthMethod.DIGEST);
+                    _ci = new ConnectionInfoEX("127.0.0.1", evleviaCred.User, evleviaCred.Password, false, string.Empty, ConnectionInfoEX.AuthMethod.Digest);
                     _amt = AMTInstanceFactory.CreateEX(_ci);
                     _connectionCredentials = evleviaCred;
                     _wsmanInitiated = true;
@@ -2473,7 +2473,7 @@ namespace SynoLor
                     // interval is truncated to whole minutes.
                     if (alarmClockSettings.AlarmInterval == null)
                     {
-                        optionalAlarms.Add(new OptionalAlarm(alarmClockSettings.Name, alarmClockSettings.NextAlarmTime, TimeZoneInfo.Utc, DeleteOptions.OnlyOnce));
+                        optionalAlarms.Add(new OptionalAlarm(alarmClockSettings.Name, alarmClockSettings.NextAlarmTime, TimeZoneInfo.Utc, Intel.Manageability.AlarmClock.DeleteOptions.AutoDeleteOnCompletion));
                     }
                     else
                     {
@@ -2633,7 +2633,7 @@ namespace SynoLor
                 try
                 {
                     var fwAgents = _amt.AgentPresence.Remote.GetAllAgents();
-                    agents.AddRange(fwAgents.Select((curAgent => new Agent(curAgent.ApplicationName, curAgent.StartupInterval, curAgent.TimeoutInterval, (AgentPresenceState)curAgent.CurrentState))));
+                    agents.AddRange(fwAgents.Select((curAgent => new Agent(curAgent.ApplicationName, curAgent.StartupInterval, curAgent.TimeoutInterval, (AgentState)curAgent.CurrentState))));
                     return Status.Success;
                 }
                 catch (Exception ex)
@@ -2850,7 +2850,7 @@ namespace SynoLor
             [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
             private Status CreateOrUpdateWsManConnection(Credentials cred, out ConnectionInfoEX ci, out IAMTInstance amt)
             {
-                ci = new ConnectionInfoEX("127.0.0.1", cred.User, cred.Password, false, string.Empty, ConnectionInfoEX.AuthMethod.DIGEST);
+                ci = new ConnectionInfoEX("127.0.0.1", cred.User, cred.Password, false, string.Empty, ConnectionInfoEX.AuthMethod.Digest);
                 amt = null;
 
                 try
@@ -2880,7 +2880,7 @@ namespace SynoLor
                 powerPackage = PowerPackage.S0;
                 try
                 {
-                    if (_amt.PowerPackages.GetPowerPackage().PowerPackage == SupportedGetPowerPackages.S5)
+                    if (_amt.PowerPackages.GetPowerPackage().PowerPackage == SupportedGetPowerPackages.MEisActiveInS0_AndCanWakeupFromS3_S4_S5)
                     {
                         powerPackage = PowerPackage.Sx;
                     }

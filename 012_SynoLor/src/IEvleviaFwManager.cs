@@ -40,14 +40,28 @@ namespace SynoLor
         WsManFeatureNotSupportedByTheFw = 0x5001,
         WsManInvalidInput = 0x5002,
         WsManManageabilityError = 0x5003,
-        WsManInternalError = 0x5004
+        WsManInternalError = 0x5004,
+
+        /// <summary>
+        /// A firmware status with no EVLEVIA equivalent.
+        /// </summary>
+        UnknownError = 2,
+
+        // Names the service features use for the statuses above
+        SUCCESS = Success,
+        InvalidParameter = WsManInvalidInput
     }
 
     public enum PowerPackage
     {
         S0,
         S0ix,
-        Sx
+        Sx,
+
+        // Names the service features use: the firmware active only in S0 (Intel AMT controls the
+        // power) and active in Sx too (the administrator's package).
+        IntelAmtControl = S0,
+        AdminControl = Sx
     }
 
     /// <summary>
@@ -59,7 +73,12 @@ namespace SynoLor
         Stopped = 0x2,
         Running = 0x4,
         Expired = 0x8,
-        Suspended = 0x10
+        Suspended = 0x10,
+
+        /// <summary>
+        /// Reported only by the event log, when the agent's definition was deleted.
+        /// </summary>
+        ApplicationDeleted = 0x20
     }
 
     /// <summary>
@@ -80,7 +99,10 @@ namespace SynoLor
     {
         None,
         ClientControlMode,
-        AdminControlMode
+        AdminControlMode,
+
+        // Name the service features use
+        ProvisionedInAdminControl = AdminControlMode
     }
 
     /// <summary>

@@ -5,7 +5,10 @@ namespace SynoLor
     public enum EventType
     {
         OtherEvent,
-        AgentPresenceEvent
+        AgentPresenceEvent,
+
+        // Name the service features use
+        AgentPresence = AgentPresenceEvent
     }
     
     public class Record

@@ -1,6 +1,7 @@
 using System.Xml.Serialization;
 using System;
 
+namespace HLAPI.WirelessConfigurationService {
 [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.1432")]
 [System.SerializableAttribute()]
 [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://schemas.intel.com/platform/client/XProfiles/2006/01")]
@@ -11,4 +12,5 @@ public enum CertNameOptionsType {
     
     /// <remarks/>
     DomainSuffixMatch,
+}
 }

@@ -1,6 +1,7 @@
 using System.Xml.Serialization;
 using System;
 
+namespace HLAPI.WirelessConfigurationService {
 /// <remarks/>
 [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.1432")]
 [System.SerializableAttribute()]
@@ -22,4 +23,5 @@ public enum FeatureType {
     /// <remarks/>
     [System.Xml.Serialization.XmlEnumAttribute("802.11n")]
     Item80211n,
+}
 }

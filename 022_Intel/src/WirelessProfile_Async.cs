@@ -1,5 +1,6 @@
 using System.Xml.Serialization;
 
+namespace HLAPI.WirelessConfigurationService {
 /// <remarks/>
 [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.1432")]
 public delegate void UpdateWirelessProfileCompletedEventHandler(object sender, UpdateWirelessProfileCompletedEventArgs e);
@@ -31,3 +32,4 @@ public delegate void GetWirelessProfileCompletedEventHandler(object sender, GetW
 /// <remarks/>
 [System.CodeDom.Compiler.GeneratedCodeAttribute("wsdl", "2.0.50727.1432")]
 public delegate void GetWirelessCapabilitiesCompletedEventHandler(object sender, GetWirelessCapabilitiesCompletedEventArgs e);
+}

@@ -7,10 +7,4 @@ namespace NetworkTimeInterface
     public partial class NetworkTime
     {
     }
-
-    [GeneratedCode("wsdl", "2.0.50727.1432")]
-    public delegate void GetLowAccuracyTimeSynchCompletedEventHandler(object sender, GetLowAccuracyTimeSynchCompletedEventArgs e);
-
-    [GeneratedCode("wsdl", "2.0.50727.1432")]
-    public delegate void SetHighAccuracyTimeSynchCompletedEventHandler(object sender, SetHighAccuracyTimeSynchCompletedEventArgs e);
 }

@@ -28,7 +28,7 @@ namespace HLAPI.General
         {
             setServiceURL(ref service, _Connection);
 
-            if (_Connection.Auth == ConnectionInfoEX.AuthType.AUTH_Digest)
+            if (_Connection.Auth == ConnectionInfoEX.AuthMethod.Digest)
             {
                 setDigest(ref service, _Connection);
             }   

@@ -1,8 +1,6 @@
 using System.Collections.Generic;
 using Intel.Manageability.Exceptions;
-using Intel.Manageability.Configuration;
 using Intel.Manageability.Impl;
-using Intel.Manageability.Logger;
 using Intel.Manageability.NetworkAdmin;
 using HLAPI.Wireless;
 
@@ -11,7 +9,7 @@ namespace HLAPI.Implementation
     /// <summary>
     /// Class for new configuration operations.
     /// </summary>
-    internal class ConfigImpl : Intel.Manageability.Impl.BaseImpl,  HLAPI.Interface.IConfig
+    internal class ConfigImpl : Intel.Manageability.Impl.BaseImpl
     {
         private ACLImpl acl;
         private Implementation.CimFrameworkSPIImpl.CimConfigImpl configImpl;

@@ -5,15 +5,12 @@ using System.Text;
 using Intel.Manageability;
 using Intel.Manageability.Exceptions;
 using Intel.Manageability.Wireless;
+using HLAPI.WirelessConfigurationService;
 using HLAPI.General;
 using Intel.Manageability.ErrorCodes;
 using System.Web.Services.Protocols;
-using HLAPI.NetworkAdministrationInterface;
-using HLAPI.SecurityAdministrationInterface;
-using HLAPI.WirelessConfigurationService;
 using System.Security.Cryptography.X509Certificates;
 using System.Threading;
-using HLAPI.CertificateManagement;
 
 namespace HLAPI.Wireless
 {
@@ -63,7 +60,7 @@ namespace HLAPI.Wireless
         /// <summary>
         /// Network Administration Interface.
         /// </summary>
-        private HLAPI.NetworkAdministrationInterface.NetworkAdministrationService _networkAdministrationService;
+        private NetworkAdministrationInterface.NetworkAdministrationService _networkAdministrationService;
 
         /// <summary>
         /// Wireless Configuration Service.
@@ -73,7 +70,7 @@ namespace HLAPI.Wireless
         /// <summary>
         /// Security Administration Interface.
         /// </summary>
-        private HLAPI.SecurityAdministrationInterface.SecurityAdministrationService _securityAdministrationService;
+        private SecurityAdministrationInterface.SecurityAdministrationService _securityAdministrationService;
 
         /// <summary>
         /// AMTInstanceManager instance.
@@ -90,13 +87,13 @@ namespace HLAPI.Wireless
         /// The SOAP proxy is created on first use and bound to this machine's connection. Later
         /// calls reuse the same instance until it is disposed.
         /// </summary>
-        public HLAPI.NetworkAdministrationInterface.NetworkAdministrationService networkAdministrationService
+        public NetworkAdministrationInterface.NetworkAdministrationService networkAdministrationService
         {
             get
             {
                 if (_networkAdministrationService == null)
                 {
-                    _networkAdministrationService = new HLAPI.NetworkAdministrationInterface.NetworkAdministrationService();
+                    _networkAdministrationService = new NetworkAdministrationInterface.NetworkAdministrationService();
                     SOAPConnection.SOAPServiceInit(_networkAdministrationService, amt.ConnectionInfoEX);
                 }
                 return _networkAdministrationService;
@@ -120,13 +117,13 @@ namespace HLAPI.Wireless
             }
         }
 
-        public HLAPI.SecurityAdministrationInterface.SecurityAdministrationService securityAdministrationService
+        public SecurityAdministrationInterface.SecurityAdministrationService securityAdministrationService
         {
             get
             {
                 if (_securityAdministrationService == null)
                 {
-                    _securityAdministrationService = new HLAPI.SecurityAdministrationInterface.SecurityAdministrationService();
+                    _securityAdministrationService = new SecurityAdministrationInterface.SecurityAdministrationService();
                     SOAPConnection.SOAPServiceInit(_securityAdministrationService, amt.ConnectionInfoEX);
                 }
                 return _securityAdministrationService;
@@ -245,7 +242,7 @@ namespace HLAPI.Wireless
         /// <param name="linkPolicy">Link policy to be set for wireless. Possible values can be found in GetNetworkSettings operation description.</param>
         public void SetLinkPolicy(uint linkPolicy)
         {
-            InterfaceDescriptorSetType descriptor;
+            NetworkAdministrationInterface.InterfaceDescriptorSetType descriptor;
             uint result;
 
             //Currently Wireless Policy 'Enable Wireless on S0 and Sx AC' is not supported in Intel(R) AMT machines v2.5 & v2.6.
@@ -254,9 +251,9 @@ namespace HLAPI.Wireless
                 throw new WirelessManageabilityException("Enable wireless on S0 and Sx AC, is not supported in Intel(r) AMT machines versions 2.5 and 2.6.", "SetLinkPolicy", amt.WsManConnection.Address, WirelessFailures.NotSupported, string.Empty);
             }
 
-            descriptor = new InterfaceDescriptorSetType();
+            descriptor = new NetworkAdministrationInterface.InterfaceDescriptorSetType();
             // The wireless interface is always set to share the MAC address.
-            descriptor.InterfaceMode = InterfaceModeType.SHARED_MAC_ADDRESS;
+            descriptor.InterfaceMode = NetworkAdministrationInterface.InterfaceModeType.SHARED_MAC_ADDRESS;
             // ParseLinkPolicy maps WIFI_ENABLE_S0 to 0x11 and any unrecognised value to 0.
             // Convert.ToByte would throw OverflowException above 255, but the mapped values stay
             // below that.

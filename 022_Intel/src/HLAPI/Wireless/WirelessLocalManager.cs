@@ -1,10 +1,7 @@
-using Intel.Manageability.CIM;
-using Intel.Manageability.CimServices;
 using Intel.Manageability.Exceptions;
 using Intel.Manageability.Impl;
-using Intel.Manageability.Services;
 using Intel.Manageability.Utils;
-using Intel.Manageability.Client;
+using Intel.Manageability.Wireless;
 
 namespace HLAPI.Wireless
 {

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using Intel.Manageability.Exceptions;
 using Intel.Manageability.Impl;
 using Intel.Manageability.Utils;
-using Intel.Manageability.CIM;
-using Intel.Manageability.Services;
-using Intel.Manageability.CimServices;
-using Intel.Manageability.Client;
+using Intel.Manageability.Wireless;
 using System.Linq;
 using Intel.Manageability;
 

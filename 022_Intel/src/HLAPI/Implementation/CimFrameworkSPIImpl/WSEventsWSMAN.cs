@@ -178,7 +178,7 @@ namespace HLAPI.Implementation.CimFrameworkSPIImpl
                 case SenderIDType.CurrentAddress: return Intel.Manageability.Utils.Utils.ExtractAddressFromWsmanConnection(connection.Address); 
                 case SenderIDType.FQDN: return GetFQDN();
                 case SenderIDType.UUID: return GetUUID();
-                // SenderIDType.none, or any unlisted type, yields an empty sender.
+                // SenderIDType.None, or any unlisted type, yields an empty sender.
                 default: return string.Empty;
             }
         }
@@ -278,7 +278,7 @@ namespace HLAPI.Implementation.CimFrameworkSPIImpl
                     bool isRefPar = false;
                     // A sender type other than none that resolves to an empty string subscribes
                     // with the bare listener address and no sender at all.
-                    if (string.IsNullOrEmpty(subscription.Sender) && subscription.SenderIDType != SenderIDType.none)
+                    if (string.IsNullOrEmpty(subscription.Sender) && subscription.SenderIDType != SenderIDType.None)
                     {
                         fullAddress = address;
                     }
@@ -288,7 +288,7 @@ namespace HLAPI.Implementation.CimFrameworkSPIImpl
                         // "/SenderID:". When it is false, the sender is wrapped in reference
                         // parameters. With header placing this is false only on 5.1 and only when
                         // the combined address would exceed 63 characters.
-                        if (subscription.SenderIDPlacing == SenderIDPlacing.AddresstHeader)
+                        if (subscription.SenderIDPlacing == SenderIDPlacing.HTTPHeader)
                         {
                             //this is important 
                             //the lone 63 limit did not exists in fUSE, but moved to RTM.
@@ -542,7 +542,7 @@ namespace HLAPI.Implementation.CimFrameworkSPIImpl
                         // The device keeps only the destination string. A sender in the address
                         // therefore reads back as address-header placing, and a missing one as
                         // Unknown. Senders placed in reference parameters are not recovered.
-                        subs.SenderIDPlacing = string.IsNullOrEmpty(destination[0]) ? SenderIDPlacing.Unknown : SenderIDPlacing.AddresstHeader;
+                        subs.SenderIDPlacing = string.IsNullOrEmpty(destination[0]) ? SenderIDPlacing.Unknown : SenderIDPlacing.HTTPHeader;
 
                         // The presence interval is filled only for AlertIndications or All
                         // filters, and only from 6.0 on. Otherwise the Subscription keeps its

@@ -20,7 +20,7 @@ namespace HLAPI.Implementation.CommonImpl
             List<UserFilter> hostTxCounters = hostTxFilters.FindAll(e => e.Profile == FilterType.StatisticsAndDrop || e.Profile == FilterType.StatisticsAndPass);
 
             // second get all host RX filters and counters
-            List<UserFilter> hostRxFilters = hostFilters.FindAll(e => e.Direction == FilterDirection.Outcoming || e.Direction == FilterDirection.Both);
+            List<UserFilter> hostRxFilters = hostFilters.FindAll(e => e.Direction == FilterDirection.Outgoing || e.Direction == FilterDirection.Both);
             List<UserFilter> hostRxCounters = hostRxFilters.FindAll(e => e.Profile == FilterType.StatisticsAndDrop || e.Profile == FilterType.StatisticsAndPass);
 
             // get IP6 TX filters & counters
@@ -40,7 +40,7 @@ namespace HLAPI.Implementation.CommonImpl
             int rxV4CountersCount = hostTxCounters.Count - rxV6CountersCount;
 
             bool v4AntiSpoofing = false;
-            if (policy.antiSpoofingSupport != AntiSpoffingSupportType.AntiSpoffingNotSupported)
+            if (policy.antiSpoofingSupport != AntiSpoofingSupport.Off)
             {
                 v4AntiSpoofing = true;
                 txV4FiltersCount += 1;

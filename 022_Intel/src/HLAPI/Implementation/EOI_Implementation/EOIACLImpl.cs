@@ -7,6 +7,7 @@ using Manageability = Intel.Manageability;
 using HLAPI.General;
 using HLAPI.Implementation.CimFrameworkSPIImpl;
 using ACL = Intel.Manageability.ACL;
+using Intel.Manageability.ACL;
 using Intel.Manageability.Exceptions;
 using Intel.Manageability.ErrorCodes;
 

@@ -6,13 +6,9 @@ using HLAPI.Implementation.EOI_Implementation;
 using Intel.Manageability.Exceptions;
 using Intel.Manageability.Impl;
 using Intel.Manageability.Utils;
-using Intel.Manageability.CIM;
-using Intel.Manageability.Services;
-using Intel.Manageability.CimServices;
 using Intel.Manageability;
 using Intel.Manageability.ErrorCodes;
 using HLAPI.General;
-using Intel.Wsman.Connector;
 
 namespace HLAPI.Implementation.EOI_Implementation
 {

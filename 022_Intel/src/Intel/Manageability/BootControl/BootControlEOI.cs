@@ -387,7 +387,7 @@ namespace Intel.Manageability.BootControl
             version = amt.MajorVersion + "." + amt.MinorVersion;
             machineAddress = amt.ConnectionInfoEX.Host;
 
-            remoteControlService = new Intel.Manageability.Impl.RemoteControlInterface.RemoteControlService();
+            remoteControlService = new RemoteControlInterface.RemoteControlService();
             HLAPI.General.SOAPConnection.SOAPServiceInit(remoteControlService, amtInstanceManager.ConnectionInfoEX);
         }
 
@@ -796,7 +796,7 @@ namespace Intel.Manageability.BootControl
                 specialCommandParameters = (UInt16)SpecialCommandParameters.UseIderCD;
                 isIder = true;
             }
-            else if (bootSource.Source != BootSourceEnum.None)
+            else if (bootSource.Source != BootSourceEnum.NONE)
             {
                 // A source of None leaves all four fields at zero, which is NOP. Any source not
                 // handled above throws instead.

@@ -12,9 +12,8 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
     using Intel.Manageability.Cim;
     using Intel.Manageability.Cim.Untyped;
     using Intel.Manageability.Cim.Untyped.CimObject;
-    using Intel.Manageability.Utils.Logging;
     using Intel.Manageability.Power;
-    using Intel.Manageability.Transport;
+    using HLAPI.Implementation;
 
     internal class CimPowerImpl : CimFrameworkBase, IPowerRealm
     {

@@ -9,27 +9,19 @@ using System.Threading;
 using System.Windows.Forms;
 
 using HLAPI.General;
-using Intel.Device.MEI;
 using Intel.Management.Wsman;
 using Intel.Manageability.CimFrameworkSPIImpl.wrapper;
-using Intel.Manageability.CIM;
-using Intel.Manageability.CIM.CimElement;
-using Intel.Manageability.CIM.CimProperty;
 using Intel.Manageability.Exceptions;
 using Intel.Manageability.InternalSPI;
 using Intel.Manageability.InternalSPI.Realms;
 using Intel.Manageability.Impl;
-using Intel.Manageability.Impl.Utils;
 using Intel.Manageability.Redirection;
-using Intel.Manageability.SPI;
-using Intel.Manageability.SPI.HLAPIInternal;
 using Intel.Manageability.Utils;
 
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Security;
 using System.Net;
 using System.Security.Authentication;
-using Intel.Manageability.Services.SOAP;
 
 using System.Management;
 

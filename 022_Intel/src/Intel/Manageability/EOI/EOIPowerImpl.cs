@@ -73,14 +73,14 @@ namespace Intel.Manageability.EOI
                         temp = remoteControlService.RemoteControl(
                             (byte)RemoteControlCommand.PowerUp,
                             (uint)343,
-                            (((BootControlImpl)amt.BootControl).specialCommand), true,
-                            (((BootControlImpl)amt.BootControl).specialCommandParameters), true,
-                            (((BootControlImpl)amt.BootControl).bootOptions), true,
-                            (((BootControlImpl)amt.BootControl).oemParam), true);
-                        (((BootControlImpl)amt.BootControl).specialCommand) = 0;
-                        (((BootControlImpl)amt.BootControl).specialCommandParameters) =
-                        (((BootControlImpl)amt.BootControl).bootOptions) =
-                        (((BootControlImpl)amt.BootControl).oemParam) = 0;
+                            (((BootControl.BootControlManager)amt.BootControl).specialCommand), true,
+                            (((BootControl.BootControlManager)amt.BootControl).specialCommandParameters), true,
+                            (((BootControl.BootControlManager)amt.BootControl).bootOptions), true,
+                            (((BootControl.BootControlManager)amt.BootControl).oemParam), true);
+                        (((BootControl.BootControlManager)amt.BootControl).specialCommand) = 0;
+                        (((BootControl.BootControlManager)amt.BootControl).specialCommandParameters) =
+                        (((BootControl.BootControlManager)amt.BootControl).bootOptions) =
+                        (((BootControl.BootControlManager)amt.BootControl).oemParam) = 0;
                         break;
                     case PowerTransition.PowerDown:
                         temp = remoteControlService.RemoteControl(
@@ -92,27 +92,27 @@ namespace Intel.Manageability.EOI
                         temp = remoteControlService.RemoteControl(
                             (byte)RemoteControlCommand.Reset,
                             (uint)343,
-                            (((BootControlImpl)amt.BootControl).specialCommand), true,
-                            (((BootControlImpl)amt.BootControl).specialCommandParameters), true,
-                            (((BootControlImpl)amt.BootControl).bootOptions), true,
-                            (((BootControlImpl)amt.BootControl).oemParam), true);
-                        (((BootControlImpl)amt.BootControl).specialCommand) = 0;
-                        (((BootControlImpl)amt.BootControl).specialCommandParameters) =
-                        (((BootControlImpl)amt.BootControl).bootOptions) =
-                        (((BootControlImpl)amt.BootControl).oemParam) = 0;
+                            (((BootControl.BootControlManager)amt.BootControl).specialCommand), true,
+                            (((BootControl.BootControlManager)amt.BootControl).specialCommandParameters), true,
+                            (((BootControl.BootControlManager)amt.BootControl).bootOptions), true,
+                            (((BootControl.BootControlManager)amt.BootControl).oemParam), true);
+                        (((BootControl.BootControlManager)amt.BootControl).specialCommand) = 0;
+                        (((BootControl.BootControlManager)amt.BootControl).specialCommandParameters) =
+                        (((BootControl.BootControlManager)amt.BootControl).bootOptions) =
+                        (((BootControl.BootControlManager)amt.BootControl).oemParam) = 0;
                         break;
                     case PowerTransition.PowerCycle:
                         temp = remoteControlService.RemoteControl(
                             (byte)RemoteControlCommand.PowerCycleReset, 
                             (uint)343,
-                           (((BootControlImpl)amt.BootControl).specialCommand), true,
-                            (((BootControlImpl)amt.BootControl).specialCommandParameters), true,
-                            (((BootControlImpl)amt.BootControl).bootOptions), true,
-                            (((BootControlImpl)amt.BootControl).oemParam), true);
-                        (((BootControlImpl)amt.BootControl).specialCommand) = 0;
-                        (((BootControlImpl)amt.BootControl).specialCommandParameters) =
-                        (((BootControlImpl)amt.BootControl).bootOptions) =
-                        (((BootControlImpl)amt.BootControl).oemParam) = 0;
+                           (((BootControl.BootControlManager)amt.BootControl).specialCommand), true,
+                            (((BootControl.BootControlManager)amt.BootControl).specialCommandParameters), true,
+                            (((BootControl.BootControlManager)amt.BootControl).bootOptions), true,
+                            (((BootControl.BootControlManager)amt.BootControl).oemParam), true);
+                        (((BootControl.BootControlManager)amt.BootControl).specialCommand) = 0;
+                        (((BootControl.BootControlManager)amt.BootControl).specialCommandParameters) =
+                        (((BootControl.BootControlManager)amt.BootControl).bootOptions) =
+                        (((BootControl.BootControlManager)amt.BootControl).oemParam) = 0;
                         break;
                     default:
                         break;

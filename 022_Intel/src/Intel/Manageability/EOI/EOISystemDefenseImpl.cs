@@ -24,7 +24,7 @@ namespace Intel.Manageability.EOI
         private const UInt32 RX_ELSE_FILTER = 0xFFFFFFFC;
         private const UInt32 NO_POLICY_IS_ACTIVE = 0xFFFFFFFF;
         private const UInt32 FILTER_REFERENCED_STATUS = 16;
-        private CircuitBreakerInterface.CircuitBreakerService systemDefenseService;
+        protected CircuitBreakerInterface.CircuitBreakerService systemDefenseService;
         private string clientHost;
         private int majorVersion;
         private int minorVersion;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Net;
 using Intel.Manageability.Exceptions;
-using Intel.Manageability.Logger;
 using Intel.Manageability.NetworkAdmin;
 using Utils = Intel.Manageability.Utils;
 
@@ -501,7 +500,7 @@ namespace Intel.Manageability.EOI
                     ipSettings.SubnetMask = ConvertIpAddrUintToString(tcpIpParameters.SubnetMask);
                     // The old call reports DHCP as 2 and static as 1, so any value other than 2 is
                     // treated as static.
-                    ipSettings.IPv4ConfigMode = (IPv4ConfigMode)(dhcpEnabled == DHCP_ENABLED ? IPv4ConfigMode.Dhcp : IPv4ConfigMode.Static);
+                    ipSettings.IPv4ConfigMode = (IPv4ConfigMode)(dhcpEnabled == DHCP_ENABLED ? IPv4ConfigMode.SharedDHCP : IPv4ConfigMode.DedicatedStatic);
                 }
                 else
                 {
@@ -523,7 +522,7 @@ namespace Intel.Manageability.EOI
                             NetworkAdminFailures.WirelessNotSupported,
                             String.Empty, statusCode);
                     }
-                    ipSettings.IPv4ConfigMode = (IPv4ConfigMode)(result.DhcpEnabled ? IPv4ConfigMode.Dhcp : IPv4ConfigMode.Static);
+                    ipSettings.IPv4ConfigMode = (IPv4ConfigMode)(result.DhcpEnabled ? IPv4ConfigMode.SharedDHCP : IPv4ConfigMode.DedicatedStatic);
                     // Each address is copied only when the IPv4 block exists and the value is
                     // nonzero. Fields that are missing or zero stay null.
                     if (result.IPv4Parameters != null && result.IPv4Parameters.DefaultGatewayAddress != 0)

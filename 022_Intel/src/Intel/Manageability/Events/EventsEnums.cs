@@ -12,7 +12,11 @@ namespace Intel.Manageability.Events
         /// <summary>
         /// SenderID placed in ReferenceParameter
         /// </summary>
-        ReferenceParameter
+        ReferenceParameter,
+        /// <summary>
+        /// No SenderID was found, so its place cannot be told
+        /// </summary>
+        Unknown
     }
     /// <summary>
     /// Defines SenderIDType value. I.E what type of information

@@ -48,5 +48,32 @@ namespace Intel.Manageability.Exceptions
         {
             this.PolicyName = policyName;
         }
+
+        internal ManageabilitySystemDefenseException(string s, string source, string machineOrigin, SDFailures failure, string tip, uint? ptStatus, Exception inner)
+            : this(s, source, machineOrigin, failure, tip, ptStatus, inner, null)
+        {
+        }
+
+        internal ManageabilitySystemDefenseException(string s, SDFailures failure)
+            : this(s, failure, (string)null)
+        {
+        }
+
+        internal ManageabilitySystemDefenseException(string s, SDFailures failure, Exception inner)
+            : this(s, failure, null, inner)
+        {
+        }
+
+        internal ManageabilitySystemDefenseException(string s, SDFailures failure, string policyName)
+            : base(s, string.Empty, string.Empty, failure, string.Empty)
+        {
+            this.PolicyName = policyName;
+        }
+
+        internal ManageabilitySystemDefenseException(string s, SDFailures failure, string policyName, Exception inner)
+            : base(s, string.Empty, string.Empty, failure, string.Empty, inner)
+        {
+            this.PolicyName = policyName;
+        }
     }
 }

@@ -9,6 +9,9 @@ namespace Intel.Manageability.Exceptions
         NotSupported,
         WirelessNotSupported,
         IPv6NotSupported,
-        Invalid
+        Invalid,
+        WIRED_NETWORK_IS_NOT_DISABLED,
+        WIRELESS_NETWORK_IS_NOT_DISABLED,
+        WIRED_AND_WIRELESS_NETWORKS_ARE_NOT_DISABLED
     }
 }

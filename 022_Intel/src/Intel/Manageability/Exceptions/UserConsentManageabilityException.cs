@@ -3,22 +3,6 @@ using System;
 namespace Intel.Manageability.Exceptions
 {
     /// <summary>
-    /// Failure kinds carried by UserConsentManageabilityException. Values follow declaration order
-    /// starting at 0, so reordering them changes their numeric values.
-    /// </summary>
-    public enum UserConsentFailure
-    {
-        GeneralError,
-        ParameterError,
-        RepositoryIsFull,
-        OptInAlreadyQueued,
-        NoConsentPending,
-        NoConsentSentInYet,
-        AccessDenied,
-        ProvisioningModeNotAdmin,
-        AlarmClockServiceNotSupported
-    }
-    /// <summary>
     /// Constructors are internal, so only this assembly raises the exception; ptStatus is optional
     /// and holds the engine status when there is one.
     /// </summary>

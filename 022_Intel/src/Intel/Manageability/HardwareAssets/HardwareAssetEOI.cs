@@ -1,10 +1,9 @@
 using System;
 using System.Text;
 using Intel.Manageability;
-using HardwareAssetInterface = Intel.Manageability.HardwareAssetInterface;
 using HLAPI.General;
 using Intel.Manageability.HardwareAssets;
-using static Intel.Manageability.HardwareAssetInterface.HardwareAssetService;
+using static HardwareAssetInterface.HardwareAssetService;
 using static Intel.Manageability.HardwareAssets.HardwareAssetManager;
 
 namespace Intel.Manageability.HardwareAssets
@@ -30,7 +29,7 @@ namespace Intel.Manageability.HardwareAssets
             amt = amtInstanceManager;
             version = amt.MajorVersion + "." + amt.MinorVersion;
             machineAddress = amt.ConnectionInfoEX.Host;
-            _HWAssetService = new Intel.Manageability.HardwareAssetInterface.HardwareAssetService();
+            _HWAssetService = new HardwareAssetInterface.HardwareAssetService();
             SOAPConnection.SOAPServiceInit(_HWAssetService, amtInstanceManager.ConnectionInfoEX);
         }
 
@@ -51,13 +50,13 @@ namespace Intel.Manageability.HardwareAssets
                     // Version at 69, ReleaseDate at 134.
                     int dataIndex = 4;
                     BIOSInfo[i] = new BIOSInfo();
-                    BIOSInfo[i].Vendor = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    BIOSInfo[i].Vendor = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, CommonAssetSize.CommonByteArrayLength);
                     dataIndex += 65;
 
-                    BIOSInfo[i].Version = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    BIOSInfo[i].Version = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, CommonAssetSize.CommonByteArrayLength);
                     dataIndex += 65;
 
-                    BIOSInfo[i].ReleaseDate = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    BIOSInfo[i].ReleaseDate = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, CommonAssetSize.CommonByteArrayLength);
                     dataIndex += 65;
 
                     // skip Roms size
@@ -126,16 +125,16 @@ namespace Intel.Manageability.HardwareAssets
                 // assetDataType[0] throws, and that surfaces as a GeneralError.
                 ComputerSystem = new ComputerSystem();
                 int dataIndex = 4;
-                ComputerSystem.Manufacturer = amt.HardwareAsset.ConvertToString(assetDataType[0].AssetData, dataIndex, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                ComputerSystem.Manufacturer = amt.HardwareAsset.ConvertToString(assetDataType[0].AssetData, dataIndex, CommonAssetSize.CommonByteArrayLength);
                 dataIndex += 65;
 
-                ComputerSystem.Product = amt.HardwareAsset.ConvertToString(assetDataType[0].AssetData, dataIndex, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                ComputerSystem.Product = amt.HardwareAsset.ConvertToString(assetDataType[0].AssetData, dataIndex, CommonAssetSize.CommonByteArrayLength);
                 dataIndex += 65;
 
-                ComputerSystem.Version = amt.HardwareAsset.ConvertToString(assetDataType[0].AssetData, dataIndex, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                ComputerSystem.Version = amt.HardwareAsset.ConvertToString(assetDataType[0].AssetData, dataIndex, CommonAssetSize.CommonByteArrayLength);
                 dataIndex += 65;
 
-                ComputerSystem.SerialNumber = amt.HardwareAsset.ConvertToString(assetDataType[0].AssetData, dataIndex, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                ComputerSystem.SerialNumber = amt.HardwareAsset.ConvertToString(assetDataType[0].AssetData, dataIndex, CommonAssetSize.CommonByteArrayLength);
                 dataIndex += 65;
 
                 StringBuilder uuid = new StringBuilder();
@@ -170,19 +169,19 @@ namespace Intel.Manageability.HardwareAssets
                 {
                     int dataIndex = 4;
                     BaseBoards[i] = new BaseBoard();
-                    BaseBoards[i].Manufacturer = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    BaseBoards[i].Manufacturer = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, CommonAssetSize.CommonByteArrayLength);
                     dataIndex += 65;
 
-                    BaseBoards[i].Product = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    BaseBoards[i].Product = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, CommonAssetSize.CommonByteArrayLength);
                     dataIndex += 65;
 
-                    BaseBoards[i].Version = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    BaseBoards[i].Version = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, CommonAssetSize.CommonByteArrayLength);
                     dataIndex += 65;
 
-                    BaseBoards[i].SerialNumber = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    BaseBoards[i].SerialNumber = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, CommonAssetSize.CommonByteArrayLength);
                     dataIndex += 65;
 
-                    BaseBoards[i].AssetTag = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    BaseBoards[i].AssetTag = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, CommonAssetSize.CommonByteArrayLength);
                     dataIndex += 65;
 
                     // Only the exact byte value 1 counts as replaceable; any other value reads as
@@ -249,18 +248,18 @@ namespace Intel.Manageability.HardwareAssets
                     dataIndex += 2;
 
                     //PhysicalPosition
-                    Processors[i].PhysicalPosition = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    Processors[i].PhysicalPosition = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, CommonAssetSize.CommonByteArrayLength);
                     dataIndex += 65;
 
                     //ExternalBusClockSpeed
                     Processors[i].ExternalBusClockSpeed = 0;
 
                     //Processor Manuacturer
-                    Processors[i].Manufacturer = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    Processors[i].Manufacturer = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, CommonAssetSize.CommonByteArrayLength);
                     dataIndex += 65;
 
                     //Processor Version
-                    Processors[i].Version = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    Processors[i].Version = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, CommonAssetSize.CommonByteArrayLength);
                 }
             }
             catch (Exception e)
@@ -313,19 +312,19 @@ namespace Intel.Manageability.HardwareAssets
                     dataIndex += 2;
 
                     //Manufacture
-                    MemoryModules[i].Manufacturer = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    MemoryModules[i].Manufacturer = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, CommonAssetSize.CommonByteArrayLength);
                     dataIndex += 65;
 
                     //SerialNumber
-                    MemoryModules[i].SerialNumber = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    MemoryModules[i].SerialNumber = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, CommonAssetSize.CommonByteArrayLength);
                     dataIndex += 65;
 
                     //AssetTag
-                    MemoryModules[i].AssetTag = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    MemoryModules[i].AssetTag = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, CommonAssetSize.CommonByteArrayLength);
                     dataIndex += 65;
 
                     //PartNumber
-                    MemoryModules[i].PartNumber = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    MemoryModules[i].PartNumber = amt.HardwareAsset.ConvertToString(assetDataType[i].AssetData, dataIndex, CommonAssetSize.CommonByteArrayLength);
 
                     // The record is never read for this field; it is always set to "Unknown".
                     MemoryModules[i].BankLabel = "Unknown";
@@ -480,25 +479,25 @@ namespace Intel.Manageability.HardwareAssets
                     Batteries[i].MaximumErrorInBatteryData = data[index];
                     index++;
 
-                    Batteries[i].SerialNumber = amt.HardwareAsset.ConvertToString(data, index, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    Batteries[i].SerialNumber = amt.HardwareAsset.ConvertToString(data, index, CommonAssetSize.CommonByteArrayLength);
                     index += 65;
 
-                    Batteries[i].SBDSVersionNumber = amt.HardwareAsset.ConvertToString(data, index, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    Batteries[i].SBDSVersionNumber = amt.HardwareAsset.ConvertToString(data, index, CommonAssetSize.CommonByteArrayLength);
                     index += 65;
 
-                    Batteries[i].Location = amt.HardwareAsset.ConvertToString(data, index, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    Batteries[i].Location = amt.HardwareAsset.ConvertToString(data, index, CommonAssetSize.CommonByteArrayLength);
                     index += 65;
 
-                    Batteries[i].Manufacturer = amt.HardwareAsset.ConvertToString(data, index, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    Batteries[i].Manufacturer = amt.HardwareAsset.ConvertToString(data, index, CommonAssetSize.CommonByteArrayLength);
                     index += 65;
 
-                    Batteries[i].ManufactureDate = amt.HardwareAsset.ConvertToString(data, index, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    Batteries[i].ManufactureDate = amt.HardwareAsset.ConvertToString(data, index, CommonAssetSize.CommonByteArrayLength);
                     index += 65;
 
-                    Batteries[i].DeviceName = amt.HardwareAsset.ConvertToString(data, index, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    Batteries[i].DeviceName = amt.HardwareAsset.ConvertToString(data, index, CommonAssetSize.CommonByteArrayLength);
                     index += 65;
 
-                    Batteries[i].SBDSDeviceChemistry = amt.HardwareAsset.ConvertToString(data, index, HardwareAssetManager.CommonAssetSize.CommonByteArrayLength);
+                    Batteries[i].SBDSDeviceChemistry = amt.HardwareAsset.ConvertToString(data, index, CommonAssetSize.CommonByteArrayLength);
 
                     // The multiplier is applied after all parsing is done. DesignCapacity keeps
                     // the raw value until this point.
@@ -561,7 +560,7 @@ namespace Intel.Manageability.HardwareAssets
 
         public void SetUpdateMediaDeviceTableState(bool enable, bool isPersistent) { }
 
-        void GetData(Intel.Manageability.HardwareAssetInterface.HardwareAssetService.AssetType type, out uint count, out HardwareAssetInterface.AssetDataType[] assetDataType)
+        void GetData(AssetType type, out uint count, out HardwareAssetInterface.AssetDataType[] assetDataType)
         {
             try
             {

@@ -2,8 +2,6 @@ using System;
 using System.Text;
 
 using Intel.Manageability.Exceptions;
-using Intel.Manageability.HardwareAssetsResponses;
-using Intel.Manageability.Interfaces;
 using Intel.Manageability.Utils;
 using Intel.Manageability.Impl;
 using Intel.Management;   

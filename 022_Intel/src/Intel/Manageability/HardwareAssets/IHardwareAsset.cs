@@ -23,5 +23,14 @@ namespace Intel.Manageability.HardwareAssets
         PowerSupply[] PowerSupplies { get;}
 
         void SetUpdateMediaDeviceTableState(bool enable, bool isPersistent);
+
+        byte[] ConvertGUIDStringToByteArray(string guidString);
+        string ConvertToString(byte[] data, int begin, CommonAssetSize end);
+        string ConvertToString(byte[] data, int begin, int end);
+        Processor.ProcessorStatus ProcessorStatusFromInt(int value);
+        Processor.ProcessorFamily ProcessorFamilyFromInt(int value);
+        Processor.ProcessorUpgrade ProcessorUpgradeFromInt(int value);
+        MemoryModule.FormFactorEnum FormFactorEnumFromInt(int value);
+        MemoryModule.MemoryType MemoryTypeEOIEnumFromInt(int value);
     }
 }

@@ -24,21 +24,17 @@ using HLAPI.GeneralInfo;
 using Intel.Manageability.Events;
 using Intel.Manageability.PowerPackages;
 using Intel.Manageability;
-using Converter = Intel.Manageability.KVM.Converter;
 using HLAPI.Config;
 using Intel.Manageability.Exceptions;
 using GeneralInfoInterface;
-using GeneralInfoInterface.DataTypes;
 using HLAPI.General;
 using Intel.Manageability.AgentPresence;
 using System.Management;
 using System.Security.Cryptography;
-using SecurityDescriptor = Intel.Manageability.Storage.SecurityDescriptor;
 using System.Net;
 using System.Net.Security;
 using Intel.Manageability.Impl;
 using Intel.Management.Wsman;
-using Intel.Manageability.Models;
 
 namespace Intel.Manageability.Impl
 {

@@ -2,22 +2,16 @@ using System;
 using System.Collections.Generic;
 using Intel.Manageability.Power;
 using Intel.Manageability.Exceptions;
-using Intel.Manageability.Services;
-using Intel.Manageability.Services.POCO;
 using Intel.Manageability.ErrorCodes;
-using Intel.Manageability.PT.User;
-using Intel.Manageability.Redirection.Element;
 using Intel.Manageability.Redirection;
 using Intel.Manageability.Cim.Typed;
-using Intel.Manageability.ManagementOperations;
-using Intel.Manageability.PSE;
 
 using Intel.Manageability.InternalSPI.Realms;
 using Intel.Manageability.EOI;
 using Intel.Manageability.CimFrameworkSPIImpl;
 namespace Intel.Manageability.Impl
 {
-    internal class PowerImpl : BaseImpl, IPower
+    internal class PowerImpl : BaseImpl
     {
         string version;
         private IPowerRealm _power;
@@ -83,12 +77,12 @@ namespace Intel.Manageability.Impl
         /// </summary>
         public void PowerDown()
         {
-            var sessionState = (Redirection.SOLState)AMTInstance.RedirectionSOL.CurrentSessionState;
+            var sessionState = (SOLState)AMTInstance.RedirectionSOL.CurrentSessionState;
         
-            if ((AMTInstance.RedirectionIDER.CurrentSessionState == RedirectionSessionState.Connected) ||
-                (AMTInstance.RedirectionSOL.CurrentSessionState == Redirection.SOLState.Connected) ||
-                sessionState == Redirection.SOLState.DataAvailable ||
-                (AMTInstance.SupportedFeatures.Contains(AMTFeatures.KVM) && AMTInstance.KVMSetup.GetCurrentSessionState() == Intel.Manageability.RFB.RFBSessionState.Opened))
+            if ((AMTInstance.RedirectionIDER.CurrentSessionState == IDERState.ConnectionAlive) ||
+                (AMTInstance.RedirectionSOL.CurrentSessionState == SOLState.ConnectionAlive) ||
+                sessionState == SOLState.DataAvailable ||
+                (AMTInstance.SupportedFeatures.Contains(AMTFeatures.KVM) && AMTInstance.KVMSetup.GetCurrentSessionState() == Intel.Manageability.KVM.KVMSessionState.Open))
             {
                 throw new ManageabilityException("Power cycle or power down commands are invalid if there is an active redirection session (SOL, IDE-R or KVM)");
             }
@@ -109,12 +103,12 @@ namespace Intel.Manageability.Impl
         /// </summary>
         public void PowerCycle()
         {
-            var sessionState = (Redirection.SOLState)AMTInstance.RedirectionSOL.CurrentSessionState;
+            var sessionState = (SOLState)AMTInstance.RedirectionSOL.CurrentSessionState;
 
-            if ((AMTInstance.RedirectionIDER.CurrentSessionState == RedirectionSessionState.Connected) ||
-                (AMTInstance.RedirectionSOL.CurrentSessionState == Redirection.SOLState.Connected) ||
-                sessionState == Redirection.SOLState.DataAvailable ||
-                (AMTInstance.SupportedFeatures.Contains(AMTFeatures.KVM) && AMTInstance.KVMSetup.GetCurrentSessionState() == Intel.Manageability.RFB.RFBSessionState.Opened))
+            if ((AMTInstance.RedirectionIDER.CurrentSessionState == IDERState.ConnectionAlive) ||
+                (AMTInstance.RedirectionSOL.CurrentSessionState == SOLState.ConnectionAlive) ||
+                sessionState == SOLState.DataAvailable ||
+                (AMTInstance.SupportedFeatures.Contains(AMTFeatures.KVM) && AMTInstance.KVMSetup.GetCurrentSessionState() == Intel.Manageability.KVM.KVMSessionState.Open))
             {
                 throw new ManageabilityException("Power cycle or power down commands are invalid if there is an active redirection session (SOL, IDE-R or KVM)");
             }
@@ -127,12 +121,12 @@ namespace Intel.Manageability.Impl
         public void AllowedTransitions(PowerState currentState, out PowerTransition[] transitions)
         {
             Power.AllowedTransitions(currentState, out transitions);
-            var sessionState = (Redirection.SOLState)AMTInstance.RedirectionSOL.CurrentSessionState;
+            var sessionState = (SOLState)AMTInstance.RedirectionSOL.CurrentSessionState;
 
-            if ((AMTInstance.RedirectionIDER.CurrentSessionState == RedirectionSessionState.Connected) ||
-                (AMTInstance.RedirectionSOL.CurrentSessionState == Redirection.SOLState.Connected) ||
-                sessionState == Redirection.SOLState.DataAvailable ||
-                (AMTInstance.SupportedFeatures.Contains(AMTFeatures.KVM) && AMTInstance.KVMSetup.GetCurrentSessionState() == Intel.Manageability.RFB.RFBSessionState.Opened))
+            if ((AMTInstance.RedirectionIDER.CurrentSessionState == IDERState.ConnectionAlive) ||
+                (AMTInstance.RedirectionSOL.CurrentSessionState == SOLState.ConnectionAlive) ||
+                sessionState == SOLState.DataAvailable ||
+                (AMTInstance.SupportedFeatures.Contains(AMTFeatures.KVM) && AMTInstance.KVMSetup.GetCurrentSessionState() == Intel.Manageability.KVM.KVMSessionState.Open))
             {
                 var t = new List<PowerTransition>(transitions);
                 t.Remove(PowerTransition.PowerCycle);

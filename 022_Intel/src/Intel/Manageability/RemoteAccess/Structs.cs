@@ -1,7 +1,7 @@
 using System.Security.Cryptography.X509Certificates;
 using Intel.Manageability.Exceptions;
 using Intel.Manageability.Heci;
-using Intel.Manageability.Heci.PTHICommand;
+using static Intel.Manageability.Heci.PTHICommand;
 using Intel.Manageability.Utils;
 using System;
 

@@ -3,7 +3,7 @@ namespace Intel.Manageability.SystemDefense
     /// <summary>
     /// untagged, general system defense capabilities
     /// </summary>
-    public class GeneralSystemDefenseCapabilities
+    public partial class GeneralSystemDefenseCapabilities
     {
         /// <summary>
         /// Internal constructor: instances are only produced inside the library, and callers read

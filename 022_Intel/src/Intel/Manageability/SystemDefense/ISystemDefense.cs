@@ -34,27 +34,4 @@ namespace Intel.Manageability.SystemDefense
         /// <returns>Capabilities for this interface.</returns>
         NetworkInterfaceSystemDefenseCapabilities GetNetworkInterfaceCapabilities(NetworkInterface networkInterface);
     }
-
-    /// <summary>
-    /// Represents a possible hardware implementation of a System Defense Policy 
-    /// </summary>
-    [XmlInclude(typeof(Filter)),
-    XmlInclude(typeof(Rule))]
-    public abstract class PolicyFilter
-    {
-        #region Properties
-
-        /// <summary>
-        /// Identifier for the filter/rule entry (not the id in the policy!).
-        /// Enables pinpointing Filter/Rules entries state, statistics , removal or modification.
-        /// </summary>
-        public uint FilterID { get; internal set; }
-
-        /// <summary>
-        /// Hardware id of the policy this filter belongs to. The id is not permanent and can change due to policy modifications.
-        /// </summary>
-        public uint PolicyID { get; internal set; }
-
-        #endregion
-    }
 }

@@ -3,7 +3,7 @@ namespace Intel.Manageability.SystemDefense
     /// <summary>
     /// Capabilities that are firmware specific but depends on a network interface.
     /// </summary>
-    public class NetworkInterfaceSystemDefenseCapabilities
+    public partial class NetworkInterfaceSystemDefenseCapabilities
     {
         #region Implementation Members
 

@@ -3,7 +3,7 @@ namespace Intel.Manageability.SystemDefense
     /// <summary>
     /// untagged, network interface system defense capabilities
     /// </summary>
-    public class NetworkInterfaceSystemDefenseCapabilities
+    public partial class NetworkInterfaceSystemDefenseCapabilities
     {
         /// <summary>
         /// Internal constructor; the counts are filled in by the library and are read-only to

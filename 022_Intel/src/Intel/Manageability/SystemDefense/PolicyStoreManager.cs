@@ -2,10 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using Intel.Manageability.Logger;
 using Intel.Manageability.Impl;
 using Intel.Manageability.Exceptions;
 using Intel.Manageability.Utils;
+using Intel.Manageability.CimFrameworkSPIImpl;
 
 namespace Intel.Manageability.SystemDefense
 {
@@ -155,7 +155,7 @@ namespace Intel.Manageability.SystemDefense
 				foreach (Policy policy in currentPolicies)
 				{
 					uint32Count += 2;//policyId, maxFilterCount
-					if (policy.antiSpoofingSupport != AntiSpoofingSupport.Disabled)
+					if (policy.antiSpoofingSupport != AntiSpoofingSupport.Off)
 					{
 						uint32Count++;// for AntiSpoffing
 					}

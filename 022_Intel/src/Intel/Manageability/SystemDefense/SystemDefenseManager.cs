@@ -27,7 +27,7 @@ namespace Intel.Manageability.SystemDefense
         {          
             // Version 3.2 and later use the WS-Management implementation and earlier versions use
             // the EOI one; the choice is fixed for this instance's lifetime.
-            if (Utils.Utils.CompareVersions(Version, "3.2") >= 0)
+            if (Utils.CompareVersions(Version, "3.2") >= 0)
                 _systemDefenseInternal = new SystemDefenseWSMAN(amtInstanceMng);
             else
                 _systemDefenseInternal = new SystemDefenseEOI(amtInstanceMng);
@@ -149,7 +149,7 @@ namespace Intel.Manageability.SystemDefense
                                                                 || e.Direction == FilterDirection.Both);
             List<UserFilter> listOfFiltersIncomingWithCounters = listOfFiltersIncoming.FindAll(e => e.Profile == FilterType.StatisticsAndDrop
                                                                          || e.Profile == FilterType.StatisticsAndPass);
-            List<UserFilter> listOfFiltersOutcoming = listOfFilters.FindAll(e => e.Direction == FilterDirection.Outcoming
+            List<UserFilter> listOfFiltersOutcoming = listOfFilters.FindAll(e => e.Direction == FilterDirection.Outgoing
                                                                          || e.Direction == FilterDirection.Both);
             List<UserFilter> listOfFiltersOutcomingWithCounters = listOfFiltersOutcoming.FindAll(e => e.Profile == FilterType.StatisticsAndDrop
                                                                          || e.Profile == FilterType.StatisticsAndPass);
@@ -189,7 +189,7 @@ namespace Intel.Manageability.SystemDefense
             #endregion
             // Anti-spoofing takes one extra outgoing IPv4 slot, and the interface must also report
             // IPv4AntiSpoofingCapable.
-            if (policy.antiSpoofingSupport != AntiSpoofingSupport.None)
+            if (policy.antiSpoofingSupport != AntiSpoofingSupport.Off)
             {
                 antiSpoofingEnabled = true;
                 numberOfFiltersOutcomingIPv4++;

@@ -92,6 +92,30 @@ namespace Intel.Manageability.TimeSynchronization
         }
         #endregion
 
+        /// <summary>
+        /// The SOAP network time interface has no local time synchronization, so the three
+        /// operations on it are not supported on this firmware.
+        /// </summary>
+        public void SetSyncTimeState(bool enable)
+        {
+            throw LocalTimeSyncNotSupported("SetSyncTimeState");
+        }
+
+        public SyncTimeEnabledState GetSyncTimeState()
+        {
+            throw LocalTimeSyncNotSupported("GetSyncTimeState");
+        }
+
+        public TimeSetter GetTimeSource()
+        {
+            throw LocalTimeSyncNotSupported("GetTimeSource");
+        }
+
+        private TimeSynchronizationManageabilityException LocalTimeSyncNotSupported(string source)
+        {
+            return new TimeSynchronizationManageabilityException("Local time synchronization is not supported by this Intel AMT version.", source, machineAddress, TimeSynchronizationFailures.NotSupported, "");
+        }
+
         #region Dispose
         // Flag: Has Dispose already been called? 
         bool _disposed = false;

@@ -1,0 +1,6 @@
+namespace HLAPI.Wireless
+{
+    public interface IWirelessLocal
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace HLAPI.Wireless
+{
+    /// <summary>
+    /// Which side owns the wireless link.
+    /// </summary>
+    public enum LinkType
+    {
+        ME = 1,
+        HOST = 2
+    }
+}

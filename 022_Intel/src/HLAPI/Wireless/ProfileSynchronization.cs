@@ -1,0 +1,6 @@
+namespace HLAPI.Wireless
+{
+    public enum ProfileSynchronization
+    {
+    }
+}

@@ -1,0 +1,16 @@
+namespace Intel.Manageability.BootControl
+{
+    /// <summary>
+    /// Devices the next boot can come from.
+    /// </summary>
+    public enum BootSourceEnum
+    {
+        NONE,
+        HardDriveBoot,
+        CdOrDvdBoot,
+        PXEBoot,
+        DiagnosticsBoot,
+        IDERCD,
+        IDERFloppy
+    }
+}

@@ -1,0 +1,6 @@
+namespace Intel.Manageability.BootControl
+{
+    public interface IBootControl
+    {
+    }
+}

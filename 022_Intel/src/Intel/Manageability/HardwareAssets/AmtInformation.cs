@@ -1,0 +1,7 @@
+namespace Intel.Manageability.HardwareAssets
+{
+    public class AmtInformation
+    {
+        public bool DataValid { get; set; }
+    }
+}

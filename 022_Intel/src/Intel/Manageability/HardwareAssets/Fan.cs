@@ -1,0 +1,7 @@
+namespace Intel.Manageability.HardwareAssets
+{
+    public class Fan
+    {
+        public bool DataValid { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Intel.Manageability.HardwareAssets
+{
+    public class PowerSupply
+    {
+        public bool DataValid { get; set; }
+    }
+}

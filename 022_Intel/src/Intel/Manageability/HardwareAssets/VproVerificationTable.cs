@@ -1,0 +1,7 @@
+namespace Intel.Manageability.HardwareAssets
+{
+    public class VproVerificationTable
+    {
+        public bool TableValid { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Intel.Manageability.StorageFileSystem
+{
+    public class StorageFile
+    {
+    }
+}

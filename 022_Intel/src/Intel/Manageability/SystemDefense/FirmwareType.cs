@@ -1,0 +1,6 @@
+namespace Intel.Manageability.SystemDefense
+{
+    public enum FirmwareType
+    {
+    }
+}
