@@ -104,7 +104,14 @@ namespace EvleviaCommon
             /// <summary>
             /// A critical error.  If given this the ui should display a message and attempt to continue.
             /// </summary>
-            CriticalError = -7
+            CriticalError = -7,
+
+            /// <summary>
+            /// Names the service components use for Success, InvalidInput and LoginInvalid.
+            /// </summary>
+            NoError = Success,
+            InvalidInputParameter = InvalidInput,
+            InvalidCredentials = LoginInvalid
         }
     }
 }

@@ -186,6 +186,14 @@ namespace EvleviaCommon
         }
 
         public static void WriteInfo(LocalizedMessagesId messageId,
+            object arg1, object arg2, Exception e = null, [CallerMemberName] string memberName = "",
+            [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
+        {
+            var message = String.Format(LocalizedUtils.GetMessage(messageId), arg1, arg2);
+            Log.Info(GetLogMessage(message, memberName, sourceFilePath, sourceLineNumber), e);
+        }
+
+        public static void WriteInfo(LocalizedMessagesId messageId,
             object[] args, Exception e = null, [CallerMemberName] string memberName = "",
             [CallerFilePath] string sourceFilePath = "", [CallerLineNumber] int sourceLineNumber = 0)
         {

@@ -31,7 +31,8 @@ namespace EvleviaCommon
 
         public static WebHttpBinding GetWcfBaseHttpsBinding()
         {
-            return new WebHttpBinding
+            // The security mode is also passed to the constructor: Mono picks the transport there.
+            return new WebHttpBinding(WebHttpSecurityMode.Transport)
             {
                 CrossDomainScriptAccessEnabled = true,
                 Security =

@@ -61,17 +61,17 @@ namespace EvleviaService
 
         private static bool RunAsConsole(IEnumerable<string> args)
         {
-            return false;
+            return args.Contains("-console", StringComparer.InvariantCultureIgnoreCase);
         }
 
         public static bool SetupForTesting(IEnumerable<string> args)
         {
-            return false;
+            return args.Contains("-test", StringComparer.InvariantCultureIgnoreCase);
         }
 
         private static bool Uninstall(IEnumerable<string> args)
         {
-            return false;
+            return args.Contains("-uninstall", StringComparer.InvariantCultureIgnoreCase);
         }
 
         /// <summary>
@@ -82,7 +82,15 @@ namespace EvleviaService
         {
             // Note: ServiceController.GetServices may return access denied if the account
             //       running this process does not have service control rights.
-            return ServiceController.GetServices().Count(serviceController => serviceController.ServiceName == "EvleviaService" && serviceController.Status == ServiceControllerStatus.Running) > 0;
+            try
+            {
+                return ServiceController.GetServices().Count(serviceController => serviceController.ServiceName == "EvleviaService" && serviceController.Status == ServiceControllerStatus.Running) > 0;
+            }
+            catch (NotImplementedException)
+            {
+                // Mono has no service control manager, so no EvleviaService can be running.
+                return false;
+            }
         }
     }
 }

@@ -80,13 +80,13 @@ namespace EvleviaService
 
         public void Start(bool setupForTesting)
         {
-            Logger.WriteInfo(LocalizedMessagesId.StartService);
+            Logger.WriteInfo(LocalizedMessagesId.EvleviaService_Starting);
 
             var messageService = LocalizedUtils.GetMessage(LocalizedMessagesId.ProductName);
             Version version = Assembly.GetExecutingAssembly().GetName().Version;
             Logger.WriteInfo(LocalizedMessagesId.ServiceVersion, messageService, version);
 
-            _setupForTesting = false;
+            _setupForTesting = setupForTesting;
 
             // The worker method is static, so it receives everything it needs through this object
             // instead of through instance fields.
@@ -101,7 +101,7 @@ namespace EvleviaService
             // Calling it again while the worker is still busy throws InvalidOperationException.
             _setupThread.RunWorkerAsync(args);
 
-            Logger.WriteInfo(LocalizedMessagesId.ServiceStarted);
+            Logger.WriteInfo(LocalizedMessagesId.EvleviaService_Started);
         }
 
         private static void StartServiceThread(object sender, DoWorkEventArgs e)
@@ -148,6 +148,10 @@ namespace EvleviaService
                 // to close it.
                 try
                 {
+                    foreach (var endpoint in host.Description.Endpoints)
+                    {
+                        endpoint.Behaviors.Add(new WrappedJsonRequestBehavior());
+                    }
                     host.Open();
                     Logger.WriteDebug(string.Format("Opening EVLEVIA service component: {0}", host.Description.ConfigurationName));
                 }
@@ -162,7 +166,7 @@ namespace EvleviaService
         {
             var pluginNames = new List<string>();
 
-            Logger.WriteInfo(LocalizedMessagesId.LoadingPlugins);
+            Logger.WriteInfo(LocalizedMessagesId.EvleviaServicePlugins_Starting);
             try
             {
                 Logger.WriteDebug("Begin loading EVLEVIA Service plug-ins...");
@@ -192,18 +196,18 @@ namespace EvleviaService
                 }
             }
 
-            Logger.WriteInfo(LocalizedMessagesId.PluginsLoaded);
+            Logger.WriteInfo(LocalizedMessagesId.EvleviaServicePlugins_Started);
         }
 
         public void Stop()
         {
-            Logger.WriteInfo(LocalizedMessagesId.StopService);
+            Logger.WriteInfo(LocalizedMessagesId.EvleviaService_Stopping);
 
             // Plug-ins stop before the hosts close and before the web socket server goes down.
             StopPlugins();
             StopHostComponents();
            
-            Logger.WriteInfo(LocalizedMessagesId.ServiceStopped);
+            Logger.WriteInfo(LocalizedMessagesId.EvleviaService_Stopped);
         }
 
         private void StopHostComponents()

@@ -21,6 +21,7 @@ namespace EvleviaCommon.Localization
     public enum LocalizedMessagesId
     {
         CriticalError,
+        GenericError,
         ProductName,
         ProductNameWithNoRestrictedMark,
         LocaleSettingError,
@@ -31,6 +32,7 @@ namespace EvleviaCommon.Localization
         EvleviaService_Stopped,
         EvleviaServicePlugins_Starting,
         EvleviaServicePlugins_Started,
+        ServiceVersion,
         Uninstaller_NoService_ExitError,
         Uninstaller_Throttled_ExitError,
         Uninstaller_Password_ExitError,

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Intel.Services.Security.Helpers;
 using EvleviaCommon;
+using EvleviaCommon.Extensions;
 using ErrorCodes = EvleviaCommon.Consts.ErrorCodes;
 
 namespace EvleviaServiceCore.AdminSettings

@@ -36,10 +36,12 @@ namespace EvleviaServiceCore.AdminSettings
 
         public void SetTokenFactory(ILoginTokenFactory factory)
         {
+            _tokenFactory = factory;
         }
 
         public void SetWebSocket(IEventWebSocket socket)
         {
+            _eventWebSocket = socket;
         }
 
         // Generates a new login token string, stores it in the map, returns the id in the login token.

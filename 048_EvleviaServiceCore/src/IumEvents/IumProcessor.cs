@@ -1,4 +1,5 @@
 using System;
+using System.Configuration;
 using System.Net;
 using System.Threading;
 using Microsoft.Win32;
@@ -18,6 +19,7 @@ namespace EvleviaServiceCore.IumEvents
         public const string EulaRegKey = "EulaStatus";
         public const string ResellerRegKey = "ResellerId";
         public const string DefaultResellerId = "11111111-1111-1111-1111-111111111111";
+        public const string IumServerUriSetting = "IumServerUri";
 
         public enum EulaStatus
         {
@@ -40,7 +42,7 @@ namespace EvleviaServiceCore.IumEvents
             {
                 return new IumEndpointData
                 {
-                    ServerUri = new Uri("https://ium-api.example/ium/v3/events/"),
+                    ServerUri = new Uri(ConfigurationManager.AppSettings[IumServerUriSetting] ?? "https://ium-api.example/ium/v3/events/"),
                     PublicKey = "YOUR_IUM_API_KEY"
                 };
             }
@@ -60,7 +62,7 @@ namespace EvleviaServiceCore.IumEvents
             _sendEulaTimer = new Timer(timerCallback, null, -1, -1); // create timer but don't start it yet
         }
 
-        public void SetEulaTimeout(int timeout) { }
+        public void SetEulaTimeout(int timeout) { _eulaTimeout = timeout; }
 
         public void StartEulaAcceptedTimer()
         {

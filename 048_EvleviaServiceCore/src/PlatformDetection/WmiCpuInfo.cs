@@ -40,7 +40,7 @@ namespace EvleviaServiceCore.PlatformDetection
             catch (Exception e)
             {
                 Logger.WriteDebug("PlatformDetection unable to get platform info, error: " + e.Message);
-                result = (CpuInfo)NullObj;
+                result = new CpuInfo { CpuId = String.Empty };
             }
             return result;
         }
