@@ -21,7 +21,7 @@ namespace EvleviaService.Tests
             {
                 receiver.Start();
                 var registry = new MemoryRegistry(EulaStatus.NotAccepted);
-                var processor = NewProcessor(registry, "906E9");
+                var processor = NewProcessor(registry, "906E9", 30000);
 
                 processor.EulaAccepted();
                 Assert.True(registry.WaitFor(EulaStatus.Sent));
@@ -37,12 +37,12 @@ namespace EvleviaService.Tests
         public void EulaWaitsForTheServerAndIsNeverSentOnSbc()
         {
             var sbc = new MemoryRegistry(EulaStatus.NotAccepted);
-            NewProcessor(sbc, "306A9").EulaAccepted();
+            NewProcessor(sbc, "306A9", 1000).EulaAccepted();
             Assert.True(sbc.WaitFor(EulaStatus.ModeNotSupported));
 
             var registry = new MemoryRegistry(EulaStatus.NotAccepted);
-            NewProcessor(registry, "506E3").EulaAccepted();
-            Thread.Sleep(1000);
+            NewProcessor(registry, "506E3", 2000).EulaAccepted();
+            Thread.Sleep(2500);
             Assert.Equal(EulaStatus.AcceptedNotSent, registry.Status);
 
             using (var receiver = new IumReceiver(ConfigurationManager.AppSettings[IumProcessor.IumServerUriSetting]))
@@ -53,11 +53,12 @@ namespace EvleviaService.Tests
             }
         }
 
-        private static IumProcessor NewProcessor(IRegistryReader registry, string cpuId)
+        /// <summary>A retry period shorter than one POST lets two timer callbacks overlap; the real period is an hour.</summary>
+        private static IumProcessor NewProcessor(IRegistryReader registry, string cpuId, int retryPeriod)
         {
             var platformDetection = new PlatformDetection(new FixedCpu(cpuId), new LegacyEvleviaDetector());
             var processor = new IumProcessor(registry, new HttpSendAndRecieve(), EventWebSocket.Instance, platformDetection);
-            processor.SetEulaTimeout(1000);
+            processor.SetEulaTimeout(retryPeriod);
             return processor;
         }
 
