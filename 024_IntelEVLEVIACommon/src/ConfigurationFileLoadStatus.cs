@@ -14,6 +14,18 @@ namespace Intel.EVLEVIA.Common
         LocalizedVersionNotOK,
         NotCodeSigning,
         CertExpired,
-        Partial
+        Partial,
+        Failed,
+        FailedValidation,
+
+        // Names that callers of other versions use for the statuses above
+        Success = OK,
+        Malformed = Corrupted,
+        BadXmlInFile = Corrupted,
+        InvalidConfigurationFile = Corrupted,
+        ChainBroken = UntrustedRoot,
+        InvalidX509Usage = NotCodeSigning,
+        InvalidX509Certificate = InvalidCertificate,
+        X509CertificateExpired = CertExpired
     }
 }

@@ -4,6 +4,11 @@ namespace Intel.EVLEVIA.Common
     {
         None,
         Signed,
-        DpApi
+        DpApi,
+        NoCheck,
+
+        // Names that callers of other versions use for the levels above
+        DPAPI_Local = DpApi,
+        Encrypted = DpApi
     }
 }

@@ -4,6 +4,8 @@ namespace Intel.EVLEVIA.Common.Configuration
     {
         Light,
         Dark,
+        Vanilla,
+        WhiteAndTransparent
     }
 
     public enum HybridBackgroundColorTheme

@@ -6,7 +6,6 @@ using System.Xml.Serialization;
 using System.Reflection;
 using Intel.EVLEVIA.Security.Authenticode;
 using Intel.EVLEVIA.Utils;
-using Intel.EVLEVIA.Common.Extensions;
 
 namespace Intel.EVLEVIA.Common.Contracts
 {

@@ -10,7 +10,17 @@ namespace Intel.EVLEVIA.Common.Contracts
         ErrorCritical,
         ErrorNonCritical,
         Success,
-        OutOfSchedule
+        OutOfSchedule,
+        Neutral,
+        Normal,
+        Disabled,
+        Inactive,
+        Scanning,
+        BaseConfiguration,
+
+        // Names that callers of other versions use for the states above
+        Critical = ErrorCritical,
+        Warning = ErrorNonCritical
     }
 
     public interface IApplicationModel : INotifyPropertyChanged

@@ -4,7 +4,7 @@ using System.ComponentModel.Composition.Hosting;
 
 namespace Intel.EVLEVIA.Common.Contracts
 {
-    internal class MefWmiAdapter
+    public class MefWmiAdapter
     {
         private static CompositionContainer _exportProvider;
 
