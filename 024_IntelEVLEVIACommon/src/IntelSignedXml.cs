@@ -21,7 +21,7 @@ namespace Intel.EVLEVIA.Common
         public static XmlDocument Sign(string xml, RSACryptoServiceProvider rsaCryptoServiceProvider)
         {
             var document = new XmlDocument { PreserveWhitespace = true };
-            document.LoadXml(xml);
+            document.LoadXml(xml.TrimStart('\uFEFF'));
             CertifiedXml.AppendSignature(document, rsaCryptoServiceProvider, new RSAKeyValue(rsaCryptoServiceProvider));
             return document;
         }

@@ -30,7 +30,7 @@ namespace Intel.EVLEVIA.IsvSdk.Common
         /// Copies the characters straight from the unmanaged copy, so no managed string holds them
         /// and the caller can clear the array after use.
         /// </summary>
-        public static char[] SecureStringToCharArray(SecureString secureString)
+        public static char[] SecureStringToCharArray(this SecureString secureString)
         {
             IntPtr bstr = IntPtr.Zero;
             try

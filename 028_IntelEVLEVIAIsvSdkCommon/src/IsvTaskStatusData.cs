@@ -7,12 +7,12 @@ namespace Intel.EVLEVIA.IsvSdk.Common
     {
         /// <summary>
         /// The health center reads the value as its TaskStatus flags: Active sets none, Compromised
-        /// sets the Compromised flag (1 &lt;&lt; 14).
+        /// sets the Compromised flag (1 &lt;&lt; 27).
         /// </summary>
         public enum TaskStatusType
         {
             Active = 0,
-            Compromised = 1 << 14
+            Compromised = 1 << 27
         }
     }
 }

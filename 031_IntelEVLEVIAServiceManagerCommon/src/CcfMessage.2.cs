@@ -12,7 +12,20 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         DeficientAssociate,
         CheckTrust,
         ResponseTrust,
-        AcceptAssociate
+        AcceptAssociate,
+
+        // The names the callers use.
+        AskForResourceMessage = UsbUnlockRequest,
+        Associates = UsbUnlockRequest,
+        ResponseToResourceMessage = UsbUnlockResponse,
+        ChatMessage = Chat,
+        ErrorMessage = MessageCorrupted,
+        AuthenticationData = AuthenticationMessage,
+        AuthenticationRequest = AuthenticationMessage,
+        EvleviaAssociateMessage = AuthenticationMessage,
+        Trust = CheckTrust,
+        TrustMessage = CheckTrust,
+        PublicKeyResponseMessage = AcceptAssociate
     }
 
      public enum CheckTrustStatus
@@ -21,7 +34,17 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         ManagerDataIncorrect,
         AssociateDataIncorrect,
         NoTrust,
-        InvalidMessageData
+        InvalidMessageData,
+
+        // The names the callers use.
+        Trusted = TrustSet,
+        ManagerHash = ManagerDataIncorrect,
+        Error = ManagerDataIncorrect,
+        TargetHash = AssociateDataIncorrect,
+        PublicKeyNotMatch = AssociateDataIncorrect,
+        NotExist = NoTrust,
+        Public = NoTrust,
+        ErrorWithPublicKey = InvalidMessageData
      }
 
      [System.Flags]

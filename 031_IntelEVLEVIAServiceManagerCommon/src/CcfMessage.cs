@@ -231,7 +231,7 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         internal void DecryptData(SecureString symmetricKey)
         {
             MsgData = Encryption.DecryptWithSalt(symmetricKey, MsgData);
-            SecurityFlags.Remove(SecurityFlags.Encrypted);
+            SecurityFlags = SecurityFlags.Remove(SecurityFlags.Encrypted);
         }
     }
     #endregion

@@ -12,18 +12,35 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         UnknowDevice,
         DeviceIsNotInstalled,
         MessageCorrupted,
-        OperationFailed  // action on device failed
+        OperationFailed,  // action on device failed
+
+        // The names the callers use.
+        NotProcessed = None,
+        OK = Done,
+        UnblockSucceeded = Done,
+        CantDecryptMessage = MessageCorrupted,
+        UnblockFailed = OperationFailed
     }
 
     public enum CcfUsbUnlockResponseType
     {
         Confirmed,
-        Rejected
+        Rejected,
+
+        // The names the callers use.
+        Accept = Confirmed,
+        Accepted = Confirmed,
+        Decline = Rejected,
+        Denied = Rejected
     }
 
     public enum CcfUsbUnlockAllowPeriod
     {
         Once,
-        Forever
+        Forever,
+
+        // The names the callers use.
+        AllowOnce = Once,
+        AllowAlways = Forever
     }
 }

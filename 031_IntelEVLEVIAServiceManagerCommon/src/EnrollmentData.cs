@@ -3,7 +3,6 @@ using System.Security.Principal;
 using System.Xml;
 using System.Xml.Serialization;
 using Intel.EVLEVIA.Common;
-using Intel.EVLEVIA.Common.Security;
 using Intel.EVLEVIA.Utils;
 using Version = Intel.EVLEVIA.Utils.OperatingSystemVersion;
 

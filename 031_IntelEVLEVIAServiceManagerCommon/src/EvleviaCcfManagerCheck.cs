@@ -28,7 +28,15 @@ namespace Intel.EVLEVIA.ServiceManager.Common
             MgrNoCCF = 3,    //there is no trusted manager with CCF
             NoCCF = 4,       //CCF is not installed on the client
             MgrOffline = 5,  //managers are not online at the moment
-            CCFError = 6     //Error occurred during the check
+            CCFError = 6,    //Error occurred during the check
+
+            // The names the callers use.
+            Ok = MgrOK,
+            Managed = MgrOK,
+            ManagedLocally = MgrNoRemote,
+            NotManaged = MgrNone,
+            ManagedRemotely = MgrNoCCF,
+            MngrMsgPackWrong = MgrOffline
         }
 
         public static ManagerState CheckUsbUnblockConditions()

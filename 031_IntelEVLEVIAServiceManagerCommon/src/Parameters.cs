@@ -6,7 +6,12 @@ namespace Intel.EVLEVIA.ServiceManager.Common
     public enum MailServerAuthentication 
     {
         Unauthenticated = 0,
-        Password
+        Password,
+
+        // The names the callers use.
+        NoAuthentication = Unauthenticated,
+        Unknown = Unauthenticated,
+        Plain = Password
     }
 
     public enum TrustLevel
@@ -15,7 +20,13 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         Autenticate,
         SenderAutenticate,        
         Encrypte,
-        All        
+        All,
+
+        // The names the callers use.
+        Always = None,
+        Signed = Autenticate,
+        SignedTrusted = SenderAutenticate,
+        SignedEncrypted = All
     }
 
     [Serializable]
@@ -30,7 +41,12 @@ namespace Intel.EVLEVIA.ServiceManager.Common
     {
         NotSet = 0,
         AddIsvMessage = 1,
-        RegisterIsvApplication = 2
+        RegisterIsvApplication = 2,
+        CarouselLaunchAction = 3,
+
+        // The names the callers use.
+        DelayFriendlyExit = AddIsvMessage,
+        AvAction = RegisterIsvApplication
     }
 
     public enum LockClearBehaviour
@@ -38,7 +54,13 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         NotSet = 0,
         UntilReboot = 1,
         Reset = 2,
-        NoClear = 3
+        NoClear = 3,
+
+        // The names the callers use.
+        ClearOnShutdown = UntilReboot,
+        ClearAfterLastPeriod = Reset,
+        AlwaysClearLock = Reset,
+        Once = NoClear
     }
 
     public enum AccessViolationCause 
@@ -46,7 +68,12 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         None, 
         ServiceUnconfigured, 
         WrongPassword, 
-        AdminPrivilegesRequired 
+        AdminPrivilegesRequired,
+
+        // The names the callers use.
+        ServiceNotConfigured = ServiceUnconfigured,
+        InvalidCredentials = WrongPassword,
+        NotAdmin = AdminPrivilegesRequired
     }
 
     public enum IntegrationMode
@@ -61,7 +88,36 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         Integrated = 2,
 
         [XmlEnum("3")]
-        IntegrationIncompatible = 3
+        IntegrationIncompatible = 3,
+
+        [XmlEnum("4")]
+        PaOnly = 4,
+
+        [XmlEnum("5")]
+        ISV = 5,
+
+        [XmlEnum("6")]
+        Csr = 6,
+
+        [XmlEnum("7")]
+        PurgedIntegration = 7,
+
+        [XmlEnum("8")]
+        NoIntegration = 8,
+
+        [XmlEnum("9")]
+        Provisioning = 9,
+
+        [XmlEnum("10")]
+        ManagedActive = 10,
+
+        [XmlEnum("11")]
+        ManagedInactive = 11,
+
+        // The names the service uses for the first four modes.
+        Normal = NotIntegrated,
+        Integrating = InIntegration,
+        NotApproved = IntegrationIncompatible
     }
 
     internal enum MessageDestination
@@ -79,7 +135,11 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         No_Role = 0,
         Manager_Role = 1,
         Managee_Role = 2,
-        Idiot_Role = 128        
+        Idiot_Role = 128,
+
+        // The names the callers use.
+        Manager = Manager_Role,
+        Regular = Managee_Role
     } 
 
 
@@ -88,14 +148,23 @@ namespace Intel.EVLEVIA.ServiceManager.Common
     {
         None = 0,
         Autenticated = 1,
-        Encrypted = 2
+        Encrypted = 2,
+        IsEncrypted = Encrypted
     }
 
     public enum PublicKeyType
     {
         NoKey,
         Regular,
-        Management
+        Management,
+
+        // The names the callers use; a message's key type is Invalid until it is set.
+        Invalid = NoKey,
+        Confirm = Regular,
+        Rsa = Management,
+        SSL = Management,
+        Instantaneous = Management,
+        Encrypt = Management
     }
 
     [Flags]
@@ -106,6 +175,10 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         ManagementKey = 0x00000002,
         RegularKey =  0x00000004,
         CcfId =       0x00000008,
-        EvleviaId =       0x00000010
+        EvleviaId =       0x00000010,
+
+        // The names the callers use.
+        Id = CcfId,
+        UserKey = RegularKey
     }
 }

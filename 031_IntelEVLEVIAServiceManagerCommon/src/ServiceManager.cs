@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Management;
 using System.Security;
-using Intel.EVLEVIA.Common.CCF;
 using Intel.EVLEVIA.Common.Configuration;
 using Intel.EVLEVIA.Common.Contracts;
 using Intel.EVLEVIA.Common.Unsafe;
@@ -32,7 +31,7 @@ namespace Intel.EVLEVIA.ServiceManager.Common
                 WMI.ServiceManager.StaticScope = _scope;
                 WMI.ApplicationState.StaticScope = _scope;
                 WMI.Messages.StaticScope = _scope;
-                MessagesFilterSettings.StaticScope = _scope;
+                WMI.MessagesFilterSettings.StaticScope = _scope;
                 MailSetting.StaticScope = _scope;
                 WMI.AppMailSettings.StaticScope = _scope;
                 ExportImport.StaticScope = _scope;

@@ -22,7 +22,7 @@ namespace Intel.EVLEVIA.Utils
             try
             {
                 valuePtr = Marshal.SecureStringToGlobalAllocUnicode(secureString);
-                return Marshal.PtrToStringUni(valuePtr);
+                return Marshal.PtrToStringUni(valuePtr, secureString.Length);
             }
             finally
             {
