@@ -185,7 +185,7 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
             {
                 // Steps back one interval from the next run. A MinValue next run stays MinValue,
                 // because AddDays with a negative value on MinValue would throw. For example,
-                // Weekly gives 1 day, so a next run at 10:00 tomorrow yields 10:00 today.
+                // Daily gives 1 day, so a next run at 10:00 tomorrow yields 10:00 today.
                 return (NextTimeScheduled == DateTime.MinValue) ? DateTime.MinValue : NextTimeScheduled.AddDays(-GetIntervalLengthInDays());
             }
         }
@@ -253,13 +253,13 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
             switch (TaskFrequency)
             {
                 case TaskFrequency.Daily:
-                    return 0;
-
-                case TaskFrequency.Weekly:
                     return 1;
 
-                case TaskFrequency.EveryTwoWeeks:
+                case TaskFrequency.Weekly:
                     return 7;
+
+                case TaskFrequency.EveryTwoWeeks:
+                    return 14;
 
                 case TaskFrequency.Monthly:
                 case TaskFrequency.OnSystemInstallRepairAndEveryMonth:
@@ -295,9 +295,8 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
             {
                 DateTime now = DateTime.Now;
                 // A schedule is missed only when both the last run and the last known success are
-                // older than the interval. For example, with Weekly (1 day), a last run 3 days ago
-                // but a success 12 hours ago is not missed. With Daily (0 days), any past time
-                // counts.
+                // older than the interval. For example, with Daily (1 day), a last run 3 days ago
+                // but a success 12 hours ago is not missed.
                 return (now.Subtract(LastTimeTaskRun) > TimeSpan.FromDays(NextScheduleInterval) &&
                        (DateTime.Now.Subtract(TaskData.LastKnownSuccesfullRun) > TimeSpan.FromDays(NextScheduleInterval)));
             }

@@ -1,4 +1,3 @@
-using Intel.EVLEVIA.Utils.Helpers;
 using System.Security;
 
 namespace Intel.EVLEVIA.PCHealthCenter.Common

@@ -1,11 +1,16 @@
 // Stand-in for the Task Scheduler COM interop (taskschd, namespace TaskScheduler). The scheduler
 // keeps its folders and registered tasks in memory, shared by every TaskSchedulerClass of the
-// process: tasks are registered, listed, read back and deleted, but never run.
+// process: tasks are registered, listed, read back and deleted, and report their next run time from
+// their daily and weekly triggers. A trigger never fires here: a task runs only when RunEx asks,
+// which starts its exec actions and records the run time and the exit code as the last result.
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
 
 namespace TaskScheduler
 {
@@ -24,6 +29,16 @@ namespace TaskScheduler
     public enum _TASK_CREATION
     {
         TASK_CREATE_OR_UPDATE = 6
+    }
+
+    public enum TASK_CREATION
+    {
+        TASK_CREATE_OR_UPDATE = 6
+    }
+
+    public enum _TASK_RUN_FLAGS
+    {
+        TASK_RUN_IGNORE_CONSTRAINTS = 2
     }
 
     public enum _TASK_LOGON_TYPE
@@ -54,7 +69,9 @@ namespace TaskScheduler
 
     public interface ITaskSettings
     {
+        bool Enabled { get; set; }
         bool Hidden { get; set; }
+        bool WakeToRun { get; set; }
         bool StartWhenAvailable { get; set; }
         bool DisallowStartIfOnBatteries { get; set; }
         bool StopIfGoingOnBatteries { get; set; }
@@ -64,6 +81,7 @@ namespace TaskScheduler
     public interface IPrincipal
     {
         string UserId { get; set; }
+        string GroupId { get; set; }
         _TASK_LOGON_TYPE LogonType { get; set; }
         _TASK_RUNLEVEL RunLevel { get; set; }
     }
@@ -72,6 +90,7 @@ namespace TaskScheduler
     {
         _TASK_TRIGGER_TYPE2 Type { get; }
         string StartBoundary { get; set; }
+        bool Enabled { get; set; }
     }
 
     public interface IDailyTrigger : ITrigger
@@ -79,10 +98,29 @@ namespace TaskScheduler
         short DaysInterval { get; set; }
     }
 
+    /// <summary>
+    /// DaysOfWeek holds one bit a day, Sunday first.
+    /// </summary>
+    public interface IWeeklyTrigger : ITrigger
+    {
+        short WeeksInterval { get; set; }
+        short DaysOfWeek { get; set; }
+    }
+
+    /// <summary>
+    /// Only the tasks Windows ships have one; Create makes none here, so none is ever registered.
+    /// </summary>
+    public interface IMonthlyTrigger : ITrigger
+    {
+        int DaysOfMonth { get; set; }
+        bool RunOnLastDayOfMonth { get; set; }
+    }
+
     public interface ITriggerCollection : IEnumerable
     {
         int Count { get; }
         ITrigger Create(_TASK_TRIGGER_TYPE2 type);
+        void Clear();
     }
 
     public interface IAction
@@ -100,6 +138,7 @@ namespace TaskScheduler
     {
         int Count { get; }
         IAction Create(_TASK_ACTION_TYPE type);
+        void Clear();
     }
 
     public interface ITaskDefinition
@@ -116,6 +155,11 @@ namespace TaskScheduler
         string Name { get; }
         string Path { get; }
         ITaskDefinition Definition { get; }
+        bool Enabled { get; set; }
+        DateTime LastRunTime { get; }
+        DateTime NextRunTime { get; }
+        int LastTaskResult { get; }
+        void RunEx(object parameters, int flags, int sessionId, string user);
     }
 
     public interface IRegisteredTaskCollection : IEnumerable
@@ -145,7 +189,7 @@ namespace TaskScheduler
 
         public bool Connected { get; private set; }
 
-        public void Connect(object serverName, object user, object domain, object password)
+        public void Connect(object serverName = null, object user = null, object domain = null, object password = null)
         {
             Connected = true;
         }
@@ -273,16 +317,112 @@ namespace TaskScheduler
 
         private class RegisteredTask : IRegisteredTask
         {
+            /// <summary>
+            /// The time and result the service reports for a task that never ran.
+            /// </summary>
+            private static readonly DateTime Never = new DateTime(1899, 12, 30);
+            private const int HasNotRun = 0x00041303;
+            private const int IsRunning = 0x00041301;
+            private const int TaskDisabled = unchecked((int)0x80041326);
+
             public RegisteredTask(string name, string path, ITaskDefinition definition)
             {
                 Name = name;
                 Path = path;
                 Definition = definition;
+                LastRunTime = Never;
+                LastTaskResult = HasNotRun;
             }
 
             public string Name { get; private set; }
             public string Path { get; private set; }
             public ITaskDefinition Definition { get; private set; }
+            public DateTime LastRunTime { get; private set; }
+            public int LastTaskResult { get; private set; }
+
+            public bool Enabled
+            {
+                get { return Definition.Settings.Enabled; }
+                set { Definition.Settings.Enabled = value; }
+            }
+
+            /// <summary>
+            /// The earliest coming start of the enabled daily and weekly triggers, Never without one.
+            /// </summary>
+            public DateTime NextRunTime
+            {
+                get
+                {
+                    var now = DateTime.Now;
+                    var next = Definition.Triggers.Cast<ITrigger>().Where(trigger => trigger.Enabled)
+                        .Select(trigger => NextStart(trigger, now)).Where(time => time > now).ToList();
+                    return next.Count == 0 ? Never : next.Min();
+                }
+            }
+
+            /// <summary>
+            /// Starts every exec action at once; the last result is "running" until the action exits
+            /// with its exit code, or the error of an action that does not start.
+            /// </summary>
+            public void RunEx(object parameters, int flags, int sessionId, string user)
+            {
+                if (!Enabled)
+                {
+                    throw new COMException("The task is disabled.", TaskDisabled);
+                }
+                LastRunTime = DateTime.Now;
+                foreach (IExecAction action in Definition.Actions)
+                {
+                    LastTaskResult = IsRunning;
+                    try
+                    {
+                        var process = new Process
+                        {
+                            StartInfo = new ProcessStartInfo(Environment.ExpandEnvironmentVariables(action.Path.Trim('"')), action.Arguments ?? string.Empty)
+                            {
+                                UseShellExecute = false,
+                                CreateNoWindow = true
+                            },
+                            EnableRaisingEvents = true
+                        };
+                        process.Exited += (sender, args) => LastTaskResult = process.ExitCode;
+                        process.Start();
+                    }
+                    catch (Exception e)
+                    {
+                        LastTaskResult = e.HResult;
+                    }
+                }
+            }
+
+            private static DateTime NextStart(ITrigger trigger, DateTime now)
+            {
+                var start = DateTime.Parse(trigger.StartBoundary, CultureInfo.InvariantCulture);
+                var daily = trigger as IDailyTrigger;
+                if (daily != null)
+                {
+                    var interval = Math.Max((int)daily.DaysInterval, 1);
+                    var passed = start < now ? (int)Math.Ceiling((now - start).TotalDays / interval) : 0;
+                    return start.AddDays(passed * interval);
+                }
+                var weekly = trigger as IWeeklyTrigger;
+                if (weekly != null)
+                {
+                    // Weeks count from the Sunday of the start week; every WeeksInterval-th week runs.
+                    var firstSunday = start.Date.AddDays(-(int)start.DayOfWeek);
+                    var interval = Math.Max((int)weekly.WeeksInterval, 1);
+                    for (var day = (start > now ? start : now).Date; day <= now.Date.AddDays(7 * interval + 7); day = day.AddDays(1))
+                    {
+                        var time = day + start.TimeOfDay;
+                        if (time >= start && time > now && ((day - firstSunday).Days / 7) % interval == 0 &&
+                            (weekly.DaysOfWeek & (1 << (int)day.DayOfWeek)) != 0)
+                        {
+                            return time;
+                        }
+                    }
+                }
+                return Never;
+            }
         }
 
         private class RegisteredTaskCollection : IRegisteredTaskCollection
@@ -338,12 +478,15 @@ namespace TaskScheduler
         {
             public SettingsData()
             {
+                Enabled = true;
                 DisallowStartIfOnBatteries = true;
                 StopIfGoingOnBatteries = true;
                 MultipleInstances = _TASK_INSTANCES_POLICY.TASK_INSTANCES_IGNORE_NEW;
             }
 
+            public bool Enabled { get; set; }
             public bool Hidden { get; set; }
+            public bool WakeToRun { get; set; }
             public bool StartWhenAvailable { get; set; }
             public bool DisallowStartIfOnBatteries { get; set; }
             public bool StopIfGoingOnBatteries { get; set; }
@@ -353,6 +496,7 @@ namespace TaskScheduler
         private class PrincipalData : IPrincipal
         {
             public string UserId { get; set; }
+            public string GroupId { get; set; }
             public _TASK_LOGON_TYPE LogonType { get; set; }
             public _TASK_RUNLEVEL RunLevel { get; set; }
         }
@@ -362,10 +506,12 @@ namespace TaskScheduler
             public Trigger(_TASK_TRIGGER_TYPE2 type)
             {
                 Type = type;
+                Enabled = true;
             }
 
             public _TASK_TRIGGER_TYPE2 Type { get; private set; }
             public string StartBoundary { get; set; }
+            public bool Enabled { get; set; }
         }
 
         private class DailyTrigger : Trigger, IDailyTrigger
@@ -378,11 +524,23 @@ namespace TaskScheduler
             public short DaysInterval { get; set; }
         }
 
+        private class WeeklyTrigger : Trigger, IWeeklyTrigger
+        {
+            public WeeklyTrigger() : base(_TASK_TRIGGER_TYPE2.TASK_TRIGGER_WEEKLY)
+            {
+                WeeksInterval = 1;
+            }
+
+            public short WeeksInterval { get; set; }
+            public short DaysOfWeek { get; set; }
+        }
+
         private class TriggerCollection : List<ITrigger>, ITriggerCollection
         {
             public ITrigger Create(_TASK_TRIGGER_TYPE2 type)
             {
-                var trigger = type == _TASK_TRIGGER_TYPE2.TASK_TRIGGER_DAILY ? new DailyTrigger() : new Trigger(type);
+                var trigger = type == _TASK_TRIGGER_TYPE2.TASK_TRIGGER_DAILY ? new DailyTrigger()
+                    : type == _TASK_TRIGGER_TYPE2.TASK_TRIGGER_WEEKLY ? new WeeklyTrigger() : new Trigger(type);
                 Add(trigger);
                 return trigger;
             }
