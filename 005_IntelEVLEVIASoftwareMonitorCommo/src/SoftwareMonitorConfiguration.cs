@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using AlertFrequency = Intel.EVLEVIA.ServiceManager.Common.SendMailFrequency;
 
 namespace Intel.EVLEVIA.SoftwareMonitor.Common
 {

@@ -41,6 +41,8 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         EVLEVIA_OK = NoError,
         EXECUTION_SUCCESSFUL = NoError,
         Bad = Failed,
+        InvalidArgument = InvalidParameter,
+        NotConfigured = ServiceNotConfigured,
         UnhandledError = Failed,
         TLK_CommunicationFail_BadParameter_Exception = InvalidParameter,
         TLK_CommunicationFail_UnknownState = UnknownState,
