@@ -27,6 +27,7 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         NonCritical = Warning,
         ERROR = Error,
         Critical = Error,
-        CRITICAL = Error
+        CRITICAL = Error,
+        Notification = Error
     }
 }

@@ -20,7 +20,8 @@ namespace Intel.EVLEVIA.Common.Contracts
 
         // Names that callers of other versions use for the states above
         Critical = ErrorCritical,
-        Warning = ErrorNonCritical
+        Warning = ErrorNonCritical,
+        NonCritial = Normal
     }
 
     public interface IApplicationModel : INotifyPropertyChanged
