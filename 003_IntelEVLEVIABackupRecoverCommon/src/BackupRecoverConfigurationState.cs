@@ -10,5 +10,9 @@ namespace Intel.EVLEVIA.BackupRecover.Common {
         ConfiguredInTheOffice = 0x1 << 1,
         // for 2013 client, backup and recory uses the windows FileHistory (Win8)
         FileHistory = 0x1 << 2,
+
+        // Names that the backup service uses for the states above
+        Configured = ConfiguredInTheOffice,
+        FilealHistoryStarted = FileHistory
     }
 }

@@ -13,6 +13,7 @@ using Intel.EVLEVIA.ServiceManager.Common.Contracts;
 using Intel.EVLEVIA.Utils;
 using Intel.EVLEVIA.ServiceManager.Service;
 using AlarmClockSettings = SynoLor.AlarmClockSettings;
+using Status = SynoLor.Status;
 using IPowerManagement = Intel.EVLEVIA.ServiceManager.Common.Contracts.IPowerManagement;
 using SynoLor;
 

@@ -836,6 +836,11 @@ namespace SynoLor
         /// </summary>
         private class StubbedFwManager : BaseFwManager, IEvleviaFwManager
         {
+            /// <summary>
+            /// The alarm clocks set through this manager: without firmware, only memory keeps them.
+            /// </summary>
+            private readonly List<AlarmClockSettings> _alarmClocks = new List<AlarmClockSettings>();
+
             #region IEvleviaFwManager Members
 
             /// <summary>
@@ -961,6 +966,11 @@ namespace SynoLor
             /// </returns>
             public virtual Status CreateOrUpdateAlarmClockSettings(Credentials evleviaCred, AlarmClockSettings alarmClockSettings)
             {
+                lock (_alarmClocks)
+                {
+                    _alarmClocks.RemoveAll(alarm => alarm.Name == alarmClockSettings.Name);
+                    _alarmClocks.Add(alarmClockSettings);
+                }
                 return Status.Success;
             }
 
@@ -987,6 +997,10 @@ namespace SynoLor
             /// </returns>
             public virtual Status DisableAlarmClockSettings(Credentials evleviaCred, string alarmClockSettingsName)
             {
+                lock (_alarmClocks)
+                {
+                    _alarmClocks.RemoveAll(alarm => alarm.Name == alarmClockSettingsName);
+                }
                 return Status.Success;
             }
 
@@ -1014,7 +1028,10 @@ namespace SynoLor
             /// </returns>
             public virtual Status GetAllAlarmClockSettings(Credentials evleviaCred, out List<AlarmClockSettings> allAlarmClockSettings)
             {
-                allAlarmClockSettings = new List<AlarmClockSettings>();
+                lock (_alarmClocks)
+                {
+                    allAlarmClockSettings = new List<AlarmClockSettings>(_alarmClocks);
+                }
                 return Status.Success;
             }
 

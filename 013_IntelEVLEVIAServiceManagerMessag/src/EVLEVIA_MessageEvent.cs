@@ -104,6 +104,11 @@ namespace Intel.EVLEVIA.ServiceManager.MessageEvent
                             Utils.EvleviaLogger.Instance.Error(ex);
                         }
                     }
+                    else if (e is NotImplementedException)
+                    {
+                        // Without a WMI provider runtime (Mono) the event has no consumer to reach.
+                        Utils.EvleviaLogger.Instance.Verbose(e);
+                    }
                     else
                     {
                         throw;

@@ -26,6 +26,14 @@ namespace Intel.EVLEVIA.IsvSdk.Common
 		{
 		}
 
+		/// <summary>
+		/// Adds the key with the value, or sets the value of a key that is already there.
+		/// </summary>
+		public void AddOrSet(TKey key, TValue value)
+		{
+			this[key] = value;
+		}
+
 		#region Implementation of IXmlSerializable
 
 		/// <summary>

@@ -9,7 +9,8 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
     public sealed class WindowsEventLogWatcher : IDisposable
     {
         private static readonly object _locker = new object();
-        private EventLogWatcher _watcher;
+        // Held as IDisposable, so that the class loads where the event log types are missing (Mono).
+        private IDisposable _watcher;
 
         public void StartWatchingForUpdates(string logPath, string query, EventHandler<EventRecordWrittenEventArgs> handler)
         {
@@ -29,10 +30,11 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                 // Any earlier subscription is stopped so only one handler stays attached.
                 StopWatchingForUpdates();
 
-                _watcher = new EventLogWatcher(subscriptionQuery);
-                _watcher.EventRecordWritten += handler;
+                var watcher = new EventLogWatcher(subscriptionQuery);
+                watcher.EventRecordWritten += handler;
                 // A new watcher does not deliver events until Enabled is set to true.
-                _watcher.Enabled = true; //have to start it manually - Subscribe method does not do this for you
+                watcher.Enabled = true; //have to start it manually - Subscribe method does not do this for you
+                _watcher = watcher;
             }
 
             cfg.Dispose();
@@ -46,7 +48,7 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                     return;
 
                 //have to disable it before dispose
-                _watcher.Enabled = false;
+                ((EventLogWatcher)_watcher).Enabled = false;
                 // Disabled first, then disposed, and set to null so repeated calls do nothing.
                 _watcher.Dispose();
                 _watcher = null;

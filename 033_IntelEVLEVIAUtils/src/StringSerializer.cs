@@ -35,7 +35,7 @@ namespace Intel.EVLEVIA.Utils
             return result;
         }
 
-        public static string SerializeObject<T>(T obj)
+        public static string SerializeObject<T>(this T obj)
         {
             return SerializeObject((object)obj);
         }
@@ -69,7 +69,7 @@ namespace Intel.EVLEVIA.Utils
         /// <summary>
         /// The same XML document with a Version attribute on its root element.
         /// </summary>
-        public static string GetXmlDocumentWithVersionString(string xml, string version)
+        public static string GetXmlDocumentWithVersionString(this string xml, string version)
         {
             var document = new XmlDocument { XmlResolver = null };
             document.LoadXml(xml.TrimStart('\uFEFF'));

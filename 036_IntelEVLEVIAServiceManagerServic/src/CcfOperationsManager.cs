@@ -171,7 +171,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service
 
             if (!CompareAssociateDetails(myCcfAssociate, checkTrust.ManagerDetails, checkTrust.ManagerDetailsHash))
             {
-                checkTrustStatus = CheckTrustStatus.ManagerHash;
+                checkTrustStatus = (int)CheckTrustStatus.ManagerHash;
                 return ErrorCodes.Success;
             }
 
@@ -179,7 +179,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service
             EvleviaAssociate associate = _associateData.Associates.Find(associateP => associateP.CcfAssociateId.Equals(new Guid(associateCcfId)));
             if (associate == null)
             {
-                checkTrustStatus = CheckTrustStatus.NotExist;
+                checkTrustStatus = (int)CheckTrustStatus.NotExist;
                 return ErrorCodes.Success;
             }
 
@@ -196,11 +196,11 @@ namespace Intel.EVLEVIA.ServiceManager.Service
             if (!CompareAssociateDetails(associate, checkTrust.MyDetails, checkTrust.MyDetailsHash))
             {
                 _associateData.Associates.RemoveAll(associateP => associateP.CcfAssociateId == new Guid(associateCcfId));
-                checkTrustStatus = CheckTrustStatus.TargetHash;
+                checkTrustStatus = (int)CheckTrustStatus.TargetHash;
                 return ErrorCodes.Success;
             }
 
-            checkTrustStatus = CheckTrustStatus.Trusted;
+            checkTrustStatus = (int)CheckTrustStatus.Trusted;
             return ErrorCodes.Success;
         }
 

@@ -6,7 +6,6 @@ using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using Intel.EVLEVIA.ServiceManager.Common;
 using Intel.EVLEVIA.ServiceManager.Common.Contracts;
-using Intel.EVLEVIA.EvleviaLocalizationResources;
 using Intel.EVLEVIA.Common.Contracts;
 
 using Intel.EVLEVIA.Utils;
@@ -343,6 +342,17 @@ namespace Intel.EVLEVIA.ServiceManager.Service
             });
         }
 
+        // An event with its title alone, as an informational message.
+        public void AddMessageWithProductNameAsTitle(MessagesId eventId)
+        {
+            AddMessageWithProductNameAsTitle(eventId, MessagesId.None, SeverityLevel.Info, SeverityLevel.Info);
+        }
+
+        public void AddMessageWithProductNameAsTitle(AlertDestination alertDestination, MessagesId eventId)
+        {
+            AddMessageWithProductNameAsTitle(alertDestination, eventId, MessagesId.None, SeverityLevel.Info, SeverityLevel.Info);
+        }
+
         /// <summary>
         /// Add a EvleviaMessage to the collection.
         /// </summary>
@@ -612,13 +622,13 @@ namespace Intel.EVLEVIA.ServiceManager.Service
                                                                           ApplicationId = message.ApplicationId,
                                                                           ApplicationName = message.ApplicationName,
                                                                           EventId = message.EventId,
-                                                                          EventSeverityLevel = message.EventSeverityLevel,
+                                                                          EventSeverityLevel = (MessageSeverityLevel)message.EventSeverityLevel,
                                                                           EventSubId = message.EventSubId,
                                                                           EventTitle = message.EventTitle,
                                                                           Ignore = message.Ignore,
                                                                           Message = message.Message,
                                                                           Timestamp = message.Timestamp,
-                                                                          ApplicationSeverityLevel = message.ApplicationSeverityLevel,
+                                                                          ApplicationSeverityLevel = (MessageSeverityLevel)message.ApplicationSeverityLevel,
                                                                           NeedRepair = message.NeedRepair,
                                                                           RepairAction = message.RepairAction
                                                                       }));

@@ -10,7 +10,6 @@ using Intel.EVLEVIA.Common.Configuration;
 using SynoLor;
 using System.Threading;
 using Intel.EVLEVIA.IsvSdk.Common;
-using ServiceManager.Common;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Diagnostics;
@@ -26,6 +25,8 @@ using Intel.EVLEVIA.Common.Contracts;
 using Microsoft.Win32;
 using Microsoft.WindowsAPICodePack.ApplicationServices;
 using TaskScheduler;
+using Status = SynoLor.Status;
+using EvleviaReturnedStatus = Intel.EVLEVIA.ServiceManager.Common.Status;
 
 namespace Intel.EVLEVIA.ServiceManager.Service
 {
@@ -335,7 +336,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service
                     newEvleviaMessage.Message = ccfRegisterMessage;
                     newEvleviaMessage.ApplicationId = GlobalApplicationInfo.EvleviaUiGuid;
                     newEvleviaMessage.ApplicationName = GlobalApplicationInfo.ProductName;
-                    newEvleviaMessage.EventId = (long)MessagesId.OperationCompletedSuccessfully;
+                    newEvleviaMessage.EventId = (int)MessagesId.OperationCompletedSuccessfully;
                     newEvleviaMessage.ApplicationSeverityLevel = SeverityLevel.Info;
 
                     _messages.AddMessageWithNoUiAlert(newEvleviaMessage);
@@ -1127,6 +1128,32 @@ namespace Intel.EVLEVIA.ServiceManager.Service
         }
 
 
+        /// <summary>
+        /// No update source is part of this service: a check records its time and answers what is
+        /// known.
+        /// </summary>
+        public bool CheckForUpdate()
+        {
+            lock (SynchRootForCheckForUpdate)
+            {
+                _updateData.LastCheckForUpdate = DateTime.Now.ToString(CultureInfo.InvariantCulture);
+                try
+                {
+                    _serviceData.Save();
+                }
+                catch (Exception ex)
+                {
+                    _logger.Error(ex, SupportInfo.SavingServiceDataFails);
+                }
+                return _updateData.UpdateAvailable;
+            }
+        }
+
+        public bool IsUpdateAvailable()
+        {
+            return _updateData.UpdateAvailable;
+        }
+
         public void SwitchServiceCulture(string languageTag)
         {
             _logger.Verbose("Switching service culture to " + languageTag);
@@ -1213,7 +1240,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service
             foreach (Lazy<IApplication> application in this._applications)
             {
                 applicationsStatus.ApplicationsStatus.Add(
-                    application.Value.ApplicationId.ToString(), new  IsvApplicationNameStatusPair(application.Value.Name, application.Value.SeverityLevel));
+                    application.Value.ApplicationId.ToString(), new  IsvApplicationNameStatusPair(application.Value.Name, (MessageSeverityLevel)application.Value.SeverityLevel));
             }
             string serializedAppsStatuses = StringSerializer.SerializeObject(applicationsStatus);
 

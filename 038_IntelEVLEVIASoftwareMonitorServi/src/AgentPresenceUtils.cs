@@ -9,6 +9,7 @@ namespace Intel.EVLEVIA.SoftwareMonitor.Service
     using Intel.EVLEVIA.ServiceManager.Common;
 
     using Agent = SynoLor.Agent;
+    using Status = SynoLor.Status;
 
     /// <summary>
     /// Wraps firmware agent presence calls. Every public operation first checks the integration

@@ -16,11 +16,12 @@ using Intel.EVLEVIA.Utils;
 using Intel.EVLEVIA.Common;
 using Intel.EVLEVIA.ServiceManager.Common.Contracts;
 using Intel.EVLEVIA.SoftwareMonitor.Common;
-using Intel.EVLEVIA.SoftwareMonitor.Service.Interfaces;
 using Intel.EVLEVIA.SoftwareMonitor.Service.WMI;
 using Intel.EVLEVIA.ServiceManager.Common;
 using Intel.EVLEVIA.Common.Configuration;
 using Intel.EVLEVIA.Security.Authenticode;
+using Authenticode = Intel.EVLEVIA.Security.Authenticode;
+using FileCertInfo = Intel.EVLEVIA.Security.Authenticode.FileCertInfo;
 
 namespace Intel.EVLEVIA.SoftwareMonitor.Service
 {

@@ -42,8 +42,8 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
 			var devInfoData = (NativeMethods.SP_DEVINFO_DATA) devInfoDataObject;
 			var changeParams = new NativeMethods.SP_PROPCHANGE_PARAMS();
 			changeParams.ClassInstallHeader.cbSize = Marshal.SizeOf(changeParams.ClassInstallHeader);
-			changeParams.ClassInstallHeader.InstallFunction = NativeMethods.Constants.DIF_PROPERTYCHANGE;
-			changeParams.Scope = NativeMethods.Constants.DICS_FLAG_GLOBAL;
+			changeParams.ClassInstallHeader.InstallFunction = WinConstants.DIF_PROPERTYCHANGE;
+			changeParams.Scope = WinConstants.DICS_FLAG_GLOBAL;
 			changeParams.HwProfile = 0;
 			changeParams.StateChange = deviceState;
 			var ptrToStruct = Marshal.AllocHGlobal(Marshal.SizeOf(changeParams));
@@ -57,7 +57,7 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
 		{
 			try
 			{
-				return ChangeDeviceState(usbDev, devInfoDataObject, NativeMethods.Constants.DICS_DISABLE);
+				return ChangeDeviceState(usbDev, devInfoDataObject, WinConstants.DICS_DISABLE);
 			}
 			catch (Exception ex)
 			{
@@ -70,7 +70,7 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
 		{
 			try
 			{
-				var retVal = ChangeDeviceState(usbDev, devInfoDataObject, NativeMethods.Constants.DICS_ENABLE);
+				var retVal = ChangeDeviceState(usbDev, devInfoDataObject, WinConstants.DICS_ENABLE);
 				NativeMethods.CM_Reenumerate_DevNode((int) ((NativeMethods.SP_DEVINFO_DATA) devInfoDataObject).DevInst, 3);
 
 				//Sleep after enabling to make sure grundge will not get the 'USB device attached' event
@@ -179,7 +179,7 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
 			var configRetVal = NativeMethods.CM_Get_DevNode_Status(out status, out probNum, devInfoData.DevInst, 0);
 			if (configRetVal == WinConstants.CR_SUCCESS)
 			{
-				if ((status & (uint) WinConstants.DevNodeStatus.DN_HAS_PROBLEM) == (uint) WinConstants.DevNodeStatus.DN_HAS_PROBLEM)
+				if ((status & (uint) WinConstants.DN_HAS_PROBLEM) == (uint) WinConstants.DN_HAS_PROBLEM)
 				{
 					return probNum;
 				}
@@ -203,14 +203,14 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
 			uint propRegDataType;
 
 			NativeMethods.SetupDiGetDeviceRegistryProperty(usbDev, ref devInfoData,
-			                                               NativeMethods.Constants.SPDRP_CAPABILITIES,
+			                                               WinConstants.SPDRP_CAPABILITIES,
 			                                               out propRegDataType,
 			                                               propertyBuffer,
 			                                               propValueBufferSize,
 			                                               out reqSize);
 
 			var capabilities = BitConverter.ToUInt32(propertyBuffer, 0);
-			return (capabilities & (uint) WinConstants.DevNodeCapability.UniqueID) == (uint) WinConstants.DevNodeCapability.UniqueID;
+			return (capabilities & (uint) WinConstants.CM_DEVCAP_UNIQUEID) == (uint) WinConstants.CM_DEVCAP_UNIQUEID;
 		}
 
 		private static int GetStringPropertyForDevice(IntPtr info, NativeMethods.SP_DEVINFO_DATA devdata, NativeMethods.DEVPROPKEY key)
@@ -254,7 +254,7 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
 				classString = "HID";
 
 			var usbDev = NativeMethods.SetupDiGetClassDevs(IntPtr.Zero, classString, IntPtr.Zero,
-			                                               NativeMethods.Constants.DIGCF_ALLCLASSES);
+			                                               WinConstants.DIGCF_ALLCLASSES);
 
 			if (usbDev.ToInt64() == -1)
 				throw new Exception("UsbPinvokeLayer.InitializeDeviceList error");
@@ -336,7 +336,7 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
 		private static UsbInfoObject GetDeviceInfo(bool gamingDevice, IntPtr usbDev, NativeMethods.SP_DEVINFO_DATA devInfoData,
 		                                           string deviceInstanceId)
 		{
-			var deviceDesc = GetDeviceProperty(usbDev, ref devInfoData, NativeMethods.Constants.SPDRP_DEVICEDESC, GetDeviceName);
+			var deviceDesc = GetDeviceProperty(usbDev, ref devInfoData, WinConstants.SPDRP_DEVICEDESC, GetDeviceName);
 			var classID = GetDeviceProperty(usbDev, ref devInfoData, 2, GetClassId);
 			var hardwareID = GetDeviceProperty(usbDev, ref devInfoData, 7,
 			                                   Encoding.GetString);

@@ -36,6 +36,10 @@ namespace Intel.EVLEVIA.ServiceManager.Common.Contracts
         void AddMessageWithProductNameAsTitle(MessagesId eventId, MessagesId messagesId, SeverityLevel eventSeverityLevel, SeverityLevel applicationSeverityLevel, params object[] args);
 
         void AddMessageWithProductNameAsTitle(AlertDestination messageDestination, MessagesId eventId, MessagesId messagesId, SeverityLevel eventSeverityLevel, SeverityLevel applicationSeverityLevel, params object[] args);
+
+        void AddMessageWithProductNameAsTitle(MessagesId eventId);
+
+        void AddMessageWithProductNameAsTitle(AlertDestination messageDestination, MessagesId eventId);
        
         IEnumerable<EvleviaMessage> EnumerateMessages();
 

@@ -65,5 +65,9 @@ namespace Intel.EVLEVIA.ServiceManager.Common.Contracts
         void UpdateTimer();
 
         void UnScheduleNotifier();
+
+        bool CheckForUpdate();
+
+        bool IsUpdateAvailable();
     }
 }

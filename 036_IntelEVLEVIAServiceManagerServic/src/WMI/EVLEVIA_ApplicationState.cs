@@ -4,7 +4,6 @@ using System.Linq;
 using System.Management.Instrumentation;
 using Intel.EVLEVIA.Common.Contracts;
 using Intel.EVLEVIA.ServiceManager.Common;
-using Intel.EVLEVIA.UsbBlocker.Common.Contracts;
 
 namespace Intel.EVLEVIA.ServiceManager.Service.WMI
 {

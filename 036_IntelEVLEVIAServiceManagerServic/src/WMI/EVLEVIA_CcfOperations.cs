@@ -26,9 +26,9 @@ namespace Intel.EVLEVIA.ServiceManager.Service.WMI
         public string Version { get; set; }
 
         [ManagementEnumerator]
-        public static IEnumerable<EVLEVIA_ExportImport> Enumerate()
+        public static IEnumerable<EVLEVIA_CcfOperations> Enumerate()
         {
-            var serviceManager = new EVLEVIA_ExportImport(ServiceVersion);
+            var serviceManager = new EVLEVIA_CcfOperations(ServiceVersion);
             yield return serviceManager;
         }
 

@@ -6,7 +6,7 @@ using Intel.EVLEVIA.ServiceManager.Common;
 namespace Intel.EVLEVIA.ServiceManager.Service.WMI
 {
     [System.Management.Instrumentation.ManagementEntity(Name = "EVLEVIA_MessagesFilterSettings", Singleton = false)]
-    internal class EVLEVIA_MessagesFilterSettings : WmiImportedBase<EnrollmentWmiImports>
+    public class EVLEVIA_MessagesFilterSettings : WmiImportedBase<EnrollmentWmiImports>
     {
         private SeverityLevel _blockedSeverityLevel;
         private MessageDestination _messageDestination;

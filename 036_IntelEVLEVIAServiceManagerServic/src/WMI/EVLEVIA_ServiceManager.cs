@@ -5,6 +5,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service.WMI
     using System.Linq;
     using System.Management.Instrumentation;
     using System.Security;
+    using System.Threading;
 
     using SynoLor;
 
@@ -21,6 +22,10 @@ namespace Intel.EVLEVIA.ServiceManager.Service.WMI
         private const int WmiOkResult = 0;
 
         private const int WmiInvalidArgumentResult = -2146893822;
+
+        private const int ServiceReadyAttempts = 3;
+
+        private static readonly TimeSpan ServiceReadyRetryDelay = TimeSpan.FromSeconds(1);
 
         [ManagementBind]
         public EVLEVIA_ServiceManager([ManagementName("Version")]string version)
@@ -544,6 +549,44 @@ namespace Intel.EVLEVIA.ServiceManager.Service.WMI
             return result;
         }
 
+        [ManagementTask]
+        public static int CheckForUpdate(out bool availableUpdate)
+        {
+            return SafeRunWmiTask(() => Imports.ServiceManager.CheckForUpdate(), out availableUpdate);
+        }
+
+        [ManagementTask]
+        public static int IsUpdateAvailable(out bool isUpdateAvailable)
+        {
+            return SafeRunWmiTaskNoAuthRequired(() => Imports.ServiceManager.IsUpdateAvailable(), out isUpdateAvailable);
+        }
+
+        [ManagementTask]
+        public static int ZeroLastUpdateDate()
+        {
+            return SafeRunWmiTask(() => ServiceManager.ZeroLastUpdateDate());
+        }
+
         #endregion WMI Methods
+
+        /// <summary>
+        /// Gives a service that is still starting a few moments to get ready; throws
+        /// ServiceNotReadyException if it doesn't.
+        /// </summary>
+        private static void ValidateNotReadyAndRetry()
+        {
+            for (int attempt = 1; ; attempt++)
+            {
+                try
+                {
+                    ServiceManager.ValidateServiceReady();
+                    return;
+                }
+                catch (ServiceNotReadyException) when (attempt < ServiceReadyAttempts)
+                {
+                    Thread.Sleep(ServiceReadyRetryDelay);
+                }
+            }
+        }
     }
 }

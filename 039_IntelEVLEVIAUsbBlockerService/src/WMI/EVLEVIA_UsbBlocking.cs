@@ -5,6 +5,7 @@ using Intel.EVLEVIA.Utils;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Management;
 using System.Management.Instrumentation;
 
 namespace Intel.EVLEVIA.UsbBlocker.Service.WMI
@@ -205,7 +206,7 @@ namespace Intel.EVLEVIA.UsbBlocker.Service.WMI
             {
                 Imports.Logger.Error(e);
                 deviceInstalled = false;
-                return ((int)ManagementStatus.UnknownFailure);
+                return ((int)ManagementStatus.Failed);
             }
         }
 
