@@ -92,7 +92,7 @@ namespace Intel.EVLEVIA.UI.EvleviaWizard
             if (!IsEVLEVIAInstalled())
             {
                 bool confirmationResult = true;
-                UiSettingsData.Reload(loadResellerUiData: true);
+                UiSettingsData.Reload(forceLight: true);
                 MessageBoxView.WizardConfirm(Resources_Wizard.StartingWizardWithEvleviaNotInstalledMessage,
                                              msgResult =>
                                                  {
@@ -101,7 +101,7 @@ namespace Intel.EVLEVIA.UI.EvleviaWizard
                                                          confirmationResult = false;
                                                      }
                                                  });
-                UiSettingsData.Reload(loadResellerUiData: false);
+                UiSettingsData.Reload(forceLight: false);
                 if (!confirmationResult)
                 {
                     Current.Shutdown(EvleviaNotInstalledErrorCode);

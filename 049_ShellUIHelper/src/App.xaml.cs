@@ -51,21 +51,7 @@ namespace Shell.UI.Helper
                     return;
                 }
 
-                // The single argument is Base64 text of a blob protected for the current user. If
-                // it was not protected by that same user, decryption throws and the catch below
-                // reports it.
-                var data = ProtectedData.Unprotect(Convert.FromBase64String(e.Args[0]), null, DataProtectionScope.CurrentUser);
-                // The plain text is a set of UTF-8 tokens separated by spaces, each in the form
-                // "name:value" with the value itself in Base64, so a value may contain spaces or
-                // colons. For example, "Key:YQ==" stores "a" under Key.
-                var strEnvVarValues = Encoding.UTF8.GetString(data).Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-                foreach (var strEnvVarValue in strEnvVarValues)
-                {
-                    var keyVal = strEnvVarValue.Split(new char[] { ':' });
-                    // A token without a colon, invalid Base64 or a repeated name throws here and
-                    // is reported through the catch.
-                    _arguments.Add(keyVal[0], Encoding.UTF8.GetString(Convert.FromBase64String(keyVal[1])));
-                }
+                ProtectedArguments.Decode(e.Args[0], _arguments);
 
                 // Clears the result before any work so that a value left from an earlier run
                 // cannot be read as this run's outcome. A target name that matches neither case

@@ -18,6 +18,7 @@ using System.Windows;
 using Windows.Data.Xml.Dom;
 using Windows.Foundation;
 using Windows.UI.Notifications;
+using Intel.EVLEVIA.Common.Configuration;
 using Intel.EVLEVIA.Common.UI;
 using Intel.EVLEVIA.Security.Authenticode;
 using Intel.EVLEVIA.ServiceManager.Common;
@@ -228,13 +229,33 @@ namespace Intel.EVLEVIA.Notifications
             ShowToastMessage(message, param, evleviaMessage.EventSeverityLevel);
         }
 
+        /// <summary>
+        /// The product's Start-menu shortcut is there.
+        /// </summary>
         public static bool ShortcutExists()
         {
-            return (true);
+            var link = EvleviaShortcutHelper.GetEvleviaStartMenuLink();
+            return File.Exists(Path.Combine(WindowsUtils.GetPublicStartDirectory(), link.appStartMenuDirName, link.appStartMenuFileName));
         }
 
+        /// <summary>
+        /// Toasts show under ToastCommon.APP_ID only while a Start-menu shortcut carries that id:
+        /// a missing shortcut is made and given the id. Tells whether the shortcut is there.
+        /// </summary>
         public static bool CreateShortcut()
         {
+            if (!ShortcutExists())
+            {
+                try
+                {
+                    EvleviaShortcutHelper.CreateTile();
+                    EvleviaShortcutHelper.AddAppIdToShortcut();
+                }
+                catch (Exception ex)
+                {
+                    EvleviaLogger.Instance.Error(ex, "Failed to create the shortcut that toasts need");
+                }
+            }
             return ShortcutExists();
         }
 

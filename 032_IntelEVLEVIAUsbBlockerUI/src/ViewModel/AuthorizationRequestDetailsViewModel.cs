@@ -83,10 +83,10 @@ namespace Intel.EVLEVIA.UsbBlocker.UI.ViewModel
                     authenticationRequest = BaseCcfData.FromByteArray<AuthenticationData>(ccfMessage.MsgData);
                     if (authenticationRequest == null)
                     {
-                        MsgStatus = Common.UI.Properties.Resources.CcfUnblock_InvalidDataStr;
+                        MsgStatus = Intel.EVLEVIA.Common.UI.Properties.Resources.CcfUnblock_InvalidDataStr;
                         return false;
                     }
-                    AuthText = String.Format(Common.UI.Properties.Resources.CcfUnblock_AuthenticationText, Name, authenticationRequest.SenderName);
+                    AuthText = String.Format(Intel.EVLEVIA.Common.UI.Properties.Resources.CcfUnblock_AuthenticationText, Name, authenticationRequest.SenderName);
                     break;
                 default:
                     return false;
@@ -110,7 +110,7 @@ namespace Intel.EVLEVIA.UsbBlocker.UI.ViewModel
 
             if (_EvleviaConversation.SendAnyMessage(message, null))
             {
-                MsgStatus = Common.UI.Properties.Resources.CcfUnblock_AcceptAssociateSent;
+                MsgStatus = Intel.EVLEVIA.Common.UI.Properties.Resources.CcfUnblock_AcceptAssociateSent;
             }
         }
 
@@ -141,9 +141,9 @@ namespace Intel.EVLEVIA.UsbBlocker.UI.ViewModel
             {
                 if (IsWindowEnabled)
                 {
-                    return Common.UI.Properties.Resources.CcfUnblock_Deny;
+                    return Intel.EVLEVIA.Common.UI.Properties.Resources.CcfUnblock_Deny;
                 }
-                return Common.UI.Properties.Resources.CcfUnblock_Close;
+                return Intel.EVLEVIA.Common.UI.Properties.Resources.CcfUnblock_Close;
             }
         }
 

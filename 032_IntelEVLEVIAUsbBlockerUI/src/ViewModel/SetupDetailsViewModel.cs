@@ -61,7 +61,7 @@ namespace Intel.EVLEVIA.UsbBlocker.UI.ViewModel
 
         public Action<string> SelectedTabChanged { get; set; }
 
-        public event EventHandler<Common.EventArgs<string>> HelpTopic;
+        public event EventHandler<Intel.EVLEVIA.Common.EventArgs<string>> HelpTopic;
 
         public ObservableCollection<UsbDetectedDevicesViewModel> WhiteList { get; set; }
 
@@ -153,7 +153,7 @@ namespace Intel.EVLEVIA.UsbBlocker.UI.ViewModel
 
         #region Event Handlers
 
-        protected void OnHelpTopic(Common.EventArgs<string> e)
+        protected void OnHelpTopic(Intel.EVLEVIA.Common.EventArgs<string> e)
         {
             // The delegate is copied to a local first, so it cannot become null between the check
             // and the call.
@@ -490,7 +490,7 @@ namespace Intel.EVLEVIA.UsbBlocker.UI.ViewModel
         /// Passes a category's help request on through this class's HelpTopic, with this object as
         /// the sender.
         /// </summary>
-        private void ExecuteHelpTopic(object sender, Common.EventArgs<string> e)
+        private void ExecuteHelpTopic(object sender, Intel.EVLEVIA.Common.EventArgs<string> e)
         {
             OnHelpTopic(e);
         }

@@ -5,7 +5,6 @@ using Intel.EVLEVIA.Common.UI.ViewModels;
 using Intel.EVLEVIA.EvleviaCcf;
 using Intel.EVLEVIA.ServiceManager.Common;
 using Intel.EVLEVIA.Utils;
-using ServiceManager.Common;
 
 namespace Intel.EVLEVIA.UsbBlocker.UI.ViewModel {
   using System.Security;

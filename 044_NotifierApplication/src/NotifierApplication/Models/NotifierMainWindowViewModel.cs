@@ -202,7 +202,7 @@ namespace NotifierApplication.Models
 
         private bool CheckIEC()
         {
-            bool b = IntelExperienceCenter.IsIntegrated;
+            bool b = DiscoveryZoneHandler.IsEvleviaIntegratedWithIEC();
                
             EvleviaLogger.Instance.Verbose(String.Format(
                 "IEC {0} relevant.", b ? "IS" : "is NOT"));
