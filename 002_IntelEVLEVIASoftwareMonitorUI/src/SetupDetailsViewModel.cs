@@ -9,6 +9,7 @@ using Intel.EVLEVIA.Common.UI.Controls;
 using Intel.EVLEVIA.Common.UI.Extentions;
 using Intel.EVLEVIA.Common.UI.ViewModels;
 using Intel.EVLEVIA.SoftwareMonitor.Common;
+using Intel.EVLEVIA.SoftwareMonitor.UI.ViewModel;
 using Intel.EVLEVIA.Utils;
 using Resources = Intel.EVLEVIA.Common.UI.Properties.Resources;
 using System.Security;

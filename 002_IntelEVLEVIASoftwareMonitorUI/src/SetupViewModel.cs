@@ -7,6 +7,7 @@ using Intel.EVLEVIA.Common.UI;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using Intel.EVLEVIA.SoftwareMonitor.Common;
+using Intel.EVLEVIA.SoftwareMonitor.UI.ViewModel;
 using Intel.EVLEVIA.Utils;
 using System;
 using Intel.EVLEVIA.Common.UI.Controls;

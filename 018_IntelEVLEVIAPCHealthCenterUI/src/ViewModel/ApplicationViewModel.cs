@@ -4,6 +4,7 @@
  */
 using System.ComponentModel.Composition;
 
+using Intel.EVLEVIA.Common.Configuration;
 using Intel.EVLEVIA.Common.UI;
 using Intel.EVLEVIA.Common.UI.Contracts;
 using Intel.EVLEVIA.Common.UI.Extentions;

@@ -9,7 +9,6 @@ using Intel.EVLEVIA.Common.UI.Controls;
 using Intel.EVLEVIA.Common.UI.Properties;
 using Intel.EVLEVIA.PCHealthCenter.Common;
 using Intel.EVLEVIA.ServiceManager.Common;
-using Intel.EVLEVIA.ServiceManager.Common.Messages;
 using Intel.EVLEVIA.Utils;
 using System.Security;
 
@@ -313,7 +312,7 @@ namespace Intel.EVLEVIA.PCHealthCenter.UI.ViewModel
                     MessageBoxView.Error(string.Format(LocalizedMessages.GetMessage(MessagesId.PcHealthSttingsFails), ProductName));
                     EvleviaLogger.Instance.Error(string.Format(LocalizedMessages.GetUnlocalizedMessage(MessagesId.PcHealthSttingsFails), GlobalApplicationInfo.NonLocalizedProductName));
                 }
-                    EvleviaLogger.Instance.Error(ex);
+                    EvleviaLogger.Instance.Error((Exception)ex);
                 return false;
             }
             catch (Exception ex)
