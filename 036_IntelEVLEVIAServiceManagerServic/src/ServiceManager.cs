@@ -150,13 +150,13 @@ namespace Intel.EVLEVIA.ServiceManager.Service
             _pwdSessionLocker = new SessionLocker(_enrollmentData.PasswordSessionData, () =>
                 {
                     _serviceData.Save();
-                }, MessagesId.UserIsNowCanAccessUsingRemediationAnswer, MessagesId.UserIsNowCannotAccessUsingPassword, messages);
+                }, MessagesId.MessagePasswordLock, MessagesId.MessagePasswordLockReboot, messages);
 
             _remedAnswerSessionLocker = new SessionLocker(_enrollmentData.RemediationAnswerSessionData,
                 () =>
                 {
                     _serviceData.Save();
-                }, MessagesId.UserIsNowCanAccessUsingPassword, MessagesId.UserIsNowCannotAccessUsingRemediationAnswer, messages);
+                }, MessagesId.MessageSecurityAnswerLock, MessagesId.MessageSecurityAnswerReboot, messages);
             if(serviceData.FileLoadStatus == ConfigurationFileLoadStatus.Corrupted || serviceData.FileLoadStatus == ConfigurationFileLoadStatus.Failed)
             {
                 messages.AddMessageWithProductNameAsTitle(MessagesId.ConfigurationFileNotRead,MessagesId.Nothing,SeverityLevel.Warning,SeverityLevel.Success);
