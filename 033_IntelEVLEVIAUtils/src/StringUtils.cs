@@ -1,12 +1,13 @@
 /*
  * String helpers: emptiness tests, product-name comparison that ignores the registered and
- * trademark signs, a short stable hash of a string, the HECI version text and the quoted parts
- * of a message.
+ * trademark signs, trimming, finding a web address in a text, a short stable hash of a string,
+ * the HECI version text and the quoted parts of a message.
  */
 using System;
 using System.Collections.Generic;
 using System.Security.Cryptography;
 using System.Text;
+using System.Text.RegularExpressions;
 
 namespace Intel.EVLEVIA.Utils
 {
@@ -26,9 +27,17 @@ namespace Intel.EVLEVIA.Utils
         }
 
         /// <summary>
+        /// True also for no address.
+        /// </summary>
+        public static bool IsTrimmedStringNullOrEmpty(Uri uri)
+        {
+            return uri == null || IsTrimmedStringNullOrEmpty(uri.OriginalString);
+        }
+
+        /// <summary>
         /// Lower case with the signs written out, so "Name®" and "name(R)" compare equal.
         /// </summary>
-        public static string ToLowerReplaceCopyrights(string str)
+        public static string ToLowerReplaceCopyrights(this string str)
         {
             if (str == null)
             {
@@ -62,6 +71,22 @@ namespace Intel.EVLEVIA.Utils
             }
             var hex = BitConverter.ToString(hash).Replace("-", string.Empty);
             return hex.Length > maxLength ? hex.Substring(0, maxLength) : hex;
+        }
+
+        /// <summary>
+        /// The text without the white space around it.
+        /// </summary>
+        public static string TrimStringWhiteSpace(this string str)
+        {
+            return str.Trim();
+        }
+
+        /// <summary>
+        /// True when the text holds a web address (http://, https:// or www.).
+        /// </summary>
+        public static bool IsTextContainWebSite(this string str)
+        {
+            return str != null && Regex.IsMatch(str, @"(https?://|www\.)\S+", RegexOptions.IgnoreCase);
         }
 
         public static string HeciVersionFromUintsToString(uint major, uint minor, uint hotfix, uint build)

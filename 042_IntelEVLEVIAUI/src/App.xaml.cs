@@ -16,7 +16,6 @@ using Intel.EVLEVIA.Common.Contracts;
 using Intel.EVLEVIA.Common.Extensions;
 using Intel.EVLEVIA.Common.UI.Controls;
 using Intel.EVLEVIA.Common.UI.ViewModels;
-using Intel.EVLEVIA.IsvSdk.Common.Contracts;
 using Intel.EVLEVIA.Security.Authenticode;
 using Intel.EVLEVIA.ServiceManager.Common;
 using Intel.EVLEVIA.UI.Internal;
@@ -138,7 +137,7 @@ namespace Intel.EVLEVIA.UI
 			MefLoadedAssemblies.Add("Intel.EVLEVIA.Utils.dll");
 			MefLoadedAssemblies.Add("Intel.EVLEVIA.BackupRecover.UI.dll");
 			MefLoadedAssemblies.Add("Intel.EVLEVIA.Common.UI.dll");
-			MefLoadedAssemblies.Add("RalreVan.exe");
+			MefLoadedAssemblies.Add("IntelSmallBusinessAdvantage.exe");
 			MefLoadedAssemblies.Add("Intel.EVLEVIA.HealthCenter.UI.dll");
 			MefLoadedAssemblies.Add("Intel.EVLEVIA.ConnectCenter.UI.dll");
 			MefLoadedAssemblies.Add("Intel.EVLEVIA.AppUp.UI.dll");
@@ -451,7 +450,7 @@ namespace Intel.EVLEVIA.UI
                     if (Views.MainWindow.NotifyIcon != null &&
                         Views.MainWindow.NotifyIcon.NotifyIcon != null &&
                         Views.MainWindow.NotifyIcon.NotifyIcon.ContextMenuStrip != null &&
-                        Views.MainWindow.NotifyIcon.NotifyIcon.ContextMenuStrip.Items.Count >= NotificationIcon.CheckForUpdateIndex)
+                        Views.MainWindow.NotifyIcon.NotifyIcon.ContextMenuStrip.Items.Count > NotificationIcon.CheckForUpdateIndex)
                     {
                         Views.MainWindow.NotifyIcon.NotifyIcon.ContextMenuStrip.Items[NotificationIcon.CheckForUpdateIndex].Enabled =
                             WindowsUtils.IsUserAdmin();

@@ -30,6 +30,7 @@ namespace Intel.EVLEVIA.UI
     using Intel.EVLEVIA.ThirdPartyApp.UI.ViewModel;
     using Intel.EVLEVIA.UI.Services;
     using Intel.EVLEVIA.Utils;
+    using ServiceManager = Intel.EVLEVIA.ServiceManager.Common.ServiceManager;
 
     /// <summary>
     /// apps loading utilities class

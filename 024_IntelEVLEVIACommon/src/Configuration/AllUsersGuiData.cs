@@ -1,6 +1,7 @@
 using System.Xml.Serialization;
+using Intel.EVLEVIA.Common.Configuration;
 
-namespace Intel.EVLEVIA.Common.Configuration
+namespace Intel.EVLEVIA.Common
 {
     /// <summary>
     /// The UI's answers that hold for every user of the computer.

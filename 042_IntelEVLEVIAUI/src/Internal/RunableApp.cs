@@ -7,7 +7,6 @@ using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Windows;
 using Intel.EVLEVIA.Common.Contracts;
-using Intel.EVLEVIA.ContractBase;
 using Intel.EVLEVIA.UI.Services;
 using Intel.EVLEVIA.UI.Views;
 using System.Windows.Interop;

@@ -2,10 +2,11 @@ using System.Reflection;
 using Intel.EVLEVIA.Common.UI;
 using Intel.EVLEVIA.Common.UI.ViewModels;
 using Intel.EVLEVIA.Utils;
-using Properties = Intel.EVLEVIA.Common.UI.Properties;
 
 namespace Intel.EVLEVIA.UI.ViewModels
 {
+    using Properties = Intel.EVLEVIA.Common.UI.Properties;
+
     internal class AboutDetailsViewModel : ViewModelBase
     {
         public string ApplicationVersion

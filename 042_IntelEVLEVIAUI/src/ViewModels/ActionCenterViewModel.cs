@@ -2,10 +2,11 @@ using System.Linq;
 using System.Windows;
 using Intel.EVLEVIA.Common.UI;
 using Intel.EVLEVIA.ServiceManager.Common;
-using Properties = Intel.EVLEVIA.Common.UI.Properties;
 
 namespace Intel.EVLEVIA.UI.ViewModels
 {
+    using Properties = Intel.EVLEVIA.Common.UI.Properties;
+
     internal class ActionCenterDetailsViewModel : AlertCenterDetailsViewModel
     {
         public ActionCenterDetailsViewModel(string applicationFilterSetting)

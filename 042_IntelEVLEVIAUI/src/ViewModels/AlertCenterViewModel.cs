@@ -8,10 +8,11 @@ using Intel.EVLEVIA.Common.UI;
 using Intel.EVLEVIA.ServiceManager.Common;
 using Intel.EVLEVIA.UI.Views;
 using Intel.EVLEVIA.Utils;
-using Properties = Intel.EVLEVIA.Common.UI.Properties;
 
 namespace Intel.EVLEVIA.UI.ViewModels
 {
+    using Properties = Intel.EVLEVIA.Common.UI.Properties;
+
     internal class AlertCenterDetailsViewModel : ViewModelBase
     {
         public static string AllAppsString = Properties.Resources.AlertCenterDetailsView_AllApplications;

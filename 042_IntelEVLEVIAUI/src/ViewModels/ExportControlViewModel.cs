@@ -208,7 +208,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                     new ExportUiApps
                         {
                             AppID = GlobalApplicationInfo.EvleviaCredentialsGuid, 
-                            AppImage = "/RalreVan;component/Views/Images/icon_password.png", 
+                            AppImage = "/IntelSmallBusinessAdvantage;component/Views/Images/icon_password.png", 
                             AppName = Resources.ApplicationSettingsDetailsView_PasswordSettings, 
                             AppStatus = expImpAppsStatusDic[GlobalApplicationInfo.EvleviaCredentialsGuid].IsConfigured ? Resources.ExpImp_App_Configured : Resources.ExpImp_App_Not_Configured,
                             IsActive = expImpAppsStatusDic[GlobalApplicationInfo.EvleviaCredentialsGuid].IsActive
@@ -216,7 +216,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                     new ExportUiApps
                         {
                             AppID = GlobalApplicationInfo.PcHealthGuid, 
-                            AppImage = "/RalreVan;component/Views/Images/app-icon_HeathMonitor.png", 
+                            AppImage = "/IntelSmallBusinessAdvantage;component/Views/Images/app-icon_HeathMonitor.png", 
                             AppName = LocalizedMessages.GetMessage(MessagesId.PC_HEALTH_APP_NAME), 
                             AppStatus = expImpAppsStatusDic[GlobalApplicationInfo.PcHealthGuid].IsConfigured ? Resources.ExpImp_App_Configured : Resources.ExpImp_App_Not_Configured,
                             IsActive = expImpAppsStatusDic[GlobalApplicationInfo.PcHealthGuid].IsActive
@@ -224,7 +224,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                     new ExportUiApps
                         {
                             AppID = GlobalApplicationInfo.MailSettingsGuid, 
-                            AppImage = "/RalreVan;component/Views/Images/icon_email.png", 
+                            AppImage = "/IntelSmallBusinessAdvantage;component/Views/Images/icon_email.png", 
                             AppName = Resources.ApplicationSettingsDetailsView_SendMailSettings, 
                             AppStatus = expImpAppsStatusDic[GlobalApplicationInfo.MailSettingsGuid].IsConfigured ? Resources.ExpImp_App_Configured : Resources.ExpImp_App_Not_Configured,
                             IsActive = expImpAppsStatusDic[GlobalApplicationInfo.MailSettingsGuid].IsActive
@@ -232,7 +232,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                     new ExportUiApps
                         {
                             AppID = GlobalApplicationInfo.SwMonitorGuid, 
-                            AppImage = "/RalreVan;component/Views/Images/app-icon_SoftwareMonitor.png", 
+                            AppImage = "/IntelSmallBusinessAdvantage;component/Views/Images/app-icon_SoftwareMonitor.png", 
                             AppName = LocalizedMessages.GetMessage(MessagesId.SOFTWARE_MONITOR_APP_NAME), 
                             AppStatus = expImpAppsStatusDic[GlobalApplicationInfo.SwMonitorGuid].IsConfigured ? Resources.ExpImp_App_Configured : Resources.ExpImp_App_Not_Configured,
                             IsActive = expImpAppsStatusDic[GlobalApplicationInfo.SwMonitorGuid].IsActive
@@ -240,7 +240,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                     new ExportUiApps
                         {
                             AppID = GlobalApplicationInfo.UsbBlockerGuid, 
-                            AppImage = "/RalreVan;component/Views/Images/app-icon_USBblocker.png", 
+                            AppImage = "/IntelSmallBusinessAdvantage;component/Views/Images/app-icon_USBblocker.png", 
                             AppName = LocalizedMessages.GetMessage(MessagesId.USB_BLOCKER_NAME), 
                             AppStatus = expImpAppsStatusDic[GlobalApplicationInfo.UsbBlockerGuid].IsConfigured ? Resources.ExpImp_App_Configured : Resources.ExpImp_App_Not_Configured,
                             IsActive = expImpAppsStatusDic[GlobalApplicationInfo.UsbBlockerGuid].IsActive
@@ -248,7 +248,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                     new ExportUiApps
                         {
                             AppID = GlobalApplicationInfo.EnergySaverGuid, 
-                            AppImage = "/RalreVan;component/Views/Images/app-icon_energy.png", 
+                            AppImage = "/IntelSmallBusinessAdvantage;component/Views/Images/app-icon_energy.png", 
                             AppName = LocalizedMessages.GetMessage(MessagesId.ENERGY_SAVER_NAME), 
                             AppStatus = expImpAppsStatusDic[GlobalApplicationInfo.EnergySaverGuid].IsConfigured ? Resources.ExpImp_App_Configured : Resources.ExpImp_App_Not_Configured,
                             IsActive = expImpAppsStatusDic[GlobalApplicationInfo.EnergySaverGuid].IsActive
@@ -283,7 +283,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                         return;
                     }
 
-                    PasswordStrength passwordStrength = PasswordProtection.CalculatePasswordStrength(password);
+                    PasswordStrengths passwordStrength = PasswordProtection.CalculatePasswordStrength(password);
 
                     // The strength enum is compared by its integer value. A score under 5 asks the
                     // user to confirm, and a refusal ends the action; a score of 5 or more goes

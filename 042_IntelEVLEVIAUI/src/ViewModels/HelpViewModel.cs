@@ -5,7 +5,6 @@ namespace Intel.EVLEVIA.UI.ViewModels
 {
     using Common.UI;
     using Common.UI.ViewModels;
-    using Common.UI.Views;
     using Common.UI.Properties;
     using Utils;
 

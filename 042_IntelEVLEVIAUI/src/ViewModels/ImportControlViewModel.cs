@@ -525,32 +525,32 @@ namespace Intel.EVLEVIA.UI.ViewModels
                                     new ImportErrorNotification
                                         {
                                             AppID = GlobalApplicationInfo.EvleviaCredentialsGuid, 
-                                            ErrorIcon = @"/RalreVan;component/Views/Images/icon_password.png"
+                                            ErrorIcon = @"/IntelSmallBusinessAdvantage;component/Views/Images/icon_password.png"
                                         },
                                     new ImportErrorNotification 
                                         { 
                                             AppID = GlobalApplicationInfo.SwMonitorGuid, 
-                                            ErrorIcon = @"/RalreVan;component/Views/Images/app-icon_SoftwareMonitor.png"
+                                            ErrorIcon = @"/IntelSmallBusinessAdvantage;component/Views/Images/app-icon_SoftwareMonitor.png"
                                         },
                                     new ImportErrorNotification 
                                         { 
                                             AppID = GlobalApplicationInfo.MailSettingsGuid, 
-                                            ErrorIcon = @"/RalreVan;component/Views/Images/icon_email.png"
+                                            ErrorIcon = @"/IntelSmallBusinessAdvantage;component/Views/Images/icon_email.png"
                                         },
                                     new ImportErrorNotification 
                                         { 
                                             AppID = GlobalApplicationInfo.PcHealthGuid, 
-                                            ErrorIcon = @"/RalreVan;component/Views/Images/app-icon_HeathMonitor.png"
+                                            ErrorIcon = @"/IntelSmallBusinessAdvantage;component/Views/Images/app-icon_HeathMonitor.png"
                                         },
                                     new ImportErrorNotification 
                                         { 
                                             AppID = GlobalApplicationInfo.UsbBlockerGuid, 
-                                            ErrorIcon = @"/RalreVan;component/Views/Images/app-icon_USBblocker.png"
+                                            ErrorIcon = @"/IntelSmallBusinessAdvantage;component/Views/Images/app-icon_USBblocker.png"
                                         },
                                     new ImportErrorNotification 
                                         {
                                             AppID = GlobalApplicationInfo.EnergySaverGuid, 
-                                            ErrorIcon = @"/RalreVan;component/Views/Images/app-icon_energy.png"
+                                            ErrorIcon = @"/IntelSmallBusinessAdvantage;component/Views/Images/app-icon_energy.png"
                                         }
                                 };
 
@@ -906,7 +906,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                             new ImportUiApp
                             {
                                 AppID = GlobalApplicationInfo.EvleviaCredentialsGuid, 
-                                AppImage = @"/RalreVan;component/Views/Images/icon_password.png", 
+                                AppImage = @"/IntelSmallBusinessAdvantage;component/Views/Images/icon_password.png", 
                                 AppName = Resources.ApplicationSettingsDetailsView_PasswordSettings, 
                                 IsEnabled = true, 
                                 AppSelected = true,
@@ -915,7 +915,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                             new ImportUiApp
                             {
                                 AppID = GlobalApplicationInfo.SwMonitorGuid, 
-                                AppImage = @"/RalreVan;component/Views/Images/app-icon_SoftwareMonitor.png", 
+                                AppImage = @"/IntelSmallBusinessAdvantage;component/Views/Images/app-icon_SoftwareMonitor.png", 
                                 AppName = LocalizedMessages.GetMessage(MessagesId.SOFTWARE_MONITOR_NAV_BUTN), 
                                 IsEnabled = true,
                                 AppSelected = true,
@@ -924,7 +924,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                             new ImportUiApp
                             {
                                 AppID = GlobalApplicationInfo.MailSettingsGuid, 
-                                AppImage = @"/RalreVan;component/Views/Images/icon_email.png", 
+                                AppImage = @"/IntelSmallBusinessAdvantage;component/Views/Images/icon_email.png", 
                                 AppName = Resources.ApplicationSettingsDetailsView_SendMailSettings, 
                                 IsEnabled = true,
                                 AppSelected = true,
@@ -933,7 +933,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                             new ImportUiApp
                             {
                                 AppID = GlobalApplicationInfo.PcHealthGuid, 
-                                AppImage = @"/RalreVan;component/Views/Images/app-icon_HeathMonitor.png", 
+                                AppImage = @"/IntelSmallBusinessAdvantage;component/Views/Images/app-icon_HeathMonitor.png", 
                                 AppName = LocalizedMessages.GetMessage(MessagesId.PCHEALTH_MAINWINDOW_TITLE), 
                                 IsEnabled = true,
                                 AppSelected = true,
@@ -942,7 +942,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                             new ImportUiApp
                             {
                                 AppID = GlobalApplicationInfo.UsbBlockerGuid, 
-                                AppImage = @"/RalreVan;component/Views/Images/app-icon_USBblocker.png", 
+                                AppImage = @"/IntelSmallBusinessAdvantage;component/Views/Images/app-icon_USBblocker.png", 
                                 AppName = LocalizedMessages.GetMessage(MessagesId.USBBLOCKER_TILE_TITLE), 
                                 IsEnabled = true,
                                 AppSelected = true,
@@ -956,7 +956,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                         _importApps.Add(new ImportUiApp
                             {
                                 AppID = GlobalApplicationInfo.EnergySaverGuid,
-                                AppImage = @"/RalreVan;component/Views/Images/app-icon_energy.png",
+                                AppImage = @"/IntelSmallBusinessAdvantage;component/Views/Images/app-icon_energy.png",
                                 AppName = LocalizedMessages.GetMessage(MessagesId.ENERGYSAVER_TITLE),
                                 IsEnabled = true,
                                 AppSelected = true,

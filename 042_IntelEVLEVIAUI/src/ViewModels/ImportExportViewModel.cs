@@ -109,8 +109,8 @@ namespace Intel.EVLEVIA.UI.ViewModels
                 // Both image getters read the same flag, so one button is always drawn selected
                 // and the other at rest, and a new BitmapImage is built on every read.
                 var path = _isExportButtonPressed
-                               ? "/RalreVan;component/Views/Images/export_bkgd_selected.png"
-                               : "/RalreVan;component/Views/Images/export_bkgd_restState.png";
+                               ? "/IntelSmallBusinessAdvantage;component/Views/Images/export_bkgd_selected.png"
+                               : "/IntelSmallBusinessAdvantage;component/Views/Images/export_bkgd_restState.png";
 
                 var uri = new Uri(path, UriKind.Relative);
                 return new System.Windows.Media.Imaging.BitmapImage(uri);
@@ -125,8 +125,8 @@ namespace Intel.EVLEVIA.UI.ViewModels
             get
             {
                 var path = _isExportButtonPressed
-                               ? "/RalreVan;component/Views/Images/import_bkgd_restState.png"
-                               : "/RalreVan;component/Views/Images/import_bkgd_selected.png";
+                               ? "/IntelSmallBusinessAdvantage;component/Views/Images/import_bkgd_restState.png"
+                               : "/IntelSmallBusinessAdvantage;component/Views/Images/import_bkgd_selected.png";
 
                 var uri = new Uri(path, UriKind.Relative);
                 return new System.Windows.Media.Imaging.BitmapImage(uri);

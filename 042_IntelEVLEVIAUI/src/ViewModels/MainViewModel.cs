@@ -141,8 +141,8 @@ namespace Intel.EVLEVIA.UI.ViewModels
                                    StringUtils.ToLowerReplaceCopyrights(LocalizedMessages.GetMessage(
                                        MessagesId.AboutApplicationName));
             var fileNotFoundAlias = false;
-            ShowHomeSubContent = fileNotFound ? fileNotFoundAlias : fileNotFoundAlias;
-            DownloadMoreAppsIsVisible = fileNotFound ? fileNotFoundAlias : fileNotFoundAlias;
+            ShowHomeSubContent = fileNotFound ? fileNotFoundAlias : uiData.AppUpStoreDisplayed;
+            DownloadMoreAppsIsVisible = fileNotFound ? fileNotFoundAlias : uiData.AppUpStoreDisplayed;
 
             MoveToNextPageCommand = new RelayCommand(MoveToNextPageAction);
             MoveToPrevPageCommand = new RelayCommand(MoveToPrevPageAction);
@@ -154,7 +154,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
             NotifyPropertyChanged("IsUserLocalAdmin");
             // The backslash in a DOMAIN\name account becomes an underscore, so the account is
             // appended as one name segment: DOMAIN\name gives a name ending in DOMAIN_name.
-            _pipeName = "RalreVanIsvNamedPipe" +
+            _pipeName = "IntelSmallBusinessAdvantageIsvNamedPipe" +
                         WindowsUtils.GetCurrentLoggedInUser().Replace('\\', '_');
             _isvListernerWorker = new BackgroundWorker();
             _isvListernerWorker.DoWork += IsvPipeWorkerOnDoWork;

@@ -13,7 +13,6 @@ namespace Intel.EVLEVIA.UI.ViewModels
     using System.Windows;
     using System.Windows.Input;
     using Common.UI;
-    using Common.Unsafe.PrivilegeEscalator;
     using ServiceManager.Common;
     using Utils;
 

@@ -10,7 +10,6 @@ namespace Intel.EVLEVIA.UI.ViewModels
     using System.Windows.Input;
     using Common;
     using Common.UI;
-    using Controls;
     using Utils;
 
     /// <summary>

@@ -5,7 +5,6 @@
 namespace Intel.EVLEVIA.UI.ViewModels
 {
     using Common.UI.ViewModels;
-    using Controls;
     using Utils;
 
     /// <summary>

@@ -10,8 +10,6 @@ using System.Windows.Media;
 using System.Windows.Automation.Peers;
 using System.Windows.Automation.Provider;
 using System.Windows.Automation;
-using Intel.EVLEVIA.Plugins;
-using Intel.EVLEVIA.SecurityMonitor;
 using Intel.EVLEVIA.Common;
 using System.ComponentModel;
 

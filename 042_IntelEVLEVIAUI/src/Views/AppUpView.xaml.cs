@@ -7,15 +7,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Navigation;
 using Intel.EVLEVIA.UI.ViewModels;
-using Intel.EVLEVIA.AppUpdating;
 using Intel.EVLEVIA.UI.Services;
 using Intel.EVLEVIA.Utils;
 using System.Windows.Controls.Primitives;
 using Forms = System.Windows.Forms;
 using Intel.EVLEVIA.Common.Contracts;
-using Intel.EVLEVIA.UI.ContractBase;
 using System.ComponentModel.Composition;
-using Intel.EVLEVIA.UI.Constants;
 
 namespace Intel.EVLEVIA.UI.Views
 {

@@ -4,9 +4,7 @@
 using System.Windows;
 using System.Windows.Controls;
 using Intel.EVLEVIA.Common.Contracts;
-using Intel.EVLEVIA.UI.ContractBase;
 using System.ComponentModel.Composition;
-using Intel.EVLEVIA.UI.Constants;
 using Intel.EVLEVIA.Utils;
 using Intel.EVLEVIA.UI.Services;
 using Intel.EVLEVIA.UI.ViewModels;

@@ -5,7 +5,6 @@
 using System.ComponentModel;
 using System.Windows;
 using Intel.EVLEVIA.Common.UI.Controls;
-using Intel.EVLEVIA.Common.UI.Validation;
 
 namespace Intel.EVLEVIA.UI.Views
 {

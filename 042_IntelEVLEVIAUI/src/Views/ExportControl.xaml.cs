@@ -5,7 +5,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using Intel.EVLEVIA.UI.ViewModels;
-using Intel.EVLEVIA.UI.Constants;
 using Intel.EVLEVIA.UI.Services;
 using Intel.EVLEVIA.Common.UI.Controls;
 using Intel.EVLEVIA.Utils;

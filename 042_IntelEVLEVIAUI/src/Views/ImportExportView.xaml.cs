@@ -4,11 +4,8 @@
  */
 using System.Windows;
 using System.Windows.Controls;
-using Intel.EVLEVIA.Common.ExportedPluginCommon;
 using Intel.EVLEVIA.Common.UI;
 using Intel.EVLEVIA.UI.ViewModels;
-using Intel.EVLEVIA.UI.ViewModels.Plugins;
-using Intel.EVLEVIA.UI.Views.Plugins;
 using Intel.EVLEVIA.Common;
 
 
