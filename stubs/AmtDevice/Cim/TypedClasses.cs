@@ -53,6 +53,11 @@ namespace Intel.Manageability.Cim.Typed
             Ta0 = output.UInt("Ta0");
             return output.UInt("ReturnValue");
         }
+
+        public uint SetHighAccuracyTimeSynch(uint Ta0, uint Tm1, uint Tm2)
+        {
+            return Invoke("SetHighAccuracyTimeSynch", "Ta0", Ta0, "Tm1", Tm1, "Tm2", Tm2).UInt("ReturnValue");
+        }
     }
 
     public class AMT_GeneralSettings : CimBase
@@ -191,6 +196,41 @@ namespace Intel.Manageability.Cim.Typed
     public class AMT_ThirdPartyDataStorageService : CimBase
     {
         public AMT_ThirdPartyDataStorageService(IWSManClient client) : base(client, "AMT_ThirdPartyDataStorageService") { }
+
+        public uint GetApplicationAttributes(string sessionHandle, uint applicationHandle, out string vendorName, out string applicationName)
+        {
+            var output = Invoke("GetApplicationAttributes", "SessionHandle", sessionHandle, "ApplicationHandle", applicationHandle);
+            vendorName = output.Str("VendorName");
+            applicationName = output.Str("ApplicationName");
+            return output.UInt("ReturnValue");
+        }
+
+        public uint GetPermissionsGroupMembers(string sessionHandle, uint blockHandle, uint groupHandle, ref uint[] members)
+        {
+            var output = Invoke("GetPermissionsGroupMembers", "SessionHandle", sessionHandle, "BlockHandle", blockHandle, "PermissionsGroupHandle", groupHandle);
+            members = output.All("Members").Select(m => uint.Parse(m.ToString())).ToArray();
+            return output.UInt("ReturnValue");
+        }
+
+        public uint AddPermissionsGroupMembers(string sessionHandle, uint blockHandle, uint groupHandle, uint[] members)
+        {
+            return Invoke("AddPermissionsGroupMembers", "SessionHandle", sessionHandle, "BlockHandle", blockHandle, "PermissionsGroupHandle", groupHandle, "Members", members).UInt("ReturnValue");
+        }
+
+        public uint RemovePermissionsGroupMembers(string sessionHandle, uint blockHandle, uint groupHandle, uint[] members)
+        {
+            return Invoke("RemovePermissionsGroupMembers", "SessionHandle", sessionHandle, "BlockHandle", blockHandle, "PermissionsGroupHandle", groupHandle, "Members", members).UInt("ReturnValue");
+        }
+
+        public uint SetPermissionsGroupPermissions(string sessionHandle, uint blockHandle, uint groupHandle, uint permissions)
+        {
+            return Invoke("SetPermissionsGroupPermissions", "SessionHandle", sessionHandle, "BlockHandle", blockHandle, "PermissionsGroupHandle", groupHandle, "Permissions", permissions).UInt("ReturnValue");
+        }
+
+        public uint SetPermissionsGroupName(string sessionHandle, uint blockHandle, uint groupHandle, string name)
+        {
+            return Invoke("SetPermissionsGroupName", "SessionHandle", sessionHandle, "BlockHandle", blockHandle, "PermissionsGroupHandle", groupHandle, "Name", name).UInt("ReturnValue");
+        }
     }
 
     public class AMT_ComplexFilterEntryBase : CimBase

@@ -9,9 +9,9 @@
  * callers.
  */
 using Intel.Manageability.HardwareAssets;
-using Intel.Manageability.HardwareAssets.MemoryModule;
-using Intel.Manageability.HardwareAssets.Processor;
-using Intel.Manageability.HardwareAssets.Sensor;
+using static Intel.Manageability.HardwareAssets.MemoryModule;
+using static Intel.Manageability.HardwareAssets.Processor;
+using static Intel.Manageability.HardwareAssets.Sensor;
 using Intel.Manageability.Exceptions;
 using System;
 using System.Text;

@@ -11,6 +11,7 @@ namespace HLAPI.Implementation.CimFrameworkSPIImpl
     internal class AmtTimeSynchronizationImpl : CimFrameworkBase, ITimeSynchronization
     {
         private AMT_TimeSynchronizationService _timeSynchronizationService;
+        private AMTInstanceManager _context;
         /// <summary>
         /// constructor
         /// </summary>
@@ -18,6 +19,7 @@ namespace HLAPI.Implementation.CimFrameworkSPIImpl
         public AmtTimeSynchronizationImpl(AMTInstanceManager context)
         {
             Client = context.WsManClient;
+            _context = context;
         }
 
         /// <summary>
@@ -70,6 +72,24 @@ namespace HLAPI.Implementation.CimFrameworkSPIImpl
             {
                 throw new ManageabilityException("Error: Failed to get the network time, " + ex.Message);
             }
+        }
+
+        /// <summary>
+        /// Local time synchronization goes through the instance's time synchronization.
+        /// </summary>
+        public void SetSyncTimeState(bool enable)
+        {
+            _context.TimeSynchronization.SetSyncTimeState(enable);
+        }
+
+        public SyncTimeEnabledState GetSyncTimeEnabledState()
+        {
+            return _context.TimeSynchronization.GetSyncTimeEnabledState();
+        }
+
+        public TimeSetter GetTimeSetter()
+        {
+            return _context.TimeSynchronization.GetTimeSetter();
         }
        
     }

@@ -12,9 +12,11 @@ namespace HLAPI.Implementation.EOI
     class EOITimeSynchronizationImpl : ITimeSynchronization
     {
         private NetworkTimeService networkTimeService = null;
+        private AMTInstanceManager _context;
 
         public EOITimeSynchronizationImpl(AMTInstanceManager context)
         {
+            _context = context;
             networkTimeService = new NetworkTimeService();
             HLAPI.General.SOAPConnection.SOAPServiceInit(networkTimeService, context.ConnectionInfoEX);
         }
@@ -74,6 +76,24 @@ namespace HLAPI.Implementation.EOI
 
         }
        
+
+        /// <summary>
+        /// Local time synchronization goes through the instance's time synchronization.
+        /// </summary>
+        public void SetSyncTimeState(bool enable)
+        {
+            _context.TimeSynchronization.SetSyncTimeState(enable);
+        }
+
+        public SyncTimeEnabledState GetSyncTimeEnabledState()
+        {
+            return _context.TimeSynchronization.GetSyncTimeEnabledState();
+        }
+
+        public TimeSetter GetTimeSetter()
+        {
+            return _context.TimeSynchronization.GetTimeSetter();
+        }
 
         #endregion //TimeSynch (Methods)
 

@@ -11,6 +11,10 @@ namespace Intel.Manageability.BootControl
         PXEBoot,
         DiagnosticsBoot,
         IDERCD,
-        IDERFloppy
+        IDERFloppy,
+        /// <summary>
+        /// The name the older boot control uses for NONE.
+        /// </summary>
+        NoBootSourceSetting = NONE
     }
 }

@@ -39,6 +39,16 @@ namespace Intel.Manageability.Impl
             Power.ApplyPowerTransition(PowerTransition.NMI);
         }
 
+        /// <summary>
+        /// Whether the transition is one of those the current power state allows.
+        /// </summary>
+        internal bool IsCommandAllowed(PowerTransition transition)
+        {
+            PowerTransition[] allowed;
+            Power.AllowedTransitions(CurrentPowerState, out allowed);
+            return allowed != null && Array.IndexOf(allowed, transition) >= 0;
+        }
+
         public void Dispose()
         {
         }

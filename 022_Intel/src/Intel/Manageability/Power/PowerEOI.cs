@@ -145,6 +145,15 @@ namespace Intel.Manageability.Power
                     PowerFailure.GeneralError, "");
             }
         }
+
+        public PowerTransition[] GetAvailableRequestedPowerStates()
+        {
+            PowerState state;
+            PowerTransition[] transitions;
+            GetSystemPowerState(out state);
+            HLAPI.Implementation.PowerCommonImpl.AllowedTransitions(state, out transitions, version);
+            return transitions;
+        }
         #endregion
 
         #region Disposing
