@@ -10,6 +10,7 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Security.Authentication;
+using Intel.EVLEVIA.Security.Authenticode;
 using Microsoft.Win32;
 
 namespace Intel.EVLEVIA.IsvSdk.Common
@@ -57,7 +58,7 @@ namespace Intel.EVLEVIA.IsvSdk.Common
                 throw new FileNotFoundException(IsvResources.Dll_not_found_exception, ProxyDllName);
             }
 
-            if (!AuthenticDlls.VerifyFileTrust(proxyPath))
+            if (!Authenticode.VerifyFileTrust(proxyPath))
             {
                 throw new AuthenticationException(IsvResources.Signature_not_trusted_exception);
             }

@@ -21,7 +21,6 @@ using Intel.EVLEVIA.ServiceManager.Common;
 using Intel.EVLEVIA.Common.Configuration;
 using Intel.EVLEVIA.Security.Authenticode;
 using Authenticode = Intel.EVLEVIA.Security.Authenticode;
-using FileCertInfo = Intel.EVLEVIA.Security.Authenticode.FileCertInfo;
 
 namespace Intel.EVLEVIA.SoftwareMonitor.Service
 {

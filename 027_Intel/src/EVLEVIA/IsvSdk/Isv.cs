@@ -8,6 +8,8 @@ using System.Management;
 using System.ServiceProcess;
 
 using Intel.EVLEVIA.IsvSdk.Common;
+using Intel.EVLEVIA.Security.Authenticode;
+using AuthenticDlls = Intel.EVLEVIA.Security.Authenticode.Authenticode;
 
 using Intel.EVLEVIA.Common.Unsafe;
 
