@@ -1,4 +1,4 @@
-using System.Security;
+using EvleviaCommon.Extensions;
 using Intel.Services.Security.Helpers;
 using Xunit;
 
@@ -6,23 +6,17 @@ namespace EvleviaService.Tests
 {
     public class PasswordProcessorTests
     {
-        private static SecureString Secure(string text)
-        {
-            var s = new SecureString();
-            foreach (char c in text) s.AppendChar(c);
-            return s;
-        }
 
         [Fact]
         public void HashValidatesTheRightPasswordOnly()
         {
             PasswordProcessor.Initialize();
             PasswordProcessor.ConfigurePasswordProcessor(8, 8000, HashAlgorithmType.Sha256);
-            string encoded = PasswordProcessor.SaltHashAndEncodePassword(Secure("Secret#1"));
+            string encoded = PasswordProcessor.SaltHashAndEncodePassword("Secret#1".ToSecureString(false));
 
-            Assert.True(PasswordProcessor.ValidatePassword(Secure("Secret#1"), encoded));
-            Assert.False(PasswordProcessor.ValidatePassword(Secure("Secret#2"), encoded));
-            Assert.NotEqual(encoded, PasswordProcessor.SaltHashAndEncodePassword(Secure("Secret#1")));
+            Assert.True(PasswordProcessor.ValidatePassword("Secret#1".ToSecureString(false), encoded));
+            Assert.False(PasswordProcessor.ValidatePassword("Secret#2".ToSecureString(false), encoded));
+            Assert.NotEqual(encoded, PasswordProcessor.SaltHashAndEncodePassword("Secret#1".ToSecureString(false)));
         }
 
         [Fact]

@@ -1,4 +1,4 @@
-using System.Security;
+using Intel.EVLEVIA.Utils;
 using Intel.Manageability;
 
 namespace Firmware.Tests
@@ -11,18 +11,10 @@ namespace Firmware.Tests
     {
         public static IAMTInstance Connect(string host)
         {
-            var info = new ConnectionInfoEX(host, "admin", Secure("P@ssw0rd"), false, string.Empty, ConnectionInfoEX.AuthMethod.Digest);
+            var info = new ConnectionInfoEX(host, "admin", SecurityUtils.ConvertToSecureString("P@ssw0rd"), false, string.Empty, ConnectionInfoEX.AuthMethod.Digest);
             return AMTInstanceFactory.CreateEX(info);
         }
 
-        public static SecureString Secure(string text)
-        {
-            var result = new SecureString();
-            foreach (var c in text)
-                result.AppendChar(c);
-            result.MakeReadOnly();
-            return result;
-        }
 
         public static AmtDevice.Device At(string host)
         {

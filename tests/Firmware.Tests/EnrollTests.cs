@@ -1,3 +1,4 @@
+using Intel.EVLEVIA.Utils;
 using SynoLor;
 using Xunit;
 
@@ -10,8 +11,8 @@ namespace Firmware.Tests
         {
             // The platform setting (App.config) is DEV_SBT, so the manager is the firmware one.
             var manager = EvleviaFwManagerFactory.Instance;
-            var admin = new Credentials("admin", Device.Secure("password"));
-            var evlevia = new Credentials("evlevia", Device.Secure("Str0ng#Passw0rd"));
+            var admin = new Credentials("admin", SecurityUtils.ConvertToSecureString("password"));
+            var evlevia = new Credentials("evlevia", SecurityUtils.ConvertToSecureString("Str0ng#Passw0rd"));
 
             Assert.Equal(Status.WsManInvalidInput, manager.Enroll(admin, evlevia));
             Assert.False(Device.At("127.0.0.1").Provisioned);

@@ -1,4 +1,3 @@
-using System.Security;
 using Intel.EVLEVIA.Common.Unsafe;
 using Xunit;
 
@@ -6,18 +5,12 @@ namespace Foundation.Tests
 {
     public class PasswordStrengthTests
     {
-        private static SecureString Secure(string text)
-        {
-            var s = new SecureString();
-            foreach (char c in text) s.AppendChar(c);
-            return s;
-        }
 
         [Fact]
         public void StrengthGrowsWithLengthAndDiversity()
         {
-            var weak = PasswordProtection.CalculatePasswordStrength(Secure("abc"));
-            var strong = PasswordProtection.CalculatePasswordStrength(Secure("Xq7#pL2!vR9@wZ4$"));
+            var weak = PasswordProtection.CalculatePasswordStrength("abc".ToCharArray().ConvertToSecureString());
+            var strong = PasswordProtection.CalculatePasswordStrength("Xq7#pL2!vR9@wZ4$".ToCharArray().ConvertToSecureString());
 
             Assert.Equal(PasswordStrengths.Weak, weak);
             Assert.Equal(PasswordStrengths.Strong, strong);
@@ -26,9 +19,9 @@ namespace Foundation.Tests
         [Fact]
         public void SecurePasswordCheckNeedsAllClassesAndLength()
         {
-            Assert.True(SecurityUtilsUnsafe.SecurePasswordCheck(Secure("Abcdef1!")));
-            Assert.False(SecurityUtilsUnsafe.SecurePasswordCheck(Secure("Abcdef12")));
-            Assert.False(SecurityUtilsUnsafe.SecurePasswordCheck(Secure("Ab1!")));
+            Assert.True(SecurityUtilsUnsafe.SecurePasswordCheck("Abcdef1!".ToCharArray().ConvertToSecureString()));
+            Assert.False(SecurityUtilsUnsafe.SecurePasswordCheck("Abcdef12".ToCharArray().ConvertToSecureString()));
+            Assert.False(SecurityUtilsUnsafe.SecurePasswordCheck("Ab1!".ToCharArray().ConvertToSecureString()));
         }
     }
 }

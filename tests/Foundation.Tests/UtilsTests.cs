@@ -91,34 +91,28 @@ namespace Foundation.Tests
 
     public class EncryptionTests
     {
-        private static SecureString Secure(string text)
-        {
-            var s = new SecureString();
-            foreach (char c in text) s.AppendChar(c);
-            return s;
-        }
 
         [Fact]
         public void SaltedEncryptionRoundTripsAndRefusesAWrongPassword()
         {
             var ids = new List<Guid> { Guid.NewGuid(), Guid.NewGuid() };
 
-            var first = Encryption.EncryptWithSalt(Secure("Service#Pass1"), ids);
-            var second = Encryption.EncryptWithSalt(Secure("Service#Pass1"), ids);
+            var first = Encryption.EncryptWithSalt(SecurityUtils.ConvertToSecureString("Service#Pass1"), ids);
+            var second = Encryption.EncryptWithSalt(SecurityUtils.ConvertToSecureString("Service#Pass1"), ids);
 
             Assert.NotEqual(first, second);
-            Assert.Equal(ids, Encryption.DecryptWithSalt<List<Guid>>(Secure("Service#Pass1"), first));
-            Assert.Throws<CryptographicException>(() => Encryption.DecryptWithSalt<List<Guid>>(Secure("Service#Pass2"), first));
+            Assert.Equal(ids, Encryption.DecryptWithSalt<List<Guid>>(SecurityUtils.ConvertToSecureString("Service#Pass1"), first));
+            Assert.Throws<CryptographicException>(() => Encryption.DecryptWithSalt<List<Guid>>(SecurityUtils.ConvertToSecureString("Service#Pass2"), first));
         }
 
         [Fact]
         public void ProfileDataDecryptsToItsTextOrToEmptyWithAWrongPassword()
         {
-            var profile = Encryption.Encrypt(Secure("Profile#1"), SecurityUtils.StrToByteArray("<Profile>ü</Profile>"));
+            var profile = Encryption.Encrypt(SecurityUtils.ConvertToSecureString("Profile#1"), SecurityUtils.StrToByteArray("<Profile>ü</Profile>"));
 
-            Assert.Equal("<Profile>ü</Profile>", Encryption.GetDecryptedData(profile, Secure("Profile#1")));
-            Assert.Equal(string.Empty, Encryption.GetDecryptedData(profile, Secure("profile#1")));
-            Assert.Equal(string.Empty, Encryption.GetDecryptedData(profile.Take(profile.Length - 1).ToArray(), Secure("Profile#1")));
+            Assert.Equal("<Profile>ü</Profile>", Encryption.GetDecryptedData(profile, SecurityUtils.ConvertToSecureString("Profile#1")));
+            Assert.Equal(string.Empty, Encryption.GetDecryptedData(profile, SecurityUtils.ConvertToSecureString("profile#1")));
+            Assert.Equal(string.Empty, Encryption.GetDecryptedData(profile.Take(profile.Length - 1).ToArray(), SecurityUtils.ConvertToSecureString("Profile#1")));
         }
     }
 
