@@ -23,6 +23,8 @@ namespace EvleviaService.Tests
                     var received = new ManualResetEventSlim();
                     client.OnMessage += (sender, e) => { messages.Add(e.Data); received.Set(); };
                     client.Connect();
+                    // The server registers a client just after the handshake; an answered ping waits for that.
+                    Assert.True(client.Ping());
 
                     LoginTokenManager.Instance.SetTokenFactory(factory);
                     var tokenId = LoginTokenManager.Instance.GenerateLoginToken();
