@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Json;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
@@ -80,7 +81,16 @@ namespace EvleviaCommon
                             continue;
                         }
 
-                        parameters[part.Index] = new DataContractJsonSerializer(part.Type, part.Name).ReadObject(reader, false);
+                        try
+                        {
+                            parameters[part.Index] = new DataContractJsonSerializer(part.Type, part.Name).ReadObject(reader, false);
+                        }
+                        catch (SerializationException e)
+                        {
+                            // Fail as Mono's own formatter does: its listener drops a request that throws an
+                            // XmlException, while the fault it writes for any other exception ends the process.
+                            throw new XmlException(e.Message, e);
+                        }
                     }
                 }
             }

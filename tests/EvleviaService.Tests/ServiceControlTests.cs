@@ -1,4 +1,6 @@
 using System;
+using System.Diagnostics;
+using System.IO;
 using System.Globalization;
 using System.Net;
 using System.Threading;
@@ -42,6 +44,39 @@ namespace EvleviaService.Tests
             }
 
             Assert.Throws<WebException>(() => Post("PlatformDetection/GetEvleviaType", "{}"));
+        }
+
+        [Fact]
+        public void ConsoleServiceRefusesWronglyTypedValueAndLivesOn()
+        {
+            // Started as the README starts it, in a terminal (script gives it one, as Console.ReadKey needs),
+            // where an exception that reaches the thread pool ends the program.
+            var exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "EvleviaService.exe");
+            var info = new ProcessStartInfo("script", "-qfec \"mono '" + exe + "' -console\" /dev/null")
+            {
+                UseShellExecute = false,
+                RedirectStandardInput = true,
+                RedirectStandardOutput = true
+            };
+            using (var process = Process.Start(info))
+            {
+                process.BeginOutputReadLine();
+                try
+                {
+                    var expected = PostWhenUp("PlatformDetection/GetEvleviaType", "{}");
+                    Assert.Equal(string.Empty, Post("EventLogging/LogEvent",
+                        "{\"messageType\":\"error\",\"message\":\"bad line\",\"functionName\":\"f\",\"file\":\"x.js\",\"line\":\"twelve\"}"));
+                    Assert.Equal(expected, Post("PlatformDetection/GetEvleviaType", "{}"));
+                }
+                finally
+                {
+                    process.StandardInput.Write('q');
+                    process.StandardInput.Flush();
+                    process.WaitForExit(60000);
+                }
+
+                Assert.Equal(0, process.ExitCode);
+            }
         }
 
         private static string PostWhenUp(string path, string json)
