@@ -27,14 +27,19 @@ namespace UI.Tests
         }
 
         [Fact]
-        public void TheProtectedArgumentGivesTheNamedValues()
+        public void TheProtectedArgumentGivesTheHelperTheValuesTheMainProgramNamed()
         {
+            // Sent under the main program's names (042), read under the helper's (049).
             var arguments = new StringDictionary();
-            ProtectedArguments.Decode(Protect(Pair(ProcessUtils.LaunchedProcEnvVariable.ProcTargetProcess, ProcessUtils.LaunchedProcEnvVariable.ProcLaunchImport.ToString()) + " " +
-                                              Pair(ProcessUtils.LaunchedProcEnvVariable.ProcImportProfileZipFilePassword, "pass word: é")), arguments);
+            ProtectedArguments.Decode(Protect(Pair(ProcessUtils.LaunchedProcEnvVariable.ProcTargetProcess, ProcessUtils.LaunchedProcEnvVariable.ELEVATION_UPGRADE_PROFILE.ToString()) + " " +
+                                              Pair(ProcessUtils.LaunchedProcEnvVariable.PASSWORD, "pass word: é") + " " +
+                                              Pair(ProcessUtils.LaunchedProcEnvVariable.IMPORT_EXPORT_PASSWORD, "profile") + " " +
+                                              Pair(ProcessUtils.LaunchedProcEnvVariable.APPS_IDS, "1,2")), arguments);
 
             Assert.Equal(ProcessUtils.LaunchedProcEnvVariable.ProcLaunchImport.ToString(), arguments[ProcessUtils.LaunchedProcEnvVariable.ProcTargetProcess.ToString()]);
             Assert.Equal("pass word: é", arguments[ProcessUtils.LaunchedProcEnvVariable.ProcImportProfileZipFilePassword.ToString()]);
+            Assert.Equal("profile", arguments[ProcessUtils.LaunchedProcEnvVariable.ProcImportServiceProvisionPassword.ToString()]);
+            Assert.Equal("1,2", arguments[ProcessUtils.LaunchedProcEnvVariable.ProcImportServiceUuid.ToString()]);
             // Optional values that were not sent read as null.
             Assert.Null(arguments[ProcessUtils.LaunchedProcEnvVariable.ProcImportServiceProvisionPin.ToString()]);
         }

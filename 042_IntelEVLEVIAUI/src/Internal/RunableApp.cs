@@ -1,13 +1,15 @@
 /*
  * MEF-exported startup component: Run takes the composed main window, applies the default theme,
- * tells App that initialization has ended, then makes the window the application's main window and
- * shows it, in that order.
+ * tells App that initialization has ended, registers for incoming CCF conversations, then makes the
+ * window the application's main window and shows it, in that order.
  */
 using System.ComponentModel.Composition;
 using System.ComponentModel.Composition.Hosting;
 using System.Windows;
 using Intel.EVLEVIA.Common.Contracts;
+using Intel.EVLEVIA.ServiceManager.Common;
 using Intel.EVLEVIA.UI.Services;
+using Intel.EVLEVIA.UI.ViewModels;
 using Intel.EVLEVIA.UI.Views;
 using System.Windows.Interop;
 
@@ -38,6 +40,9 @@ namespace Intel.EVLEVIA.UI.Internal
                 ThemeService.ApplyDefaultTheme(MainApplicationWindow);
 
                 App.ApplicationInitializationEnded();
+
+                // Incoming CCF conversations open the USB unblock windows.
+                CcfOperationsMng.RegisterToNewEvleviaCcfConversation((associate, conversation) => MainViewModel.LaunchEvleviaConversation(conversation));
 
                 // Setting this before Show makes the window Application.Current.MainWindow from
                 // the moment it first appears.

@@ -1,7 +1,8 @@
 /*
  * The start and end of the settings window's view model: its tabs, and the constructor that loads
  * the password and e-mail pages from the service, the mail providers' presets and the
- * import/export page. Disposing it disposes the import/export page.
+ * import/export page; it forwards the shield's changes (ShieldSource) to its view. Disposing it
+ * disposes the import/export page.
  */
 using System.Security;
 using Intel.EVLEVIA.ServiceManager.Common;
@@ -31,6 +32,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
             ImportExportSettingsViewModel = new ImportExportViewModel();
             resetPasswordSettingPage();
             resetEmailSettingPage();
+            ShieldSource.PropertyChanged += NotifyPropertyChanged;
         }
 
         private void Dispose(bool disposing)
@@ -39,6 +41,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
             {
                 return;
             }
+            ShieldSource.PropertyChanged -= NotifyPropertyChanged;
             if (disposing && ImportExportSettingsViewModel != null)
             {
                 ImportExportSettingsViewModel.Dispose();

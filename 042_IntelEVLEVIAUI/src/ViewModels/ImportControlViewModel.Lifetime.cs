@@ -18,6 +18,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
         {
             _myCcfData = EvleviaCcf.EvleviaCcf.Instance.Me();
             ShowInitialPage = true;
+            ShieldSource.PropertyChanged += NotifyPropertyChanged;
         }
 
         private void Dispose(bool disposing)
