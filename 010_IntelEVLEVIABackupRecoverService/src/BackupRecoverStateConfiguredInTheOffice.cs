@@ -40,7 +40,15 @@ namespace Intel.EVLEVIA.BackupRecover.Service
                 WindowsBackupRestoreTaskUpdate(null);
             }
             Context.WindowsBackupRestoreTask.TaskUpdateEvent += WindowsBackupRestoreTaskUpdate;
-            Context.WindowsBackupRestoreTask.StartWatchingForUpdates();
+            try
+            {
+                Context.WindowsBackupRestoreTask.StartWatchingForUpdates();
+            }
+            catch (Exception ex)
+            {
+                // Watching needs the Windows event log; the task's updates are then not followed.
+                Context.Logger.Warning(ex, "Could not watch the task " + _taskData.Name);
+            }
             base.Start();
         }
 

@@ -224,13 +224,14 @@ namespace Intel.EVLEVIA.PCHealthCenter.Service
 			try
 			{
 				task.StartWatchingForUpdates();
-				task.StartFileSystemWatcher();
 			}
 			catch (Exception ex)
 			{
-				// Watching needs the Windows event log; the hourly check still covers the task.
+				// Watching needs the Windows event log; the file-system watcher and the hourly check
+				// still cover the task.
 				_logger.Warning(ex, "Could not watch the task " + task.Name);
 			}
+			task.StartFileSystemWatcher();
 			return task;
 		}
 

@@ -92,6 +92,18 @@ namespace Intel.EVLEVIA.Common.Contracts
         }
 
         /// <summary>
+        /// Same as SafeRunWmiTask(Action, ...), for a task that returns its own status: once the
+        /// task has run, its status is the one the WMI method returns.
+        /// </summary>
+        protected static int SafeRunWmiTask(Func<int> task, SecureString password = null, bool passwordProtected = false,
+                                            bool serviceConfigured = false, bool isAdmin = false)
+        {
+            var status = (int)Status.Success;
+            var result = SafeRunWmiTask(() => { status = task(); }, password, passwordProtected, serviceConfigured, isAdmin);
+            return result == (int)Status.Success ? status : result;
+        }
+
+        /// <summary>
         /// Same as SafeRunWmiTask(Action, ...), for a task with a result; on failure the result is
         /// the default of its type.
         /// </summary>

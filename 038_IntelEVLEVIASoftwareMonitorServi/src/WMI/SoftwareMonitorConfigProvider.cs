@@ -390,7 +390,7 @@ namespace Intel.EVLEVIA.SoftwareMonitor.Service.WMI
             }
 
             return SafeRunWmiTask(
-                () => Imports.Monitor.Timeout = (ushort)timeout,
+                () => { Imports.Monitor.Timeout = (ushort)timeout; },
                 SecurityUtils.ConvertToSecureString(ref servicePassword),
                 true,
                 true,
