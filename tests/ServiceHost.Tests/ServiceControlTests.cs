@@ -52,9 +52,12 @@ namespace ServiceHost.Tests
             _service = new ServiceControl(_console);
             _service.Start();
             bool configured;
-            ConfiguredAtStart = EVLEVIA_ServiceManager.IsServiceConfigured(out configured) == 0 && configured;
+            ConfiguredStatusAtStart = EVLEVIA_ServiceManager.IsServiceConfigured(out configured);
+            ConfiguredAtStart = configured;
             StartLines = Lines();
         }
+
+        public int ConfiguredStatusAtStart { get; private set; }
 
         public bool ConfiguredAtStart { get; private set; }
 
@@ -111,6 +114,7 @@ namespace ServiceHost.Tests
         {
             // The WMI classes of every part find their imports in the service's container, and
             // the service answers them: it is ready.
+            Assert.Equal(0, _host.ConfiguredStatusAtStart);
             Assert.False(_host.ConfiguredAtStart);
             MefWmiAdapter.SatisfyImportsOnce(new WmiImportedBase<EnergySaverWmiImports>());
             MefWmiAdapter.SatisfyImportsOnce(new WmiImportedBase<BackupRecoverWmiImports>());
