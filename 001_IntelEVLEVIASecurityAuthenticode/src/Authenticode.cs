@@ -144,6 +144,8 @@ namespace Intel.EVLEVIA.Security.Authenticode
 
             IntPtr guidPtr = IntPtr.Zero;
             IntPtr trustDataPtr = IntPtr.Zero;
+            IntPtr fileInfoPtr = IntPtr.Zero;
+            bool fileInfoMarshalled = false;
 
             try
             {
@@ -173,7 +175,7 @@ namespace Intel.EVLEVIA.Security.Authenticode
                                               DwUnionChoice = WTD_CHOICE_FILE,
                                               FdwRevocationChecks = WTD_REVOKE_NONE,
                                               HWvtStateData = IntPtr.Zero,
-                                              PFile = Marshal.AllocHGlobal(Marshal.SizeOf(typeof (WINTRUST_FILE_INFO))),
+                                              PFile = fileInfoPtr = Marshal.AllocHGlobal(Marshal.SizeOf(typeof (WINTRUST_FILE_INFO))),
                                               PPolicyCallbackData = IntPtr.Zero,
                                               PSipClientData = IntPtr.Zero,
                                               PwszUrlReference = IntPtr.Zero
@@ -191,6 +193,7 @@ namespace Intel.EVLEVIA.Security.Authenticode
                 // The file info is copied into its own unmanaged block first so PFile points at
                 // valid data before trustData itself is copied.
                 Marshal.StructureToPtr(fileInfo, trustData.PFile, false);
+                fileInfoMarshalled = true;
 
                 Marshal.StructureToPtr(WINTRUST_ACTION_GENERIC_VERIFY_V2, guidPtr, true);
                 // fDeleteOld is true on freshly allocated memory, which holds no prior structure
@@ -211,8 +214,16 @@ namespace Intel.EVLEVIA.Security.Authenticode
             }
             finally
             {
-                // Only the GUID and trust-data blocks are freed here; the PFile block allocated
-                // above is released nowhere in this method.
+                // The GUID, trust-data and file-info blocks are all freed here.
+                if (IntPtr.Zero != fileInfoPtr)
+                {
+                    if (fileInfoMarshalled)
+                    {
+                        Marshal.DestroyStructure(fileInfoPtr, typeof(WINTRUST_FILE_INFO));
+                    }
+                    Marshal.FreeHGlobal(fileInfoPtr);
+                }
+
                 if (IntPtr.Zero != guidPtr)
                 {
                     Marshal.FreeHGlobal(guidPtr);
@@ -320,12 +331,13 @@ namespace Intel.EVLEVIA.Security.Authenticode
             {
                 if (chain.ChainStatus.Any(status =>  status.Status == X509ChainStatusFlags.PartialChain ))
                 {
-                    // The replacement chain is never built, so ChainElements is empty and the root
-                    // lookup below falls to the catch.
+                    // The replacement chain is built again so its elements and statuses are
+                    // available below.
                     chain = new X509Chain(false)
                             {
                                 ChainPolicy = { RevocationMode = X509RevocationMode.NoCheck }
                             };
+                    result = chain.Build(cert);
                 }
             }
 
@@ -379,13 +391,13 @@ namespace Intel.EVLEVIA.Security.Authenticode
                 throw new ArgumentException();
             }
 
-            // Reads the certificate before the trust check, so an unsigned file throws here
-            // instead of returning false.
-            X509Certificate cert = X509Certificate.CreateFromSignedFile(fileName);
+            // Reads the certificate only after the trust check, so an unsigned file returns
+            // false.
             if (!VerifyFileTrust(fileName))
             {
                 return false;
             }
+            X509Certificate cert = X509Certificate.CreateFromSignedFile(fileName);
 
             // This is the signing certificate's own thumbprint, not the chain root's, despite the
             // method name.
