@@ -47,10 +47,13 @@ namespace Intel.EVLEVIA.Security.Authenticode
         {
             get
             {
-                // Lock-free fast path; a stale read only costs one extra probe under the lock.
-                if (_leak || (DateTime.Now < _lastChecked.AddSeconds(ValidIntervalSeconds)))
+                // Fast path taken under the lock, so a caller waits for any probe in progress.
+                lock (SyncCache)
                 {
-                    return _lastResult;
+                    if (_leak || (DateTime.Now < _lastChecked.AddSeconds(ValidIntervalSeconds)))
+                    {
+                        return _lastResult;
+                    }
                 }
                 try
                 {
