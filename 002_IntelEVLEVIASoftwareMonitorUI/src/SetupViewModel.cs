@@ -152,6 +152,7 @@ namespace Intel.EVLEVIA.SoftwareMonitor.UI
                                                      var status = Service.SetMonitoredSoftwares(passwd, monitoredSw);
                                                      if (status != Status.Ok)
                                                      {
+                                                         closesetupDetailsView = false;
                                                          if ((int)status == (int)Status.NoFreeDiskSpace ||
                                                              (int)status == (int)Status.MaxLimitOfMonitoredSelected)
                                                          {
