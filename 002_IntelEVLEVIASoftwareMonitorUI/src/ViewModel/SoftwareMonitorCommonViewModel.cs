@@ -61,10 +61,9 @@ namespace Intel.EVLEVIA.SoftwareMonitor.UI.ViewModel
                         continue;
                     }
 
-                    // The cap is checked against monitoredSoftwares, which does not grow until
-                    // AddRange below, so entries queued in newSoftwareToMonitor do not count
-                    // toward it and the final list can exceed 128.
-                    if (monitoredSoftwares.Count == MaxSupportedSwToShow)
+                    // The cap counts both monitoredSoftwares and the entries queued in
+                    // newSoftwareToMonitor, which are only appended by AddRange below.
+                    if (monitoredSoftwares.Count + newSoftwareToMonitor.Count >= MaxSupportedSwToShow)
                     {
                         EvleviaLogger.Instance.SupportInfo(MessagesId.SWM_MAX_SW_REACHED);
                         break;
@@ -187,7 +186,7 @@ namespace Intel.EVLEVIA.SoftwareMonitor.UI.ViewModel
                     continue;
                 }
 
-                if (monitoredSoftware.Count == MaxSupportedSwToShow)
+                if (monitoredSoftware.Count + newSoftwareToMonitor.Count >= MaxSupportedSwToShow)
                 {
                     EvleviaLogger.Instance.SupportInfo(MessagesId.SWM_MAX_SW_REACHED);
                     break;
