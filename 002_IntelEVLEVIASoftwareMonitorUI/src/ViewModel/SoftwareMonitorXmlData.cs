@@ -46,12 +46,13 @@ namespace Intel.EVLEVIA.SoftwareMonitor.UI.ViewModel
                     {
                         try
                         {
-                            _softwareMonitorData = Load(FileName, XmlFileSecurity.None, !LoadDefault);
+                            var data = Load(FileName, XmlFileSecurity.None, !LoadDefault);
                             // Update the fact this is Intel App																   
-                            foreach (SoftwareData iter in _softwareMonitorData.SoftwareData)
+                            foreach (SoftwareData iter in data.SoftwareData)
                             {
                                 iter.IsIntelApp = true;
                             }
+                            _softwareMonitorData = data;
                         }
                         catch (Exception ex)
                         {
@@ -74,7 +75,11 @@ namespace Intel.EVLEVIA.SoftwareMonitor.UI.ViewModel
 
         public static SoftwareMonitorXmlData Reload()
         {
-            _softwareMonitorData = null;
+            lock (SynchRoot)
+            {
+                _softwareMonitorData = null;
+                _nonIntelSoftwareDataDictionary = null;
+            }
             return Load();
         }
 
@@ -86,45 +91,55 @@ namespace Intel.EVLEVIA.SoftwareMonitor.UI.ViewModel
                 if (_nonIntelSoftwareDataDictionary != null)
                     return _nonIntelSoftwareDataDictionary;
 
-                _nonIntelSoftwareDataDictionary = new Dictionary<string, List<SoftwareData>>(StringComparer.InvariantCultureIgnoreCase);
-                try
+                lock (SynchRoot)
                 {
-                    // Open the SWMData directory and get all the XMLs
-                    var dirInfo = new DirectoryInfo(GlobalApplicationInfo.ApplicationDataPath);
-                    if (!dirInfo.Exists)
+                    if (_nonIntelSoftwareDataDictionary != null)
                         return _nonIntelSoftwareDataDictionary;
-                    foreach (string language in LocalizationHelper.SupportedLanguages)
-                    {
-                        var fileList = dirInfo.GetFiles(LocalizedMessages.GetMessage(NonLocalizedMessagesId.CurrentComputerId) + "*.xml").ToList();
-                        List<SoftwareData> localizedSoftwareData = new List<SoftwareData>();
-                        foreach (var fileIter in fileList)
-                        {
-                            if (fileIter.Name == LocalizedMessages.GetMessage(NonLocalizedMessagesId.SwMonitorDataXml))
-                                continue;
-                            try
-                            {
-                                var currentFileInfo = fileIter;
-                                var currentSoftwareMonitorData = LoadSpecificLocal(currentFileInfo.FullName, XmlFileSecurity.None, language);
-                                var currentSoftwareData = currentSoftwareMonitorData.SoftwareData;
-                                if (currentSoftwareData != null)
-                                    localizedSoftwareData.AddRange(currentSoftwareData);
-                            }
-                            catch (Exception exception)
-                            {
-                                EvleviaLogger.Instance.Error(exception);
-                            }
-                        }
-                        // Localization was already made on data extraction (lanugage string)
-                        // Save in the dictionary.
-                        _nonIntelSoftwareDataDictionary.Add(language, localizedSoftwareData);
-                    }
-                }
-                catch (Exception ex)
-                {
-                    EvleviaLogger.Instance.Error(ex);
-                }
 
-                return _nonIntelSoftwareDataDictionary;
+                    var dictionary = new Dictionary<string, List<SoftwareData>>(StringComparer.InvariantCultureIgnoreCase);
+                    try
+                    {
+                        // Open the SWMData directory and get all the XMLs
+                        var dirInfo = new DirectoryInfo(GlobalApplicationInfo.ApplicationDataPath);
+                        if (!dirInfo.Exists)
+                            return dictionary;
+                        foreach (string language in LocalizationHelper.SupportedLanguages)
+                        {
+                            var fileList = dirInfo.GetFiles(LocalizedMessages.GetMessage(NonLocalizedMessagesId.CurrentComputerId) + "*.xml").ToList();
+                            List<SoftwareData> localizedSoftwareData = new List<SoftwareData>();
+                            foreach (var fileIter in fileList)
+                            {
+                                if (fileIter.Name == LocalizedMessages.GetMessage(NonLocalizedMessagesId.SwMonitorDataXml))
+                                    continue;
+                                try
+                                {
+                                    var currentFileInfo = fileIter;
+                                    var currentSoftwareMonitorData = LoadSpecificLocal(currentFileInfo.FullName, XmlFileSecurity.None, language);
+                                    var currentSoftwareData = currentSoftwareMonitorData.SoftwareData;
+                                    if (currentSoftwareData != null)
+                                        localizedSoftwareData.AddRange(currentSoftwareData);
+                                }
+                                catch (Exception exception)
+                                {
+                                    EvleviaLogger.Instance.Error(exception);
+                                }
+                            }
+                            // Localization was already made on data extraction (lanugage string)
+                            // Save in the dictionary.
+                            dictionary.Add(language, localizedSoftwareData);
+                        }
+                    }
+                    catch (Exception ex)
+                    {
+                        EvleviaLogger.Instance.Error(ex);
+                    }
+                    finally
+                    {
+                        _nonIntelSoftwareDataDictionary = dictionary;
+                    }
+
+                    return _nonIntelSoftwareDataDictionary;
+                }
             }
         }
 
@@ -149,13 +164,13 @@ namespace Intel.EVLEVIA.SoftwareMonitor.UI.ViewModel
                 {
                     if (_softwareMonitorData == null)
                     {
+                        var softwareMonitorData = new SoftwareMonitorXmlData();
                         try
                         {
-                            _softwareMonitorData = new SoftwareMonitorXmlData();
                             // Open the SWMData directory and get all the XMLs
                             var dirInfo = new DirectoryInfo(GlobalApplicationInfo.ApplicationDataPath);
                             if (!dirInfo.Exists)
-                                return _softwareMonitorData;
+                                return softwareMonitorData;
                             var fileList = dirInfo.GetFiles(LocalizedMessages.GetMessage(NonLocalizedMessagesId.CurrentComputerId) + "*.xml");
                             foreach (var fileIter in fileList)
                             {
@@ -167,7 +182,7 @@ namespace Intel.EVLEVIA.SoftwareMonitor.UI.ViewModel
                                     var currentSoftwareMonitorData = Load(currentFileInfo.FullName, XmlFileSecurity.None, !LoadDefault);
                                     var currentSoftwareData = currentSoftwareMonitorData.SoftwareData;
                                     if (currentSoftwareData != null)
-                                        _softwareMonitorData.SoftwareData.AddRange(currentSoftwareData);
+                                        softwareMonitorData.SoftwareData.AddRange(currentSoftwareData);
                                 }
                                 catch (Exception exception)
                                 {
@@ -178,6 +193,10 @@ namespace Intel.EVLEVIA.SoftwareMonitor.UI.ViewModel
                         catch (Exception ex)
                         {
                             EvleviaLogger.Instance.Error(ex);
+                        }
+                        finally
+                        {
+                            _softwareMonitorData = softwareMonitorData;
                         }
                     }
                 }
