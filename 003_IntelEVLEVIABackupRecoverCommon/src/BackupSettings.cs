@@ -76,6 +76,11 @@ namespace Intel.EVLEVIA.BackupRecover.Common
                     EvleviaLogger.Instance.Error(exception);
                     capacityMessage = "Disconnected";
                 }
+                catch (ArgumentException exception)
+                {
+                    EvleviaLogger.Instance.Error(exception);
+                    capacityMessage = "Disconnected";
+                }
                 return capacityMessage;
             }
         }
