@@ -75,6 +75,7 @@ namespace OEM_Installer
         private static int Main(string[] args)
         {
             int ret = Error;
+            bool otherInstanceRunning = false;
             try
             {
                 _productVersion = FileVersionInfo.GetVersionInfo(Assembly.GetExecutingAssembly().Location).ProductVersion;
@@ -100,6 +101,7 @@ namespace OEM_Installer
                 else if (ApplicationAlreadyRunning())
                 {
                     Console.WriteLine("Another instance of this application is already running.");
+                    otherInstanceRunning = true;
                     return Error;
                 }
 
@@ -145,13 +147,17 @@ namespace OEM_Installer
             }
             finally
             {
-                // With logging on, the folder is kept so setup.log stays readable. Otherwise the
-                // whole folder is removed, including any leftover extracted files.
+                // With logging on, the folder is kept so setup.log stays readable. Otherwise, unless
+                // another instance is using it, the whole folder is removed, including any leftover
+                // extracted files.
                 if (_logFlag)
                 {
-                    _writer.Close();
+                    if (_writer != null)
+                    {
+                        _writer.Close();
+                    }
                 }
-                else if (Directory.Exists(ExtractDir))
+                else if (!otherInstanceRunning && Directory.Exists(ExtractDir))
                 {
                     Directory.Delete(ExtractDir, true);
                 }
@@ -274,8 +280,8 @@ namespace OEM_Installer
         }
 
         /// <summary>
-        /// Returns the companion installer's exit code, or the uninstaller's exit code when a
-        /// rollback happens. A 3.1 failure on its own is only reported: if 3.1 returns 5 and the
+        /// Returns the companion installer's exit code, also when a rollback happens. A 3.1
+        /// failure on its own is only reported: if 3.1 returns 5 and the
         /// companion returns 0, the result is 0.
         /// </summary>
         private static int Install3_1_And4()
@@ -301,9 +307,8 @@ namespace OEM_Installer
                      */
 
                     Console.WriteLine("Uninstalling Intel(R) EVLEVIA 3.1 then exiting.", _productVersion);
-                    // The uninstaller's exit code replaces the companion's failure code as this
-                    // method's result, and Main returns it.
-                    evlevia4Result = UninstallEVLEVIA3_1();
+                    // The companion's failure code stays this method's result, and Main returns it.
+                    UninstallEVLEVIA3_1();
                 }
             }
 
