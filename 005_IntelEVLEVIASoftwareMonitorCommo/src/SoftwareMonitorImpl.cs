@@ -149,7 +149,7 @@ namespace Intel.EVLEVIA.SoftwareMonitor.Common
                                             ExecutableName = new List<string>(sw.ExecutableName),
                                             ExecutableType = (SoftwareType)sw.Type,
                                             ApplicationName = sw.ApplicationName,
-                                            IsIntelApp = false,
+                                            IsIntelApp = true,
                                             Guid = new System.Guid(sw.Guid)
                                         };
                 // Service-reported software is appended after the ISV entries, so ISV entries come
