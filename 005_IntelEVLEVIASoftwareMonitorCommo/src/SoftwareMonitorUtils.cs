@@ -45,9 +45,11 @@ namespace Intel.EVLEVIA.SoftwareMonitor.Common
                     {
                         // An unknown service name throws on Status; the catch maps that to
                         // STATE_UNKNOWN and moves on to the next name.
-                        var service = new ServiceController(name);
-                        var serviceCtlStatus = service.Status;
-                        state = ConvertServiceStatusToSoftwareToMonitorState(serviceCtlStatus);
+                        using (var service = new ServiceController(name))
+                        {
+                            var serviceCtlStatus = service.Status;
+                            state = ConvertServiceStatusToSoftwareToMonitorState(serviceCtlStatus);
+                        }
                     }
                     catch
                     {
