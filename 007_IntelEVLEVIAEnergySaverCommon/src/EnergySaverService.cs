@@ -56,6 +56,10 @@ namespace Intel.EVLEVIA.EnergySaver.Common
                         item.SleepTime = task.SleepTime;
                         item.WakeTime = task.WakeTime;
                     }
+                    else
+                    {
+                        item.DayOfWeek = defaultDataItem.DayOfWeek;
+                    }
                 }
 
                 items.Add(item);
