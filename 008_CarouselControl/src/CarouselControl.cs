@@ -306,16 +306,16 @@ namespace CarouselControl
         /// </summary>
         private void RegisterNavigationCommands()
         {
-            // Class-level bindings apply to every CarouselControl. MoveLeft and MoveUp go to
+            // Instance bindings apply to this CarouselControl only. MoveLeft and MoveUp go to
             // SelectNextItem; MoveRight and MoveDown go to SelectPreviousItem.
             CommandBinding leftNavigation = new CommandBinding(ComponentCommands.MoveLeft, SelectNextItem);
-            CommandManager.RegisterClassCommandBinding(typeof(CarouselControl), leftNavigation);
+            this.CommandBindings.Add(leftNavigation);
             CommandBinding rightNavigation = new CommandBinding(ComponentCommands.MoveRight, SelectPreviousItem);
-            CommandManager.RegisterClassCommandBinding(typeof(CarouselControl), rightNavigation);
+            this.CommandBindings.Add(rightNavigation);
             CommandBinding up = new CommandBinding(ComponentCommands.MoveDown, SelectPreviousItem);
-            CommandManager.RegisterClassCommandBinding(typeof(CarouselControl), up);
+            this.CommandBindings.Add(up);
             CommandBinding down = new CommandBinding(ComponentCommands.MoveUp, SelectNextItem);
-            CommandManager.RegisterClassCommandBinding(typeof(CarouselControl), down);
+            this.CommandBindings.Add(down);
             
         }
 
@@ -858,9 +858,18 @@ namespace CarouselControl
             {
                 return;
             }
-            // A new item is appended, gets its scale transform, and all slot angles are spaced
-            // again for the new count.
-            realChildrenList.Add(addedChild);
+            // A new item is placed at its item index (or appended), gets its scale transform, and
+            // all slot angles are spaced again for the new count.
+            ItemsControl owner = ItemsControl.GetItemsOwner(this);
+            int insertIndex = (owner == null) ? -1 : owner.ItemContainerGenerator.IndexFromContainer(addedChild);
+            if (insertIndex < 0 || insertIndex > realChildrenList.Count)
+            {
+                realChildrenList.Add(addedChild);
+            }
+            else
+            {
+                realChildrenList.Insert(insertIndex, addedChild);
+            }
             CreateChildLayoutTransform(addedChild);
             UpdateChildrenAngles();
         }
@@ -900,13 +909,13 @@ namespace CarouselControl
             }
 
             // The panel asks for the space left after one largest item.
-            output.Width = availableSize.Width - maxChildSize.Width;
-            output.Height = availableSize.Height - maxChildSize.Height;
+            output.Width = Math.Max(0, availableSize.Width - maxChildSize.Width);
+            output.Height = Math.Max(0, availableSize.Height - maxChildSize.Height);
 
             // Tilt in degrees from the ratio of free height to free width. For example, 800x400
             // available with a largest child of 200x100 leaves 600x300, and asin(0.5) gives 30
             // degrees.
-            tiltAngle = (Math.Asin(output.Height / output.Width) * 180) / Math.PI;
+            tiltAngle = (output.Width > 0) ? (Math.Asin(Math.Min(output.Height / output.Width, 1)) * 180) / Math.PI : 0;
             
             return output;
         }
