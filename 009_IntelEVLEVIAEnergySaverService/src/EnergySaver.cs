@@ -74,8 +74,12 @@ namespace Intel.EVLEVIA.EnergySaver.Service
        /// </summary>
        public void Unconfigure()
         {
-            _data.ConfigurationStatus = ConfigurationStatus.NotSet;
-            _data.TasksData.Clear();
+            lock (_syncObject)
+            {
+                _data.ConfigurationStatus = ConfigurationStatus.NotSet;
+                _data.TasksData.Clear();
+            }
+            _sleepTimer.Change(System.Threading.Timeout.Infinite, System.Threading.Timeout.Infinite);
 
             Credentials fwCredentials = _serviceCredentials.Credentials.FwCredentials;
             List<AlarmClockSettings> alarmClocks;
@@ -310,14 +314,14 @@ namespace Intel.EVLEVIA.EnergySaver.Service
                     if (taskScheduleChanged)
                     {
                         var newNearestSleepTime = GetDateTimeForNearestEnergySaverSetting(EnergySaverSettingType.Sleep);
-                        // If the change moved the next sleep later while the old sleep was already
+                        // If the change moved the next sleep later or removed it while the old sleep was already
                         // inside the warning window (0 < t < 900 s), a pending suspend may already
                         // be running, so the power scheme is reverted. For example, an old sleep
                         // at 18:00 changed to 20:00 at 17:50 gives t = 600, which triggers the
                         // revert. If there was no earlier sleep, or the new sleep is earlier or
                         // the same, nothing is reverted.
                         if (nearestSleepTime.HasValue &&
-                            (newNearestSleepTime > nearestSleepTime.GetValueOrDefault()))
+                            (!newNearestSleepTime.HasValue || newNearestSleepTime > nearestSleepTime.GetValueOrDefault()))
                         {
                             // This is measured against the old sleep time, not the new one.
                             var timeUntilNextSleep = (int)nearestSleepTime.Value.Subtract(DateTime.Now).TotalSeconds;
@@ -479,9 +483,10 @@ namespace Intel.EVLEVIA.EnergySaver.Service
 
                 Credentials fwCredentials = _serviceCredentials.Credentials.FwCredentials;
                 List<AlarmClockSettings> alarmClocks;
-                EvleviaFwManager.GetAllAlarmClockSettings(fwCredentials,
+                var status = EvleviaFwManager.GetAllAlarmClockSettings(fwCredentials,
                                                       out alarmClocks);
-                if (alarmClocks.Exists(alarmClockSettings => (alarmClockSettings.Name == EnergySaverAlarmClockName)))
+                if (status == Status.Success && alarmClocks != null &&
+                    alarmClocks.Exists(alarmClockSettings => (alarmClockSettings.Name == EnergySaverAlarmClockName)))
                 {
                     EvleviaFwManager.DisableAlarmClockSettings(fwCredentials,
                                                            EnergySaverAlarmClockName);
@@ -559,6 +564,11 @@ namespace Intel.EVLEVIA.EnergySaver.Service
             returnValue = null;
             var now = DateTime.Now;
             var today = DateTime.Today;
+            List<EnergySaverDataItem> tasksData;
+            lock (_syncObject)
+            {
+                tasksData = _data.TasksData.ToList();
+            }
             // Check up to 8 days into the future to ensure covering the scenario that only one day is selected
             for (var i = 0; i <= 7; i++)
             {
@@ -570,7 +580,7 @@ namespace Intel.EVLEVIA.EnergySaver.Service
                         // A negative minute value means "no wake on this day", so such a day is
                         // skipped even when it is selected. Only the first entry for a weekday is
                         // used.
-                        var matchingWakeTaskData = _data.TasksData.Where(item => (item.DayOfWeek == dateTimeToCompare.DayOfWeek) && item.IsSelected && (item.WakeTimeOfDayInMinutes >= 0)).FirstOrDefault();
+                        var matchingWakeTaskData = tasksData.Where(item => (item.DayOfWeek == dateTimeToCompare.DayOfWeek) && item.IsSelected && (item.WakeTimeOfDayInMinutes >= 0)).FirstOrDefault();
                         if (matchingWakeTaskData == null)
                         {
                             continue;
@@ -578,7 +588,7 @@ namespace Intel.EVLEVIA.EnergySaver.Service
                         minuteOffset = matchingWakeTaskData.WakeTimeOfDayInMinutes;
                         break;
                     case EnergySaverSettingType.Sleep:
-                        var matchingSleepTaskData = _data.TasksData.Where(item => (item.DayOfWeek == dateTimeToCompare.DayOfWeek) && item.IsSelected && (item.SleepTimeOfDayInMinutes >= 0)).FirstOrDefault();
+                        var matchingSleepTaskData = tasksData.Where(item => (item.DayOfWeek == dateTimeToCompare.DayOfWeek) && item.IsSelected && (item.SleepTimeOfDayInMinutes >= 0)).FirstOrDefault();
                         if (matchingSleepTaskData == null)
                         {
                             continue;
