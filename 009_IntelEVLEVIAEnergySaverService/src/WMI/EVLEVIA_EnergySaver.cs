@@ -37,8 +37,7 @@ namespace Intel.EVLEVIA.EnergySaver.Service.WMI
             EVLEVIA_EnergySaver result = null;
             try
             {
-                // If reading the status throws, the error is logged and the sequence still yields
-                // one element, which is null.
+                // If reading the status throws, the error is logged and the sequence is empty.
                 result = new EVLEVIA_EnergySaver(ComponentVersion)
                     {
                         ConfigurationStatus = (int) Imports.EnergySaver.ConfigurationStatus
@@ -48,7 +47,8 @@ namespace Intel.EVLEVIA.EnergySaver.Service.WMI
             {
                 Logger.Error(ex);
             }
-            yield return result;
+            if (result != null)
+                yield return result;
         }
 
         [ManagementTask]

@@ -181,7 +181,8 @@ namespace Intel.EVLEVIA.BackupRecover.Service.WMI
                 toReturn = null;
             }
 
-            yield return toReturn;
+            if (toReturn != null)
+                yield return toReturn;
         }
 
         /// <summary>

@@ -105,7 +105,8 @@ namespace Intel.EVLEVIA.ServiceManager.Service.WMI
                 Imports.Logger.Error(ex);
             }
 
-            yield return newItem;
+            if (newItem != null)
+                yield return newItem;
         }
     }
 }

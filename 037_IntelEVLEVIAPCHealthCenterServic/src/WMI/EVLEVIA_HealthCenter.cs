@@ -48,7 +48,8 @@ namespace Intel.EVLEVIA.PCHealthCenter.Service.WMI
 			{
 				Logger.Error(ex);
 			}
-			yield return result;
+			if (result != null)
+				yield return result;
 		}
 
 		/// <summary>
