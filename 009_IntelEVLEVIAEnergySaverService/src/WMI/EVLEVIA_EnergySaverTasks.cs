@@ -30,7 +30,7 @@ namespace Intel.EVLEVIA.EnergySaver.Service.WMI
         [ManagementEnumerator]
         public static IEnumerable<EVLEVIA_EnergySaverTasks> Enumerate()
         {
-            // On failure the error is logged and null is returned instead of an empty list.
+            // On failure the error is logged and passed on to the caller.
             try
             {
                 List<EnergySaverDataItem> tasks = Imports.EnergySaver.EnumerateTasks();
@@ -47,7 +47,7 @@ namespace Intel.EVLEVIA.EnergySaver.Service.WMI
             catch (Exception ex)
             {
                 Logger.Error(ex);
-                return null;
+                throw;
             }
         }
 

@@ -68,7 +68,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service.WMI
             catch (Exception ex)
             {
                Imports.Logger.Error(ex);
-                return null;
+                throw;
             }
         }
 

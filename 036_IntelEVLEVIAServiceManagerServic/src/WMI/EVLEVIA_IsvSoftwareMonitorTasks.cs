@@ -50,7 +50,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service.WMI
             catch(Exception ex)
             {
                 Imports.Logger.Error(ex);
-                return null;
+                throw;
             }
         }
 

@@ -63,7 +63,7 @@ namespace Intel.EVLEVIA.PCHealthCenter.Service.WMI
 		}
 
 		/// <summary>
-		/// On failure the error is logged and null is returned.
+		/// On failure the error is logged and passed on to the caller.
 		/// </summary>
 		[ManagementEnumerator]
 		public static IEnumerable<EVLEVIA_HealthCenterTasks> Enumerate()
@@ -90,7 +90,7 @@ namespace Intel.EVLEVIA.PCHealthCenter.Service.WMI
 			catch (Exception ex)
 			{
 				Logger.Error(ex);
-				return null;
+				throw;
 			}
 		}
 	}
