@@ -676,15 +676,22 @@ namespace SynoLor
             [SuppressMessage("Microsoft.Design", "CA1031:DoNotCatchGeneralExceptionTypes")]
             public static CPUInfo GetCpuInfo()
             {
-                var objList = new ManagementObjectSearcher("select * from Win32_Processor").Get().Cast<ManagementObject>();
-                // Uses only the first Win32_Processor instance. First() throws if WMI returns no
-                // processor.
-                var mo = objList.First();
-                var cpuInfo = new CPUInfo() 
+                CPUInfo cpuInfo;
+                using (var searcher = new ManagementObjectSearcher("select * from Win32_Processor"))
+                using (var collection = searcher.Get())
                 {
-                    ID = (string)mo["ProcessorId"],
-                    Name = (string)mo["Name"],
-                };
+                    var objList = collection.Cast<ManagementObject>();
+                    // Uses only the first Win32_Processor instance. First() throws if WMI returns no
+                    // processor.
+                    using (var mo = objList.First())
+                    {
+                        cpuInfo = new CPUInfo()
+                        {
+                            ID = (string)mo["ProcessorId"],
+                            Name = (string)mo["Name"],
+                        };
+                    }
+                }
                 cpuInfo.core = GetCoreType(cpuInfo);
 
                 Logger.SupportInfo("The CPU core is " + cpuInfo.core);                
@@ -3268,8 +3275,11 @@ namespace SynoLor
                     // if the service was never seen Running.
                     for (; retry < CheckForLmsRetries; retry++)
                     {
-                        ServiceController sc = new ServiceController(@"LMS");
-                        var status = sc.Status;
+                        ServiceControllerStatus status;
+                        using (ServiceController sc = new ServiceController(@"LMS"))
+                        {
+                            status = sc.Status;
+                        }
                         if (status == ServiceControllerStatus.Running)
                             break;
                         if (retry + 1 < CheckForLmsRetries)
@@ -3393,16 +3403,16 @@ namespace SynoLor
                             {
                                 case Platform.SBT:
                                     EvleviaLogger.Instance.Info("IEvleviaFwManager Instance is SbtFwManager");
-                                    // The instance is assigned before IsSbt because IsSbt calls
-                                    // through _instance. On a failed check it is cleared again, so
-                                    // a later access retries the detection.
-                                    _instance = new SbtFwManager();
+                                    // The instance is published only after IsSbt has verified it.
+                                    // On a failed check _instance stays null, so a later access
+                                    // retries the detection.
+                                    var sbtManager = new SbtFwManager();
                                     Status ret;
-                                    if (!IsSbt(out ret))
+                                    if (!IsSbt(sbtManager, out ret))
                                     {
-                                        _instance = null;
                                         throw new InvalidOperationException(ret.ToString());
-                                    }                                   
+                                    }
+                                    _instance = sbtManager;
                                     break;
                                 case Platform.CLOVERTRAIL:
                                     EvleviaLogger.Instance.Info("IEvleviaFwManager Instance is CloverTrail");
@@ -3446,13 +3456,24 @@ namespace SynoLor
         /// <returns>Whether the machine is an EVLEVIA machine</returns>
         private static bool IsSbt(out Status returnStatus)
         {
+            return IsSbt(_instance, out returnStatus);
+        }
+
+        /// <summary>
+        /// Checks whether the given manager runs on an EVLEVIA machine
+        /// </summary>
+        /// <param name="manager">Manager to check</param>
+        /// <param name="returnStatus">Status of the check</param>
+        /// <returns>Whether the machine is an EVLEVIA machine</returns>
+        private static bool IsSbt(IEvleviaFwManager manager, out Status returnStatus)
+        {
             bool isSbt = false;
             try
             {
                 bool isEvleviaMachine = false;
                 // Runs the real machine check of the instance just created. Its status is passed
                 // back through returnStatus for the exception message.
-                Status status = _instance.IsEvleviaMachine(out isEvleviaMachine);
+                Status status = manager.IsEvleviaMachine(out isEvleviaMachine);
                 returnStatus = status;
                 if (status == Status.Success)
                 {
