@@ -214,10 +214,12 @@ namespace XmlSigner
                 if (printCertificate)
                 {
                     Console.WriteLine(sw);
+                    store.Close();
                     return x509Certificate2;
                 }
             }
 
+            store.Close();
             return null;
         }
     }
