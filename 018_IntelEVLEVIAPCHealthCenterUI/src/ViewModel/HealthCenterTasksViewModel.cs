@@ -96,7 +96,8 @@ namespace Intel.EVLEVIA.PCHealthCenter.UI.ViewModel
 
         public bool NeedRepair
         {
-            get { return _configuration.ConfigurationStatus == TaskStatus.Misconfigured ||
+            get { if (_configuration == null || Tasks == null) { return false; }
+                  return _configuration.ConfigurationStatus == TaskStatus.Misconfigured ||
                         Tasks.Any(task => task.ConfigurationItem.Status == TaskStatus.Incomplete ||
                                           task.ConfigurationItem.Status ==  TaskStatus.Failed ||
                                           task.ConfigurationItem.Status == TaskStatus.Misconfigured);
