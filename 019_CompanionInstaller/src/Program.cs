@@ -74,6 +74,7 @@ namespace Companion_Installer
         static int Main(string[] args)
         {
             int retVal = Error;
+            bool otherInstanceRunning = false;
             try
             {
                 _productVersion = FileVersionInfo.GetVersionInfo(System.Reflection.Assembly.GetExecutingAssembly().Location).ProductVersion;
@@ -99,6 +100,7 @@ namespace Companion_Installer
 
                 if (ApplicationAlreadyRunning())
                 {
+                    otherInstanceRunning = true;
                     Console.WriteLine("Another instance of this application is already running.");
                     return Error;
                 }
@@ -126,9 +128,12 @@ namespace Companion_Installer
                 // ExecuteInstaller has already deleted the extracted packages either way.
                 if (_logFlag)
                 {
-                    _writer.Close();
+                    if (_writer != null)
+                    {
+                        _writer.Close();
+                    }
                 }
-                else if (Directory.Exists(ExtractDir))
+                else if (!otherInstanceRunning && Directory.Exists(ExtractDir))
                     Directory.Delete(ExtractDir, true);
             }
 
@@ -210,9 +215,8 @@ namespace Companion_Installer
         }
         
         /// <summary>
-        /// Runs the update package before the main one. If the main package fails, the result
-        /// becomes the uninstall's exit code: for example, when the update package was already
-        /// present, UninstallIum returns 0, so a failed main install still exits with Success.
+        /// Runs the update package before the main one. If the main package fails, the update
+        /// package is rolled back and the main package's failure code is returned.
         /// </summary>
         private static int DefaultInstall()
         {
@@ -233,7 +237,7 @@ namespace Companion_Installer
             if (retVal != Success)
             {
                 Console.WriteLine("Intel(R) EVLEVIA {0} failed to install!", _productVersion);
-                retVal = UninstallIum();
+                UninstallIum();
             }
             return retVal;
         }
