@@ -142,6 +142,7 @@ namespace ExternalSetup
 
 			//Checking if it is a Customization only
 			bool isCustomizationOnly = true;
+			bool postInstallFailed = false;
 
 			try
 			{
@@ -221,6 +222,7 @@ namespace ExternalSetup
 			catch (Exception e)
 			{
 				EvleviaLogger.Instance.Error(e);
+				postInstallFailed = true;
 			}
 
 			finally
@@ -298,11 +300,11 @@ namespace ExternalSetup
 
 			//The file exists only if the reseller temp folder was created and the ResetWmiNamspace sucessfully.
 			string resellerTempFilePath = Path.GetDirectoryName(Application.ExecutablePath) + @"\..\ResellerId\ResellerId.txt";
-			// Without the reseller id file there is no namespace to register, and the pass counts
-			// as a success.
+			// Without the reseller id file there is no namespace to register, and the pass ends
+			// here.
 			if (!File.Exists(resellerTempFilePath))
 			{
-				return ExitCode.Success;
+				return postInstallFailed ? ExitCode.PostInstallFail : ExitCode.Success;
 			}
 
 			if (!CreateResellerWmiNamespace(resellerTempFilePath))
@@ -313,7 +315,7 @@ namespace ExternalSetup
 			#endregion
 
 
-			return ExitCode.Success;
+			return postInstallFailed ? ExitCode.PostInstallFail : ExitCode.Success;
 		}
 
 
