@@ -104,7 +104,7 @@ namespace HealthCenter.CleanupTool
                 {
                     try
                     {
-                        DeleteFolderContent(fi, ++step);
+                        DeleteFolderContent(fi, step + 1);
                     }
                     catch (Exception)
                     {
@@ -152,7 +152,7 @@ namespace HealthCenter.CleanupTool
                     }
                     else
                     {
-                        FindFolderAndDelete(d, folderName, ++step);
+                        FindFolderAndDelete(d, folderName, step + 1);
                     }
                 }
             }
@@ -224,6 +224,7 @@ namespace HealthCenter.CleanupTool
 
             // using this as the default path in case we don't find anything
             ieFolder = cookies ? (explorerKey.GetValue("Cookies", string.Empty, RegistryValueOptions.DoNotExpandEnvironmentNames) as string) : (explorerKey.GetValue("Cache", string.Empty, RegistryValueOptions.DoNotExpandEnvironmentNames) as string);
+            explorerKey.Close();
             foreach (var profile in profiles)
             {
                 bool deleted = false;
@@ -233,9 +234,9 @@ namespace HealthCenter.CleanupTool
                     if (explorerKey != null)
                     {
                         sid = cookies ? (explorerKey.GetValue("Cookies", string.Empty, RegistryValueOptions.DoNotExpandEnvironmentNames) as string) : (explorerKey.GetValue("Cache", string.Empty, RegistryValueOptions.DoNotExpandEnvironmentNames) as string);
+                        explorerKey.Close();
                         if (!string.IsNullOrEmpty(sid))
                         {
-                            explorerKey.Close();
                             if (nm.Equals((string)profile["SID"], StringComparison.InvariantCultureIgnoreCase))
                             {
                                 // Delete User Cache
@@ -328,6 +329,11 @@ namespace HealthCenter.CleanupTool
                 while (gotentry);
 
                 int lastError = Marshal.GetLastWin32Error();
+                if (find != IntPtr.Zero)
+                {
+                    NativeMethods.FindCloseUrlCache(find);
+                }
+
                 if (!gotentry && NativeMethods.ERROR_NO_MORE_ITEMS != lastError && NativeMethods.ERROR_FILE_NOT_FOUND != lastError)
                 {
                     return 1;
@@ -342,6 +348,10 @@ namespace HealthCenter.CleanupTool
                         return 0;
                     }
                 }
+                else
+                {
+                    NativeMethods.FindCloseUrlCache(find);
+                }
 
                 dwEntrySize = cacheEntryInfoBufferSizeInitial;
                 lpCacheEntryInfo = Marshal.AllocHGlobal(dwEntrySize);
@@ -350,6 +360,7 @@ namespace HealthCenter.CleanupTool
                 {
                     if (NativeMethods.ERROR_NO_MORE_ITEMS == Marshal.GetLastWin32Error())
                     {
+                        Marshal.FreeHGlobal(lpCacheEntryInfo);
                         return 0;
                     }
                 }
@@ -383,7 +394,13 @@ namespace HealthCenter.CleanupTool
                 }
                 while (gotentry);
 
-                if (!gotentry && NativeMethods.ERROR_NO_MORE_ITEMS != Marshal.GetLastWin32Error() && NativeMethods.ERROR_FILE_NOT_FOUND != Marshal.GetLastWin32Error())
+                int lastEntryError = Marshal.GetLastWin32Error();
+                if (find != IntPtr.Zero)
+                {
+                    NativeMethods.FindCloseUrlCache(find);
+                }
+
+                if (!gotentry && NativeMethods.ERROR_NO_MORE_ITEMS != lastEntryError && NativeMethods.ERROR_FILE_NOT_FOUND != lastEntryError)
                 {
                     Marshal.FreeHGlobal(lpCacheEntryInfo);
                     return 1;
@@ -479,6 +496,10 @@ namespace HealthCenter.CleanupTool
             [DllImport("wininet", EntryPoint = "DeleteUrlCacheEntryA", SetLastError = true, CharSet = CharSet.Auto, CallingConvention = CallingConvention.StdCall)]
             public static extern bool DeleteUrlCacheEntry(
                 IntPtr lpszUrlName);
+
+            [DllImport("wininet", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+            public static extern bool FindCloseUrlCache(
+                IntPtr hEnumHandle);
 
             [StructLayout(LayoutKind.Explicit)]
             public struct ExemptDeltaOrReserverd
