@@ -37,7 +37,7 @@ namespace HLAPI.Implementation
         internal ACLImpl(AMTInstanceManager context)
             : base(context)
         {
-            if (String.Concat(context.MajorVersion, ".", context.MinorVersion).CompareTo(AMT_VERSION_3_2) >= 0)
+            if (global::Intel.Manageability.Utils.Utils.CompareVersions(String.Concat(context.MajorVersion, ".", context.MinorVersion), AMT_VERSION_3_2) >= 0)
             {
                 aclImpl = new WsmanACLImpl(context);
             }
@@ -264,7 +264,7 @@ namespace HLAPI.Implementation
 
         private void ValidateRealms(List<Realm> realms) 
         {
-            if (String.Compare(FWVersion, FW_VERSION_AUDIT_LOG_SUPPORT_STR) < 0)
+            if (global::Intel.Manageability.Utils.Utils.CompareVersions(FWVersion, FW_VERSION_AUDIT_LOG_SUPPORT_STR) < 0)
             {
                 if (realms.Contains(Realm.AuditLog))
                 {
@@ -276,8 +276,8 @@ namespace HLAPI.Implementation
 
         private void ValidateUserName(String userName)
         {
-            if ((String.Compare(FWVersion, AMT_VERSION_3_2) == 0 && String.Compare(userName, ADMINISTRATOR_STR, true) == 0) ||
-                    (String.Compare(FWVersion, AMT_VERSION_3_2) > 0 && String.Compare(userName, ADMIN_STR, true) == 0))
+            if ((global::Intel.Manageability.Utils.Utils.CompareVersions(FWVersion, AMT_VERSION_3_2) == 0 && String.Compare(userName, ADMINISTRATOR_STR, true) == 0) ||
+                    (global::Intel.Manageability.Utils.Utils.CompareVersions(FWVersion, AMT_VERSION_3_2) > 0 && String.Compare(userName, ADMIN_STR, true) == 0))
             {
                 throw new ACLManageabilityException(INVALID_USER_MESSAGE,
                                                                    ACLFailures.InvalidUserName);
@@ -300,7 +300,16 @@ namespace HLAPI.Implementation
         private string ComputeDigestPassword(string username, System.Security.SecureString pass, string digestRealm)
         {
             // Compute Digest pass string
-            String firstCombo = username + ":" + digestRealm + ":" + Marshal.PtrToStringBSTR(Marshal.SecureStringToBSTR(pass));
+            IntPtr bstr = Marshal.SecureStringToBSTR(pass);
+            String firstCombo;
+            try
+            {
+                firstCombo = username + ":" + digestRealm + ":" + Marshal.PtrToStringBSTR(bstr);
+            }
+            finally
+            {
+                Marshal.ZeroFreeBSTR(bstr);
+            }
 
             // Convert 1st string of chars to a byte Array
             byte[] data = StringToByteArr(firstCombo);
