@@ -32,7 +32,12 @@ namespace HLAPI.Implementation.CimFrameworkSPIImpl
                 _timeSynchronizationService = new AMT_TimeSynchronizationService(Client);
 
                 uint lowAccuracyTimeSynch;
-                _timeSynchronizationService.GetLowAccuracyTimeSynch(out lowAccuracyTimeSynch);
+                uint lowResult = _timeSynchronizationService.GetLowAccuracyTimeSynch(out lowAccuracyTimeSynch);
+                if (lowResult != 0)
+                {
+                    var lm = TimeSynchCommonImpl.ErrorCode(lowResult);
+                    throw new Exception("Detailes:" + lm);
+                }
 
                 uint tm = TimeSynchCommonImpl.GetTm();
 

@@ -32,7 +32,9 @@ namespace HLAPI.Implementation.EOI
             try
             {
                 uint Tm2;
-                networkTimeService.GetLowAccuracyTimeSynch(out Tm2);
+                uint lowStatus = networkTimeService.GetLowAccuracyTimeSynch(out Tm2);
+                if (lowStatus != 0)
+                    throw new Exception("Detailes:" + TimeSynchCommonImpl.ErrorCode(lowStatus));
 
                 uint Tm1 = TimeSynchCommonImpl.GetTm();
 
