@@ -54,6 +54,7 @@ namespace Intel.Management.Wsman
         IWsmanItem GetProperty(string name);
         void SetProperty(string name, object value);
         void AddProperty(string name, object value);
+        void RemoveProperty(string name);
         IManagedReference ToReference(string keyNames);
     }
 
@@ -313,6 +314,11 @@ namespace Intel.Management.Wsman
         public void AddProperty(string name, object value)
         {
             Obj.Add(name, Value(value));
+        }
+
+        public void RemoveProperty(string name)
+        {
+            Obj[name] = null;
         }
 
         public IManagedReference ToReference(string keyNames)

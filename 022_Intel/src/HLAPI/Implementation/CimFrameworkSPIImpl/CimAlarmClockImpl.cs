@@ -294,6 +294,10 @@ namespace HLAPI.Implementation.CimFrameworkSPIImpl
                     prop.Text = CreateIntervalString(alarm.Interval);
                     instance.SetProperty("Interval", prop);
                 }
+                else
+                {
+                    instance.RemoveProperty("Interval");
+                }
 
                 instance.SetProperty("DeleteOnCompletion", (alarm.DeleteOption == Intel.Manageability.AlarmClock.DeleteOptions.AutoDeleteOnCompletion) ? "true" : "false");
                 reference.Put(instance);
@@ -498,7 +502,10 @@ namespace HLAPI.Implementation.CimFrameworkSPIImpl
             {
                 result += timeSpan.Days + "D";
             }
-            result += "T";
+            if (timeSpan.Hours > 0 || timeSpan.Minutes > 0)
+            {
+                result += "T";
+            }
             if (timeSpan.Hours > 0)
             {
                 result += timeSpan.Hours + "H";
