@@ -1,5 +1,6 @@
 using System;
 using System.Collections.ObjectModel;
+using System.Security;
 using System.Text;
 using System.Xml;
 
@@ -57,7 +58,7 @@ namespace HLAPI.Implementation.CimFrameworkSPIImpl
         public WSEventsWSMAN(AMTInstanceManager amtInstance)
         {
             connection = amtInstance.WsManConnection;
-            // The version becomes text such as "5.1". Every version check in this class compares
+            // The version becomes text such as "5.1". Version checks in this class start from
             // that text.
             version = amtInstance.MajorVersion + "." + amtInstance.MinorVersion;
             amt = amtInstance;
@@ -69,10 +70,18 @@ namespace HLAPI.Implementation.CimFrameworkSPIImpl
         /// <param name="address">The address of the listener</param>
         public void VlidateLimiteAddress(string address)
         {
-            // Versions are compared as text built from "major.minor". Below 5.2 the 63-character
+            // Versions are compared numerically by "major.minor". Below 5.2 the 63-character
             // listener limit applies, except on 3.2 and 4.2.
-            if ((version.CompareTo("5.2") < 0) && (version.CompareTo("3.2") != 0) && (version.CompareTo("4.2") != 0) && address.Length > lengthHTTPHeader)
+            if ((CompareVersion("5.2") < 0) && (version.CompareTo("3.2") != 0) && (version.CompareTo("4.2") != 0) && address.Length > lengthHTTPHeader)
                 throw new WSEventsManageabilityException("In this version of Intel AMT the length of the listener is limited to 63 characters", "VlidateLimiteAddress", amt.WsManConnection.Address, WSEventsFailures.InvalidParameter, string.Empty);
+        }
+
+        /// <summary>
+        /// Compares the Intel AMT version numerically with the given "major.minor" text
+        /// </summary>
+        private int CompareVersion(string other)
+        {
+            return new Version(version).CompareTo(new Version(other));
         }
 
         // <summary>
@@ -257,7 +266,7 @@ namespace HLAPI.Implementation.CimFrameworkSPIImpl
                             {
                                 // Versions up to and including 5.0 expect the WS-Management Push
                                 // URI. Later versions expect the WS-Eventing one.
-                                if (version.CompareTo("5.0") <= 0)
+                                if (CompareVersion("5.0") <= 0)
                                 {
                                     deliveryMode = "http://schemas.dmtf.org/wbem/wsman/1/wsman/Push";
                                 }
@@ -303,7 +312,7 @@ namespace HLAPI.Implementation.CimFrameworkSPIImpl
                         }
                         else
                         {
-                            if (version.CompareTo("5.1") < 0)
+                            if (CompareVersion("5.1") < 0)
                             {
                                 isRefPar = true;
                             }
@@ -348,7 +357,7 @@ namespace HLAPI.Implementation.CimFrameworkSPIImpl
                             // 55-character listener with "/SenderID:host1" (70 characters) keeps
                             // only "/SenderID:ho" wait no, it keeps the first 63 characters of the
                             // whole string.
-                            if ((version.CompareTo("5.2") < 0) && (version.CompareTo("3.2") != 0) && (version.CompareTo("4.2") != 0))
+                            if ((CompareVersion("5.2") < 0) && (version.CompareTo("3.2") != 0) && (version.CompareTo("4.2") != 0))
                             {
                                 if (fullAddress.Length > lengthHTTPHeader)
                                     fullAddress = fullAddress.Substring(0, lengthHTTPHeader);
@@ -359,7 +368,7 @@ namespace HLAPI.Implementation.CimFrameworkSPIImpl
                         }
                     }
                     // Add the reference parameter to the subscription address
-                    if (ReferenceParameters != null && version.CompareTo("5.1") >= 0)
+                    if (refPar.Length > 0 && CompareVersion("5.1") >= 0)
                     {
                         subscriptionXML.Append(refPar);
                     }
@@ -376,10 +385,10 @@ namespace HLAPI.Implementation.CimFrameworkSPIImpl
                     if (digest != null)
                     {
                         subscriptionXML.Append("<Username>");
-                        subscriptionXML.Append(digest.UserName);
+                        subscriptionXML.Append(SecurityElement.Escape(digest.UserName));
                         subscriptionXML.Append("</Username>");
                         subscriptionXML.Append("<Password>");
-                        subscriptionXML.Append(digest.Password);
+                        subscriptionXML.Append(SecurityElement.Escape(digest.Password));
                         subscriptionXML.Append("</Password>");
                     }
                     filter.Subscribe(deliveryMode, subscriptionXML.ToString());
@@ -550,7 +559,7 @@ namespace HLAPI.Implementation.CimFrameworkSPIImpl
                         if (filterName == FilterName.AlertIndications || filterName == FilterName.All)
                         {
                             //The precence intervel is supported only after Intel AMT 6.0
-                            if (version.CompareTo("6.0") >= 0)
+                            if (CompareVersion("6.0") >= 0)
                             {
                                 subs.PresenceInterval = int.Parse(getPresenceInterval());
                             }
