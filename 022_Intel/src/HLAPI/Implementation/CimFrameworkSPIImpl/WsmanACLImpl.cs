@@ -130,7 +130,7 @@ namespace HLAPI.Implementation.CimFrameworkSPIImpl
             }
             if (returnValue == PT_STATUS.PT_STATUS_INVALID_NAME)
             {
-                throw new ACLManageabilityException(String.Format(GENERAL_FAILURE_MESSAGE, actionName, methodName, StatusCodes.ToString(returnValue)), ACLFailures.UserEntryAlreadyExists);
+                throw new ACLManageabilityException(String.Format(GENERAL_FAILURE_MESSAGE, actionName, methodName, StatusCodes.ToString(returnValue)), ACLFailures.InvalidUserName);
             }
             if (returnValue == PT_STATUS.PT_STATUS_MAX_LIMIT_REACHED)
             {

@@ -223,7 +223,7 @@ namespace HLAPI.Implementation.EOI_Implementation
             if (returnValue == PT_STATUS.PT_STATUS_DUPLICATE)
                 throw new ACLManageabilityException(string.Format(GENERAL_FAILURE_MESSAGE, actionName, methodName, StatusCodes.ToString(returnValue)), ACLFailures.UserEntryAlreadyExists);
             if (returnValue == PT_STATUS.PT_STATUS_INVALID_NAME)
-                throw new ACLManageabilityException(string.Format(GENERAL_FAILURE_MESSAGE, actionName, methodName, StatusCodes.ToString(returnValue)), ACLFailures.UserEntryAlreadyExists);
+                throw new ACLManageabilityException(string.Format(GENERAL_FAILURE_MESSAGE, actionName, methodName, StatusCodes.ToString(returnValue)), ACLFailures.InvalidUserName);
             if (returnValue == PT_STATUS.PT_STATUS_MAX_LIMIT_REACHED)
                 throw new ACLManageabilityException(string.Format(GENERAL_FAILURE_MESSAGE, actionName, methodName, StatusCodes.ToString(returnValue)), ACLFailures.MaxLimitReached);
             if (returnValue == PT_STATUS.PT_STATUS_NOT_PERMITTED)
