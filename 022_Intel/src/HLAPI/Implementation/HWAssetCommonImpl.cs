@@ -291,12 +291,12 @@ namespace HLAPI.Implementation
                     {
                         // test if valid
 
-                        int year = (int)((rawManuDate >> 8) + 1980);
-                        // The packed word holds the year offset from 1980 above bit 8, the month
-                        // in bits 4 to 7 and the day in bits 0 to 3. For example, raw 0x2A35 gives
-                        // year 0x2A + 1980 = 2022, month 3 and day 5.
-                        int month = (int)((rawManuDate & 0x00F0) >> 4);
-                        int day = (int)(rawManuDate & 0x000F);
+                        int year = (int)((rawManuDate >> 9) + 1980);
+                        // The packed word holds the year offset from 1980 in bits 9 to 15, the month
+                        // in bits 5 to 8 and the day in bits 0 to 4. For example, raw 0x5465 gives
+                        // year 42 + 1980 = 2022, month 3 and day 5.
+                        int month = (int)((rawManuDate & 0x01E0) >> 5);
+                        int day = (int)(rawManuDate & 0x001F);
                         // The components come straight from firmware bits and can be out of range,
                         // such as month 0 or month 13. The DateTime constructor below is used only
                         // as a validity check.
@@ -307,7 +307,7 @@ namespace HLAPI.Implementation
                             // not used further.
                             DateTime d = new DateTime(year, month, day);
                             // Formats the date as day/month/year without zero padding. The example
-                            // raw 0x2A35 becomes "5/3/2022".
+                            // raw 0x5465 becomes "5/3/2022".
                             Batteries[i].SBDSManufactureDate = day + "/" + month + "/" + year;
                         }
                         catch (Exception)
@@ -1082,10 +1082,10 @@ namespace HLAPI.Implementation
                     // Bits 5 and 6 write to the floppy and CD boot fields. Bit 7, with value 128,
                     // matches no case and goes to the default branch.
                     case 32:
-                        AmtInfo.BIOS_Boot_From_Floppy_available = false;
+                        AmtInfo.BIOS_Boot_From_Floppy_available = true;
                         break;
                     case 64:
-                        AmtInfo.BIOS_Boot_From_CD_available = false;
+                        AmtInfo.BIOS_Boot_From_CD_available = true;
                         break;
                     // Reached for bit 7 when it is set. A zero result from a clear bit matches no
                     // case either and also ends up here.
