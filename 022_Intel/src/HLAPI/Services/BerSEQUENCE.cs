@@ -86,11 +86,10 @@ namespace HLAPI.Services
                         case 0x43: // Timestamp
                             if (taglen != 0)
                             {
-                                byte[] tStamp = new byte[4];
-                                // Copies at most four bytes into a zeroed array, and BitConverter
-                                // reads them in machine byte order, not BER order.
-                                Array.Copy(buffer, i + 2, tStamp, 0, Math.Min(taglen, 4));
-                                uint SysUpTime = (uint)BitConverter.ToInt32(tStamp, 0);
+                                // Big-endian accumulation in BER order, so bytes 0x01 0x00 give 256.
+                                uint SysUpTime = 0;
+                                for (int k = 0; k < taglen; k++)
+                                    SysUpTime = (SysUpTime << 8) + buffer[i + 2 + k];
                                 sequence.Add(SysUpTime);
                             }
                             else
