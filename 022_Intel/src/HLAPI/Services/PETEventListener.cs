@@ -52,10 +52,22 @@ namespace HLAPI.Services
             {
                 return;
             }
+            catch (SocketException)
+            {
+            }
 
             if (listening)
             {
-                assocUdpClient.BeginReceive(new AsyncCallback(ReceiveSink), assocUdpClient);
+                try
+                {
+                    assocUdpClient.BeginReceive(new AsyncCallback(ReceiveSink), assocUdpClient);
+                }
+                catch (ObjectDisposedException)
+                {
+                }
+                catch (SocketException)
+                {
+                }
             }
         }
 
@@ -88,7 +100,7 @@ namespace HLAPI.Services
             if (trap.sequence.Count != 6)
                 return;
             if (trap.sequence[1].GetType() != typeof(IPAddress))
-                throw new ManageabilityException("Unable to parse the event");
+                return;
             eventArgs.SenderIP = ((IPAddress)trap.sequence[1]);
             if (trap.sequence[3].GetType() != typeof(int))
                 return;
@@ -147,9 +159,10 @@ namespace HLAPI.Services
 
                 eventArgs.MessageDescription = EventParser.GetDescription(eventArgs.EventSensorType.Id, eventArgs.EventType.Id, eventArgs.EventOffset.Id, eventArgs.EventData);
 
-                if (_event != null)
+                EventHandler<PETEventArgs> handler = _event;
+                if (handler != null)
                 {
-                    _event(this, eventArgs);
+                    handler(this, eventArgs);
                 }
             }
         }
@@ -170,10 +183,12 @@ namespace HLAPI.Services
             }
             catch (SocketException e)
             {
+                listenSocket.Close();
                 throw new ManageabilityException("Failed to establish connection with the machine", e);
             }
 
             udpClient = new UdpClient();
+            udpClient.Client.Close();
             udpClient.Client = listenSocket;
             this.listening = true;
 
@@ -190,10 +205,14 @@ namespace HLAPI.Services
                 }
                 catch (SocketException e)
                 {
+                    listenIpv6Socket.Close();
+                    this.listening = false;
+                    udpClient.Close();
                     throw new ManageabilityException("Failed to establish connection with the machine", e);
                 }
 
                 udpIpv6Client = new UdpClient(AddressFamily.InterNetworkV6);
+                udpIpv6Client.Client.Close();
                 udpIpv6Client.Client = listenIpv6Socket;
 
                 udpIpv6Client.BeginReceive(new AsyncCallback(ReceiveSink), udpIpv6Client);
