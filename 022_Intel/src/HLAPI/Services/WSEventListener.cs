@@ -48,6 +48,8 @@ namespace HLAPI.Services
             try
             {
                 Byte[] smallBuffer = new Byte[1024];
+                Decoder decoder = Encoding.UTF8.GetDecoder();
+                char[] charBuffer = new char[Encoding.UTF8.GetMaxCharCount(smallBuffer.Length)];
 
                 StringBuilder requestData = new StringBuilder();
                 // Get a stream object for reading and writing
@@ -61,7 +63,8 @@ namespace HLAPI.Services
                             i = stream.Read(smallBuffer, 0, smallBuffer.Length);
                             if (i > 0)
                             {
-                                requestData.Append(ASCIIEncoding.ASCII.GetString(smallBuffer, 0, i));
+                                int charCount = decoder.GetChars(smallBuffer, 0, i, charBuffer, 0);
+                                requestData.Append(charBuffer, 0, charCount);
                             }
                         }
                         catch (System.IO.IOException)
@@ -99,9 +102,10 @@ namespace HLAPI.Services
         /// </summary>
         private void RaiseEvent(WSEventArgs eventArgs)
         {
-            if (OnNewEventArrived != null)
+            EventHandler<WSEventArgs> handler = OnNewEventArrived;
+            if (handler != null)
             {
-                OnNewEventArrived(this, eventArgs);
+                handler(this, eventArgs);
             }
         }
         
@@ -137,6 +141,8 @@ namespace HLAPI.Services
             {
                 lock (SyncRoot)
                 {
+                    if (eventStopThread.WaitOne(0))
+                        return;
                     Listener = new TcpListener(Address, Port);
                     Listener.Start();
                     Listening = true;
@@ -161,9 +167,9 @@ namespace HLAPI.Services
 
         private void CloseListener()
         {
-            if (Listening)
+            lock (SyncRoot)
             {
-                lock (SyncRoot)
+                if (Listening)
                 {
                     Listening = false;
                     Listener.Stop();
@@ -209,6 +215,9 @@ namespace HLAPI.Services
 
             if (disposing)
             {
+                StopListening();
+                if (workerThread != null)
+                    workerThread.Join();
                 eventStopThread.Close();
             }
 
