@@ -221,10 +221,11 @@ namespace HLAPI.Wireless
                 throw exception;
             }
 
-            // These are raw link policy bytes: 0x3 is read as disabled and 0x11 as enabled in S0.
+            // These are raw link policy bytes: 0 and 0x3 are read as disabled and 0x11 as enabled in S0.
             // Every other value is reported as enabled in S0 and Sx on AC.
             switch (interfaceDescriptor.LinkPolicy)
             {
+                case 0x0:
                 case 0x3:
                     return WiFiLinkPolicy.Disable;
 
@@ -391,8 +392,10 @@ namespace HLAPI.Wireless
         {
             ProfileType profileType = new ProfileType();
             profileType.ProfileName = profileName;
-            // Priority must have a value, because .Value on a null uint? throws
-            // InvalidOperationException. The cast to byte keeps only the low 8 bits.
+            // A null priority takes a free non-primary priority, as WirelessManager gives one. The
+            // cast to byte keeps only the low 8 bits.
+            if (priority == null)
+                priority = amt.ConfigManager.WirelessManager.GetAvailablePriority(false, profileName);
             profileType.Priority = (byte)priority.Value;
 
             if (!string.IsNullOrEmpty(ssid))
@@ -464,8 +467,9 @@ namespace HLAPI.Wireless
         {
             ProfileType profileType = new ProfileType();
             profileType.ProfileName = profileName;
-            // Priority must have a value, because .Value on a null uint? throws
-            // InvalidOperationException before any SOAP call is made.
+            // A null priority takes a free non-primary priority, as WirelessManager gives one.
+            if (priority == null)
+                priority = amt.ConfigManager.WirelessManager.GetAvailablePriority(false, profileName);
             profileType.Priority = (byte)priority.Value;
             
             if (!string.IsNullOrEmpty(ssid))
@@ -1765,9 +1769,9 @@ namespace HLAPI.Wireless
                     _securityAdministrationService.Dispose();
                 }
 
-                if (securityAdministrationService != null)
+                if (_securityAdministrationService != null)
                 {
-                    securityAdministrationService.Dispose();
+                    _securityAdministrationService = null;
                 }
 
                 if (_wirelessConfigurationService != null)
