@@ -42,6 +42,19 @@ namespace Intel.Manageability.ACL
         private System.Security.SecureString password;
         private List<Realm> realms;
 
+        private static string SecureStringToPlain(System.Security.SecureString secure)
+        {
+            IntPtr bstr = Marshal.SecureStringToBSTR(secure);
+            try
+            {
+                return Marshal.PtrToStringBSTR(bstr);
+            }
+            finally
+            {
+                Marshal.ZeroFreeBSTR(bstr);
+            }
+        }
+
         #endregion
 
 
@@ -102,7 +115,7 @@ namespace Intel.Manageability.ACL
                 // is not in the list, and the policy would apply. The SecureString is turned into
                 // a managed string only to run the regex.
                 if (!PredefinedUsers.Contains(userName) &&
-                    !System.Text.RegularExpressions.Regex.IsMatch(Marshal.PtrToStringBSTR(Marshal.SecureStringToBSTR(value)), PASSWORD_EXPRESSION))
+                    !System.Text.RegularExpressions.Regex.IsMatch(SecureStringToPlain(value), PASSWORD_EXPRESSION))
                     throw new ACLManageabilityException(ACLFailures.InvalidPassword + ": " + String.Format(INVALID_EXCEPTION, "Password"), "Set Password", string.Empty, ACLFailures.InvalidPassword, string.Empty);  //Not localized
 
                 password = value;
@@ -168,18 +181,20 @@ namespace Intel.Manageability.ACL
         #region IComparable<DigestEntry> Members
 
         /// <summary>
-        /// Returns 0 when the name, the password text and the access all match, and 1 otherwise; it
-        /// never returns a negative value. Realms are not compared.
+        /// Returns 0 when the name, the password text and the access all match; otherwise orders by
+        /// name, then password text, then access. Realms are not compared.
         /// </summary>
         public int CompareTo(DigestEntry other)
         {
-            if (string.Compare(UserName, other.UserName) == 0 &&
-                string.Compare(Marshal.PtrToStringBSTR(Marshal.SecureStringToBSTR(Password)),
-                                Marshal.PtrToStringBSTR(Marshal.SecureStringToBSTR(other.Password))) == 0 &&
-                Access.CompareTo(other.Access) == 0)
-                return 0;
+            int result = string.Compare(UserName, other.UserName);
+            if (result != 0)
+                return result;
 
-            return 1;
+            result = string.Compare(SecureStringToPlain(Password), SecureStringToPlain(other.Password));
+            if (result != 0)
+                return result;
+
+            return Access.CompareTo(other.Access);
         }
 
         #endregion
@@ -191,8 +206,8 @@ namespace Intel.Manageability.ACL
         public bool Equals(DigestEntry other)
         {
             return string.Compare(UserName, other.UserName) == 0 &&
-                   string.Compare(Marshal.PtrToStringBSTR(Marshal.SecureStringToBSTR(Password)),
-                                   Marshal.PtrToStringBSTR(Marshal.SecureStringToBSTR(other.Password))) == 0 &&
+                   string.Compare(SecureStringToPlain(Password),
+                                   SecureStringToPlain(other.Password)) == 0 &&
                    Access.CompareTo(other.Access) == 0;
         }
 
@@ -233,7 +248,7 @@ namespace Intel.Manageability.ACL
             unchecked
             {
                 int result = (userName != null ? userName.GetHashCode() : 0);
-                result = (result * 397) ^ (password != null ? password.GetHashCode() : 0);
+                result = (result * 397) ^ (password != null ? SecureStringToPlain(password).GetHashCode() : 0);
                 result = (result * 397) ^ Access.GetHashCode();
                 return result;
             }
