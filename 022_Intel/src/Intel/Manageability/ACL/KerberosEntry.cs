@@ -118,11 +118,11 @@ namespace Intel.Manageability.ACL
 
         public int CompareTo(KerberosEntry other)
         {
-            if (string.Compare(UserNameOrSID, other.UserNameOrSID) == 0 &&
-                Access.CompareTo(other.Access) == 0)
-                return 0;
+            int result = string.Compare(UserNameOrSID, other.UserNameOrSID);
+            if (result != 0)
+                return result;
 
-            return 1;
+            return Access.CompareTo(other.Access);
         }
 
         #endregion
