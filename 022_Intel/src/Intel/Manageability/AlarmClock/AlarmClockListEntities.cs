@@ -82,15 +82,14 @@ namespace Intel.Manageability.AlarmClock
         private TimeZoneInfo timeZone;
 
         /// <summary>
-        /// StartTime is assigned before TimeZone here, so during its year check timeZone is still
-        /// null and the check takes the UTC-conversion branch.
+        /// TimeZone is set first, so the StartTime year check can see it.
         /// </summary>
         public DefaultAlarm(DateTime startTime, TimeZoneInfo timezone, TimeSpan interval)
             : this()
         {
+            this.TimeZone = timezone;
             this.StartTime = startTime;
             this.Interval = interval;
-            this.TimeZone = timezone;
         }
 
         /// <summary>
@@ -248,7 +247,7 @@ namespace Intel.Manageability.AlarmClock
             get { return interval; }
             internal set
             {
-                if (interval.TotalDays < 0) throw new ManageabilityIllegalInputException("Interval property cannot be negative.");
+                if (value.TotalDays < 0) throw new ManageabilityIllegalInputException("Interval property cannot be negative.");
                 interval = value;
             }
         }
