@@ -523,13 +523,13 @@ namespace Intel.Manageability.BootControl
         {
             options = Intel.Manageability.BootControl.BootOptionsFlags.NONE;
 
-            // The checks below use masks on small command codes, so their order matters. Code 3
-            // (safe mode) matches the mask for 2 and comes back as HardDriveBoot, and code 5 is
+            // The checks below use masks on small command codes, so their order matters. Hard drive
+            // and PXE are compared exactly so that code 3 (safe mode) reaches its own branch, and code 5 is
             // caught by the CD/DVD mask before the diagnostics mask for 4 is tried. Code 0 (NOP)
             // falls through to the default BootSource.
             if (specialCommand != (byte)SpecialCommand.IntelOemCommand)
             {
-                if ((specialCommand & (byte)SpecialCommand.ForceHardDriveBoot) == (byte)SpecialCommand.ForceHardDriveBoot)
+                if (specialCommand == (byte)SpecialCommand.ForceHardDriveBoot)
                 {
                     bootSource = new BootSource(BootSourceEnum.HardDriveBoot, specialCommandParameters);
                 }
@@ -541,7 +541,7 @@ namespace Intel.Manageability.BootControl
                 {
                     bootSource = new BootSource(BootSourceEnum.DiagnosticsBoot);
                 }
-                else if ((specialCommand & (byte)SpecialCommand.ForcePxeBoot) == (byte)SpecialCommand.ForcePxeBoot)
+                else if (specialCommand == (byte)SpecialCommand.ForcePxeBoot)
                 {
                     bootSource = new BootSource(BootSourceEnum.PXEBoot);
                 }
@@ -622,7 +622,7 @@ namespace Intel.Manageability.BootControl
                 options |= BootOptionsFlags.UseSOL;
             }
             // Masking with 24576 picks out both verbosity bits. 8192 alone gives Quiet, both bits
-            // give ScreenBlank, and 16384 alone (verbose) falls through to SystemDefault.
+            // give ScreenBlank, and 16384 alone gives Verbose.
             if ((bootOptions & (UInt16)BootOptions.FirmwareVerbosityScreen) == (UInt16)BootOptions.FirmwareVerbosityQuiet)
             {
                 FWVerbosity = FirmwareVerbosityEnum.Quiet;
@@ -631,6 +631,11 @@ namespace Intel.Manageability.BootControl
                      (UInt16)BootOptions.FirmwareVerbosityScreen)
             {
                 FWVerbosity = FirmwareVerbosityEnum.ScreenBlank;
+            }
+            else if ((bootOptions & (UInt16)BootOptions.FirmwareVerbosityScreen) ==
+                     (UInt16)BootOptions.FirmwareVerbosityVerbose)
+            {
+                FWVerbosity = FirmwareVerbosityEnum.Verbose;
             }
             else
             {
@@ -648,8 +653,8 @@ namespace Intel.Manageability.BootControl
         }
 
         /// <summary>
-        /// Adds to the existing fields without clearing them first, so earlier options and
-        /// verbosity bits stay set. Call ConfigBootSource beforehand to choose the device and start
+        /// Adds to the existing fields without clearing them first, so earlier options stay set;
+        /// verbosity bits are replaced when a verbosity is given. Call ConfigBootSource beforehand to choose the device and start
         /// from a clean state.
         /// </summary>
         public void SetNextBoot(BootOptionsFlags options, FirmwareVerbosityEnum FWVerbosity)
@@ -703,19 +708,20 @@ namespace Intel.Manageability.BootControl
             }
             if ((options & BootOptionsFlags.UseSafeMode) != 0)
             {
-                // This ORs 3 into the current command. For example, hard drive (2) becomes 3, but
-                // PXE (1) also becomes 3.
-                specialCommand |= (byte)SpecialCommand.ForceHardDriveSafeModeBoot;
+                // Only a hard drive (2) or empty (0) command becomes safe-mode hard drive (3).
+                if (specialCommand == (byte)SpecialCommand.NOP || specialCommand == (byte)SpecialCommand.ForceHardDriveBoot)
+                    specialCommand = (byte)SpecialCommand.ForceHardDriveSafeModeBoot;
             }
             if ((options & BootOptionsFlags.UseSOL) != 0)
             {
                 oemParam = (UInt16)OEMParameters.UseSol;
                 useIDER = true;
             }
-            // NONE leaves the verbosity bits untouched. SystemDefault is 0, so ORing it in changes
-            // nothing and cannot clear an earlier quiet or verbose choice.
+            // NONE leaves the verbosity bits untouched. Any other value first clears the earlier
+            // quiet or verbose choice.
             if (FWVerbosity != FirmwareVerbosityEnum.NONE)
             {
+                bootOptions = (UInt16)(bootOptions & ~(int)BootOptions.FirmwareVerbosityScreen);
                 if (FWVerbosity == FirmwareVerbosityEnum.Quiet)
                 {
                     bootOptions |= (UInt16)BootOptions.FirmwareVerbosityQuiet;
