@@ -331,21 +331,40 @@ namespace Intel.Manageability.COM
 
         public void Create(Intel.Manageability.COM.ConnectionInfo info)
         {
-            // Calling a Create method again replaces the previous connection without disposing it;
+            // Calling a Create method again disposes the previous connection once the new one is made;
             // the cast throws if the factory returns another IAMTInstance type.
-            instance = (AMTInstanceManager)AMTInstanceFactory.Create(info);
+            ReplaceInstance((AMTInstanceManager)AMTInstanceFactory.Create(info));
         }
 
         public void CreateWithTransport(Intel.Manageability.COM.ConnectionInfo info, String transport)
         {
-            instance = (AMTInstanceManager)AMTInstanceFactory.Create(info, transport);
+            ReplaceInstance((AMTInstanceManager)AMTInstanceFactory.Create(info, transport));
         }
 
         public void CreateCertAndTransport(Intel.Manageability.COM.ConnectionInfo info, String certPassword, String transport)
         {
             // The factory takes the transport before the certificate password, the reverse of this
             // method's parameter order.
-            instance = (AMTInstanceManager)AMTInstanceFactory.Create(info, transport, certPassword);
+            ReplaceInstance((AMTInstanceManager)AMTInstanceFactory.Create(info, transport, certPassword));
+        }
+
+        // The feature wrappers were built on the old connection: they are released with it and
+        // built again on the new one when next used.
+        private void ReplaceInstance(AMTInstanceManager created)
+        {
+            if (instance != null)
+            {
+                instance.Dispose();
+                if (_power != null)
+                    _power.Dispose();
+                if (_redirection != null)
+                    _redirection.Dispose();
+                _power = null;
+                _kvm = null;
+                _alarmClock = null;
+                _redirection = null;
+            }
+            instance = created;
         }
     }
 }
