@@ -68,15 +68,14 @@ namespace Intel.Manageability.COM
         public void SetDefaultMonitor(VisibleScreen screen)
         {
             // Only this method rewraps errors: any exception becomes a ManageabilityException with
-            // the original message. The caught exception's own inner exception is passed on, not
-            // the caught exception itself.
+            // the original message. The caught exception itself is passed on as the inner exception.
             try
             {
                 _impl.SetDefaultMonitor(screen);
             }
             catch (Exception e)
             {
-                throw new ManageabilityException(e.Message, e.InnerException);
+                throw new ManageabilityException(e.Message, e);
             }
         }
 
