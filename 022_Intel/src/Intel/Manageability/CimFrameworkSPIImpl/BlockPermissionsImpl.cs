@@ -36,12 +36,10 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
             {
                 throw new ManageabilityException("AddMember: newMember parameter is null");
             }
-            if (_memberCount + 1 >= MAXMEMBERS)
+            if (_memberCount >= MAXMEMBERS)
             {
                 throw new ManageabilityException("AddMember: Member list for group " + Name + " is already full: " + StatusCodes.ToString(PT_STATUS.PT_STATUS_MAX_LIMIT_REACHED));
             }
-
-            _members[_memberCount++] = newMember;
 
             UInt32[] tmp = new UInt32[1];
             if (newMember.MemberType == PermissionGroupMemberType.Application)
@@ -76,6 +74,8 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
                     }
                 }
             }
+
+            _members[_memberCount++] = newMember;
         }
 
         #region IBlockPermissions Members
@@ -170,14 +170,14 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
                 i++; j++;
             }
 
-            _members = newMembers;
-            _memberCount--;
-
             PT_STATUS retValue = (PT_STATUS)_dataStorageService.RemovePermissionsGroupMembers(_sessionHandle, _blockHandle, _permissionsHandle, tmp);
             if (retValue != PT_STATUS.PT_STATUS_SUCCESS)
             {
                 throw new ManageabilityException("RemovePermissionsGroupMembers failed: " + StatusCodes.ToString(retValue));
             }
+
+            _members = newMembers;
+            _memberCount--;
         }
         #endregion
 
@@ -189,7 +189,6 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
             }
             set
             {
-                _permission = value;
                 if (_amOwner == false)
                 {
                     throw new ManageabilityException("Cannot set permission value on permissions group: not owner");
@@ -202,6 +201,7 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
                     {
                         throw new ManageabilityException("SetPermissionsGroupPermissions failed: " + StatusCodes.ToString(retValue));
                     }
+                    _permission = value;
                 }
                 else
                 {
@@ -224,12 +224,12 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
                 }
                 if (_sessionHandle != null)
                 {
-                    _name = value;
                     PT_STATUS retValue = (PT_STATUS)_dataStorageService.SetPermissionsGroupName(_sessionHandle, _blockHandle, _permissionsHandle, value);
                     if (retValue != PT_STATUS.PT_STATUS_SUCCESS)
                     {
                         throw new ManageabilityException("SetPermissionsGroupName failed: " + StatusCodes.ToString(retValue));
                     }
+                    _name = value;
                 }
                 else
                 {
@@ -260,7 +260,7 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return _permissionsHandle.GetHashCode();
         }
 
         public override bool Equals(object obj)
@@ -284,7 +284,7 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
         {
             if ((object)left == null)
             {
-                return false;
+                return (object)right == null;
             }
             return left.Equals(right);
         }
@@ -293,7 +293,7 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
         {
             if ((object)left == null)
             {
-                return true;
+                return (object)right != null;
             }
             return !left.Equals(right);
         }
