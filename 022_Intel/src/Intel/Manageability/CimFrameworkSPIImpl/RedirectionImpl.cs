@@ -471,9 +471,9 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
 
         private void SetRedirectionListenerStatusEOI(bool enabled)
         {
+            RedirectionInterface.RedirectionService wsMan = new RedirectionInterface.RedirectionService();
             try
             {
-                RedirectionInterface.RedirectionService wsMan = new RedirectionInterface.RedirectionService();
 
                 #region Prepare WSMan packet
                 // init the AMT security service implementation
@@ -486,6 +486,10 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
             catch (Exception ex)
             {
                 throw new ManageabilityException("Failed to set the redirection listener status for " + Client.Connection.Host + ": " + ex.Message, ex);
+            }
+            finally
+            {
+                wsMan.Dispose();
             }
         }
         #endregion
@@ -530,6 +534,7 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
                             byte[] buf = Encoding.UTF8.GetBytes("[COMMON]\r\nDebug_Level=1\r\nStorage_Enabled=0\r\n");
                             mcFileIni = new FileStream(HLAPIVariables.TempFilesDirectory + "\\MC.ini", FileMode.Create);
                             mcFileIni.Write(buf, 0, buf.Length);
+                            mcFileIni.Flush();
 
                             mcINIPath = HLAPIVariables.TempFilesDirectory + "\\MC.ini";
                         }
@@ -626,7 +631,7 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
 
         private void SetOpt(SetClientOption optionName, CLIENT_LINK_PREFERENCE_OPTION optionValue)
         {
-            byte[] optionValueArray = new byte[1];
+            byte[] optionValueArray = new byte[4];
 
             optionValueArray[0] = (byte)optionValue;
             int optionValueArrayLen = 4;
@@ -673,17 +678,25 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
                         foreach (var cert in certs)
                         {
                             var rawBytes = (X509Certificate2)cert;
-                            CertificateOperations.CertAndKeyChainToPemFile(rawBytes, HLAPIVariables.TempFilesDirectory + @"\PrivateCert.pem", null);
-                            sslResult = _imrSdkWrapper.SetCertificateInfo(HLAPIVariables.TempFilesDirectory + _trustedRootCertificatesPemFile,
-                                                     HLAPIVariables.TempFilesDirectory + @"\PrivateCert.pem", null);
-                            if (sslResult == IMRResult.IMR_RES_OK)
+                            try
                             {
-                                openResult = (seesionType == RedirectionType.SOL) ? ExSOLOpenTCPSession() : ExIDEROpenTCPSession();
-                                if (openResult == IMRResult.IMR_RES_OK)
+                                CertificateOperations.CertAndKeyChainToPemFile(rawBytes, HLAPIVariables.TempFilesDirectory + @"\PrivateCert.pem", null);
+                                sslResult = _imrSdkWrapper.SetCertificateInfo(HLAPIVariables.TempFilesDirectory + _trustedRootCertificatesPemFile,
+                                                         HLAPIVariables.TempFilesDirectory + @"\PrivateCert.pem", null);
+                                if (sslResult == IMRResult.IMR_RES_OK)
                                 {
-                                    return IMRResult.IMR_RES_OK;
-                                }
+                                    openResult = (seesionType == RedirectionType.SOL) ? ExSOLOpenTCPSession() : ExIDEROpenTCPSession();
+                                    if (openResult == IMRResult.IMR_RES_OK)
+                                    {
+                                        return IMRResult.IMR_RES_OK;
+                                    }
 
+                                }
+                            }
+                            finally
+                            {
+                                if (System.IO.File.Exists(HLAPIVariables.TempFilesDirectory + @"\PrivateCert.pem"))
+                                    System.IO.File.Delete(HLAPIVariables.TempFilesDirectory + @"\PrivateCert.pem");
                             }
                         }
                         if (openResult != IMRResult.IMR_RES_OK)
@@ -1897,6 +1910,7 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
         private static int IMRCALLBACK_OpenSink(UInt32 clientID, UInt32 conID)
         {
             AlternateTransportState state;
+            System.Net.Sockets.TcpClient client = null;
 
             try
             {
@@ -1909,7 +1923,7 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
                 port = redir.Context.ConnectionInfoEX.Forwarder != null && redir.Context.ConnectionInfoEX.Forwarder.Value.RedirectPort != 0 ? redir.Context.ConnectionInfoEX.Forwarder.Value.RedirectPort : redir.Context.ConnectionInfoEX.Secure ? 16995 : 16994;
                 host = redir.Context.ConnectionInfoEX.RedirectionProxy != null ? redir.Context.ConnectionInfoEX.RedirectionProxy.Value.Host : redir.Context.ConnectionInfoEX.Forwarder != null && redir.Context.ConnectionInfoEX.Forwarder.Value.Host != null ? redir.Context.ConnectionInfoEX.Forwarder.Value.Host : redir.Context.ConnectionInfoEX.Host;
 
-                var client = new System.Net.Sockets.TcpClient(System.Net.Sockets.AddressFamily.InterNetwork);
+                client = new System.Net.Sockets.TcpClient(System.Net.Sockets.AddressFamily.InterNetwork);
 
                 client.Connect(host, port);
 
@@ -1940,6 +1954,10 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
             }
             catch (Exception)
             {
+                if (client != null)
+                {
+                    client.Close();
+                }
                 return 1;
             }
             return (int)IMRResult.IMR_RES_OK;
@@ -1987,12 +2005,12 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
                     }
 
                     sourceBytes = (byte[])state.readbuffers[0];
-                    state.readbuffers.RemoveAt(0);
 
                     if (length < sourceBytes.Length)
                     {
                         return 1;
                     }
+                    state.readbuffers.RemoveAt(0);
 
                     System.Runtime.InteropServices.Marshal.Copy(sourceBytes, 0, buffer, sourceBytes.Length);
 
