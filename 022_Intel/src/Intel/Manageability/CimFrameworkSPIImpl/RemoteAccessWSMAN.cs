@@ -491,6 +491,8 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
             }
             else
             {
+                bool hasPrivateKey = rv == 36 && mps.AuthenticationMethod == RemoteAccess.AuthenticationMethod.TLSMutual &&
+                    amtInstanceManager.ConfigManager.CertificateManagementManager.HasPrivateKey(certificateHandle);
                 if (newCertificateAdded)
                 {
                     amtInstanceManager.ConfigManager.CertificateManagementManager.RemoveCertificate(certificateHandle);
@@ -500,7 +502,7 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
                 // certificate.
                 if (rv == 36 && mps.AuthenticationMethod == RemoteAccess.AuthenticationMethod.TLSMutual)
                 {
-                    if (amtInstanceManager.ConfigManager.CertificateManagementManager.HasPrivateKey(certificateHandle))
+                    if (hasPrivateKey)
                     {
                         throw new RemoteAccessManageabiltyException("Failed to create a new MPS", "CreateMPS", machineAddress,
                             RemoteAccessFailures.InvalidParameters, string.Empty);
