@@ -393,7 +393,8 @@ namespace Intel.Manageability.EOI
             }
             if ((BootOptionsFlags.UseSafeMode & options) != BootOptionsFlags.NONE)
             {
-                specialCommand |= (Byte)SpecialCommand.ForceHardDriveSafeModeBoot;
+                if (specialCommand == (Byte)SpecialCommand.NOP || specialCommand == (Byte)SpecialCommand.ForceHardDriveBoot)
+                    specialCommand = (Byte)SpecialCommand.ForceHardDriveSafeModeBoot;
             }
             if ((BootOptionsFlags.UseSOL & options) != BootOptionsFlags.NONE)
             {
@@ -526,7 +527,7 @@ namespace Intel.Manageability.EOI
 
             if (specialCommand != (byte)SpecialCommand.IntelOemCommand)
             {
-                if ((specialCommand & (byte)SpecialCommand.ForceHardDriveBoot) == (byte)SpecialCommand.ForceHardDriveBoot)
+                if (specialCommand == (byte)SpecialCommand.ForceHardDriveBoot)
                 {
                     bootSource = new BootSource(BootSourceEnum.HardDriveBoot, specialCommandParameters);
                 }
@@ -538,7 +539,7 @@ namespace Intel.Manageability.EOI
                 {
                     bootSource = new BootSource(BootSourceEnum.DiagnosticsBoot);
                 }
-                else if ((specialCommand & (byte)SpecialCommand.ForcePxeBoot) == (byte)SpecialCommand.ForcePxeBoot)
+                else if (specialCommand == (byte)SpecialCommand.ForcePxeBoot)
                 {
                     bootSource = new BootSource(BootSourceEnum.PXEBoot);
                 }
@@ -600,6 +601,11 @@ namespace Intel.Manageability.EOI
             if ((bootOptions & (UInt16)BootOptions.FirmwareVerbosityScreen) == (UInt16)BootOptions.FirmwareVerbosityScreen)
             {
                 FWVerbosity = FirmwareVerbosityEnum.ScreenBlank;
+                return;
+            }
+            if ((bootOptions & (UInt16)BootOptions.FirmwareVerbosityScreen) == (UInt16)BootOptions.FirmwareVerbosityVerbose)
+            {
+                FWVerbosity = FirmwareVerbosityEnum.Verbose;
                 return;
             }
             
