@@ -42,7 +42,8 @@ namespace Intel.Manageability.EOI
             {
                 uint stateWord = 0;
                 remoteControlService.GetSystemPowerState(out stateWord);
-                state = PowerStatetable[stateWord];
+                uint index = stateWord & 0xF;
+                state = (index < PowerStatetable.Length) ? PowerStatetable[index] : PowerState.Unexpected;
             }
             catch (Exception e)
             {

@@ -58,11 +58,10 @@ namespace Intel.Manageability.Power
             {
                 uint powerState;
                 remoteControlService.GetSystemPowerState(out powerState);
-                // The raw state is used directly as an index: 0 gives On, 3 S3, 4 Hibernate, 5
-                // Off, and every other value below 15 gives Unexpected. A value of 15 or more
-                // throws, and the catch below reports it as GeneralError with that exception as
-                // the cause.
-                state = PowerStatetable[powerState];
+                // The power state is in the lower 4 bits: 0 gives On, 3 S3, 4 Hibernate, 5 Off,
+                // and every other value gives Unexpected.
+                uint index = powerState & 0xF;
+                state = (index < PowerStatetable.Length) ? PowerStatetable[index] : PowerState.Unexpected;
             }
             catch (Exception e)
             {
