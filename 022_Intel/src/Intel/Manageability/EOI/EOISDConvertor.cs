@@ -650,7 +650,7 @@ namespace Intel.Manageability.EOI
                     AMTIPLayeredPort.Item = simpleLayeredPortFilter;
                 }
             }
-            return AMTIPLayeredPort;
+            return (ipFilter as TransportLayerFilter).PortFilterExists ? AMTIPLayeredPort : null;
         }
         #endregion
     }
