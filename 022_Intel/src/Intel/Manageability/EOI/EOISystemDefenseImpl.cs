@@ -71,7 +71,8 @@ namespace Intel.Manageability.EOI
 
         public void DeleteUnUsedFilters()
         {
-            List<CircuitBreakerInterface.CircuitBreakerFilterInfoType> AMTFilters = GetAllAMTFilters();
+            List<CircuitBreakerInterface.CircuitBreakerFilterInfoType> AMTFilters =
+                new List<CircuitBreakerInterface.CircuitBreakerFilterInfoType>(GetAllAMTFilters());
             Collection<UInt32> usedFilters = GetUsedFilters();
             foreach (CircuitBreakerInterface.CircuitBreakerFilterInfoType filter in AMTFilters)
             {
@@ -216,7 +217,8 @@ namespace Intel.Manageability.EOI
             {
                 DeletePolicy(policy);
             }
-            List<CircuitBreakerInterface.CircuitBreakerFilterInfoType> filters = GetAllAMTFilters();
+            List<CircuitBreakerInterface.CircuitBreakerFilterInfoType> filters =
+                new List<CircuitBreakerInterface.CircuitBreakerFilterInfoType>(GetAllAMTFilters());
             foreach (CircuitBreakerInterface.CircuitBreakerFilterInfoType filter in filters)
             {
                 DeleteFilter(filter.FilterCreationHandle);
@@ -721,7 +723,11 @@ namespace Intel.Manageability.EOI
             {
                 foreach (UInt32 id in handels)
                 {
-                    systemDefenseService.CbFilterGet(id, out AMTFilter);
+                    PT_STATUS PT_Status = (PT_STATUS)systemDefenseService.CbFilterGet(id, out AMTFilter);
+                    if (PT_Status != PT_STATUS.PT_STATUS_SUCCESS)
+                    {
+                        throw new ManageabilitySystemDefenseException("Failed to get filter " + id + " from " + clientHost + " , PT_STATUS = " + PT_Status.ToString(), SDFailures.AMTFailure);
+                    }
                     CircuitBreakerInterface.CircuitBreakerFilterInfoType filter = new CircuitBreakerInterface.CircuitBreakerFilterInfoType();
                     filter.Filter = AMTFilter;
                     filter.FilterCreationHandle = id;
