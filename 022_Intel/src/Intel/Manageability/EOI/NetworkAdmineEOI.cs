@@ -198,9 +198,9 @@ namespace Intel.Manageability.EOI
             {
                 NetworkAdministrationInterface.InterfaceDescriptorGetType interfaceDescriptorGetType;
                 statusCode = this.NetworkAdministrationService.GetInterfaceSettings(WIRELESS, out interfaceDescriptorGetType);
-                // The descriptor is converted before the status is checked, so a failed call can
-                // surface as a wrapped exception rather than as the status-code error below.
-                networkInterfaceSettings = GetInterfaceSettings(interfaceDescriptorGetType);
+                // The descriptor is converted only when the call succeeded, so a failed call
+                // surfaces as the status-code error below.
+                networkInterfaceSettings = statusCode == 0 ? GetInterfaceSettings(interfaceDescriptorGetType) : default(NetworkInterfaceSettings);
             }
             catch (Exception e)
             {
@@ -386,7 +386,7 @@ namespace Intel.Manageability.EOI
                 }
 
                 // send commit
-                statusCode = this.SecurityAdministrationService.CommitChanges();
+                if (statusCode == 0) statusCode = this.SecurityAdministrationService.CommitChanges();
             }
             catch (Exception e)
             {
@@ -416,9 +416,9 @@ namespace Intel.Manageability.EOI
             {
                 if (Utils.Utils.CompareVersions(this.version, "2.5") < 0)
                 {
-                    // The status of this call is not kept, so on firmware earlier than 2.5 only
-                    // the commit result below decides success.
-                    this.NetworkAdministrationService.SetTcpIpParameters(DHCP_ENABLED, null);
+                    // The status of this call is kept, and the commit below runs only when it
+                    // succeeded.
+                    statusCode = this.NetworkAdministrationService.SetTcpIpParameters(DHCP_ENABLED, null);
                 }
                 else
                 {
@@ -434,7 +434,7 @@ namespace Intel.Manageability.EOI
                 }
 
                 // send commit
-                statusCode = this.SecurityAdministrationService.CommitChanges();
+                if (statusCode == 0) statusCode = this.SecurityAdministrationService.CommitChanges();
             }
             catch (Exception e)
             {
