@@ -276,9 +276,9 @@ namespace Intel.Manageability.Events
         /// </returns>
         public override int GetHashCode()
         {
-                // The hash uses only SenderIDType and Filter, so subscriptions that differ only in
-                // address or FilterID hash alike.
-                return (SenderIDType.GetHashCode() * 397) ^ (Filter != null ? Filter.GetHashCode() : 0);
+                // The hash uses only ListenerAddress, since Equals may match a Filter against a
+                // FilterID and does not compare SenderIDType.
+                return ListenerAddress != null ? ListenerAddress.GetHashCode() : 0;
         }
 
         /// <summary>
