@@ -1,5 +1,6 @@
 using System;
 using System.Text;
+using System.Globalization;
 using Intel.Manageability;
 using HLAPI.General;
 using Intel.Manageability.HardwareAssets;
@@ -518,10 +519,10 @@ namespace Intel.Manageability.HardwareAssets
                         month = month == 0 ? 1 : month;
                         try
                         {
-                            // The string is built as day/month/year, and DateTime.Parse reads it
-                            // using the current culture. The string is stored only if parsing does
+                            // The string is built as day/month/year, and DateTime.ParseExact reads it
+                            // in that fixed order with the invariant culture. The string is stored only if parsing does
                             // not throw FormatException; otherwise the field is set to empty.
-                            DateTime date = DateTime.Parse(day + "/" + month + "/" + year);
+                            DateTime date = DateTime.ParseExact(day + "/" + month + "/" + year, "d/M/yyyy", CultureInfo.InvariantCulture);
                             Batteries[i].SBDSManufactureDate = day + "/" + month + "/" + year;
                         }
                         catch (FormatException)
