@@ -435,7 +435,7 @@ namespace Intel.Manageability.Heci
         /// Overlapped variant. The handle must have been opened with FILE_FLAG_OVERLAPPED, and the
         /// NativeOverlapped usually carries an event that WaitForSingleObject can wait on.
         /// </summary>
-        [DllImport("kernel32.dll")]
+        [DllImport("kernel32.dll", SetLastError = true)]
         public static extern bool WriteFile(
             IntPtr hFile,
             byte[] lpBuffer,
