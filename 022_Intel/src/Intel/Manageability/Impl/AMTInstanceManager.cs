@@ -846,6 +846,7 @@ namespace Intel.Manageability.Impl
                 rq.Method = "GET";
                 rq.ContentLength = 0;
                 HttpWebResponse rsp = (HttpWebResponse)rq.GetResponse();
+                rsp.Close();
             }
             catch (WebException webexception)
             {
@@ -870,6 +871,7 @@ namespace Intel.Manageability.Impl
                         realm = responseString.Substring(indexOf + realmstring.Length, endIndex - indexOf - (realmstring.Length));
                     }
                 }
+                httpResponse.Close();
             }
             return realm;
         }
