@@ -95,10 +95,8 @@ namespace Intel.Manageability.Impl
                     }
                     catch (CertificateManagementManageabilityException e)
                     {
-                        // Rollback runs only when the failure code is zero. For any other failure
-                        // code the exception is swallowed here: nothing is rolled back, nothing is
-                        // rethrown, and the method returns as if the chain were added.
-                        if (e.Failure == 0)
+                        // Any failure rolls back the certificates added by this call, and the
+                        // exception is then rethrown so the caller sees that the chain was not added.
                         {
                             //Remove the certificates of this chain that were added before the failure
                             for (i--; i >= 0; i--)
@@ -115,6 +113,7 @@ namespace Intel.Manageability.Impl
                                 }
                             }
                         }
+                        throw;
                     }
                 }
                 catch (CertificateManagementManageabilityException e)
