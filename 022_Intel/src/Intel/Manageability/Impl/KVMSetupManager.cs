@@ -14,7 +14,7 @@ namespace Intel.Manageability.Impl {
         private const string INVALID_RFB_PASS_EXCEPTION = "RFB Password is invalid. \nPassword must be 8 characters long and contain at least one capital letter, regular letter, digit and special character.";
         private const string INVALID_TIMEOUT_EXCEPTION = "The valid range is {0} to {1} seconds.";
         private const string INVALID_SCREEN_EXCEPTION = "Visible Screen value is invalid.";
-        private const string RFB_PASS_PATTERN = @"^(?=.*\d)(?=.*[a-z])(?=.*[A-Z])(?!.*\s).*$";
+        private const string RFB_PASS_PATTERN = @"^(?=.*\d)(?=.*[a-z])(?=.*[A-Z])(?=.*[^a-zA-Z0-9])(?!.*\s).*$";
         private const uint RFB_PASSWORD_VALID_LENGTH = 8;
         private const uint OPT_IN_TIMEOUT_MIN_VALUE = 10;
         private const uint OPT_IN_TIMEOUT_MAX_VALUE = 4095;
