@@ -163,7 +163,7 @@ namespace Intel.Manageability.Impl
                 }
                 else if (isUpdated)
                 {
-                    this.UpdateFilter(oldFilter);
+                    this.UpdateFilter(newFilter);
                 }
 
                 // An IPv6 rejection is reported under its own failure code, but only after the
