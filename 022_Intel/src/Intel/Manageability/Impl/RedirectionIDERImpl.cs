@@ -19,8 +19,8 @@ namespace Intel.Manageability.Impl
         /// <summary>
         /// Records which side of the session was filled with a placeholder file created by
         /// StartIDERCD or StartIDERFloppy. It stays default for a plain StartIDER call, so both cd
-        /// and floppy must then be real. It is never reset, so a later StartIDER call on the same
-        /// instance still accepts a missing device for that side.
+        /// and floppy must then be real. Each StartIDER call reads and resets it, so a later call
+        /// on the same instance requires both sides again.
         /// </summary>
         private IDERFileType _dummyFile;
 
@@ -79,6 +79,8 @@ namespace Intel.Manageability.Impl
         public void StartIDER(string cd, string floppy, IDERTimeouts timeouts, RedirectState redirectionState)
         {
             if (_disposed) throw new ObjectDisposedException("RedirectionIDER");
+            IDERFileType dummyFile = _dummyFile;
+            _dummyFile = default(IDERFileType);
             // An out-of-range cast integer would otherwise reach redirectionImpl unchecked.
             if (!Enum.IsDefined(typeof(RedirectState), redirectionState))
                 throw new ManageabilityIllegalInputException("Redirection State");
@@ -118,11 +120,11 @@ namespace Intel.Manageability.Impl
                 throw new ManageabilityException(cd + " not found and " + floppy + " not found");
             // With a placeholder on one side, only the caller-supplied side still needs to exist.
             // The placeholder path is not checked again here.
-            if (_dummyFile != default(IDERFileType))
+            if (dummyFile != default(IDERFileType))
             {
-                if ((_dummyFile == IDERFileType.CD_DVD) && !File.Exists(floppy) && !bFloppy)
+                if ((dummyFile == IDERFileType.CD_DVD) && !File.Exists(floppy) && !bFloppy)
                     throw new ManageabilityException(floppy + " not found");
-                if ((_dummyFile == IDERFileType.Floppy) && !File.Exists(cd) && !bCD)
+                if ((dummyFile == IDERFileType.Floppy) && !File.Exists(cd) && !bCD)
                     throw new ManageabilityException(cd + " not found");
             }
             else
@@ -310,6 +312,8 @@ namespace Intel.Manageability.Impl
         {
             if (_disposed) return;
             _disposed = true;
+            _redirection.redirectionImpl.StatusIDERChangedEvent -= new RedirectionImpl.StatusIDERChanged_D(redirerctionImp_StatusRedirectionChangedEvent);
+            _redirection.redirectionImpl.UserConsentRequiredEvent -= new RedirectionImpl.UserConsentRequired(redirectionImpl_UserConsentRequiredEvent);
             _redirection.redirectionImpl.StopIDER();
             // Only the last wrapper on this Redirection disposes and clears redirectionImpl.
             // Others keep using it, so the null check guards against a sibling having cleared it.

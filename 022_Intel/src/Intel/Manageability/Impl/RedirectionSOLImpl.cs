@@ -107,6 +107,7 @@ namespace Intel.Manageability.Impl
         {
             if (_disposed)
                 return;
+            _redirection.redirectionImpl.StatusSOLChangedEvent -= new RedirectionImpl.StatusSOLChanged_D(redirectionImpl_StatusSOLChangedEvent);
             _redirection.redirectionImpl.StopSOL();
             _disposed = true;
             if ((--_redirection.MembersCounter) == 0 && _redirection.redirectionImpl != null)
