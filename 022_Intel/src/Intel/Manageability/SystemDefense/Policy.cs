@@ -239,9 +239,9 @@ namespace Intel.Manageability.SystemDefense
 					(Filters.Count != policy.Filters.Count))
 					{ return false; }
 			
-			// Only a nonzero timeout on this policy is compared, so a policy with timeout 0 equals
-			// one with any timeout while the reverse is false; Equals is not symmetric here.
-			if ((Timeout != 0) && (Timeout != policy.Timeout))
+			// Timeouts are compared in both directions, so a policy with timeout 0 equals only
+			// another policy with timeout 0.
+			if (Timeout != policy.Timeout)
 			{ return false; }
 			
 			foreach (UserFilter filter in Filters)
@@ -259,10 +259,9 @@ namespace Intel.Manageability.SystemDefense
         /// <returns>Hash code for the Policy.</returns>
         public override int GetHashCode()
         {
-            // Filters.GetHashCode is the collection's reference hash, so two policies that compare
-            // equal can hash differently.
-            return (Name.GetHashCode()) + (Precedence.GetHashCode()) + TxFilter.GetHashCode() +
-				   RxFilter.GetHashCode() + antiSpoofingSupport.GetHashCode() + Timeout.GetHashCode() + Filters.GetHashCode();
+            // Only the filter count is hashed, as Equals ignores the order of the filters.
+            return (Name.GetHashCode()) + (Precedence.GetHashCode()) + (ReferenceEquals(TxFilter, null) ? 0 : TxFilter.GetHashCode()) +
+				   (ReferenceEquals(RxFilter, null) ? 0 : RxFilter.GetHashCode()) + antiSpoofingSupport.GetHashCode() + Timeout.GetHashCode() + Filters.Count;
         }
     }
 }
