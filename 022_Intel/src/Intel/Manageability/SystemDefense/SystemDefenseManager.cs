@@ -209,9 +209,8 @@ namespace Intel.Manageability.SystemDefense
             foreach (NetworkInterface networkInterfaceToProcess in SystemDefenseManager.SplitNetworkInterface(networkInterface))
             {
 
-                // This checks the whole combined flag value again on each pass, not only the
-                // interface being processed.
-                _systemDefenseInternal.CheckNetworkInterface(networkInterface);
+                // This checks only the interface being processed on each pass.
+                _systemDefenseInternal.CheckNetworkInterface(networkInterfaceToProcess);
                 NetworkInterfaceSystemDefenseCapabilities networkInterfaceSystemDefenseCapabilities = _systemDefenseInternal.GetNetworkInterfaceCapabilities(networkInterfaceToProcess);
 
                 if ((numberOfFiltersOutcomingIPv4 <= networkInterfaceSystemDefenseCapabilities.IPv4MaxTxFilters) 
