@@ -491,9 +491,13 @@ namespace Intel.Manageability.UserConsent
                                     sourceFunction,
                                     this.machineOrigin,
                                     UserConsentFailure.InvalidState, string.Empty, PT_STATUS);
-                            // If neither known cause is present, StartConsentFlow returns with no
-                            // error even though the device reported a failure.
-                            return;
+                            // If neither known cause is present, the device's failure is still
+                            // reported as an invalid state.
+                            throw new UserConsentManageabilityException(
+                                "Failed to start user consent flow.",
+                                sourceFunction,
+                                this.machineOrigin,
+                                UserConsentFailure.InvalidState, string.Empty, PT_STATUS);
                         }
 
                         //SendCode can only fail if the state != displayed && state != blocked.
