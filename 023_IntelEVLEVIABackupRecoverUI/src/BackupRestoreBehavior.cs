@@ -142,6 +142,7 @@ namespace Intel.EVLEVIA.BackupRecover.UI
             finally
             {
                 WindowsRedirectionHelper.Wow64RevertWow64FsRedirection(oldValue);
+                process.Dispose();
             }
         }
 
