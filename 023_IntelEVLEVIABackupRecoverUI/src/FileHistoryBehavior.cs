@@ -151,7 +151,7 @@ namespace Intel.EVLEVIA.BackupRecover.UI
             // Opens the File History page of Control Panel through the shell and returns at once,
             // without waiting.
             ProcessStartInfo processStartInfo = new ProcessStartInfo("Control.exe", "/name Microsoft.FileHistory") { UseShellExecute = true };
-            Process.Start(processStartInfo);
+            using (Process.Start(processStartInfo)) { }
         }
 
         public void BrowseRestoredFiles()
@@ -184,6 +184,7 @@ namespace Intel.EVLEVIA.BackupRecover.UI
             finally
             {
                 WindowsRedirectionHelper.Wow64RevertWow64FsRedirection(oldValue);
+                process.Dispose();
             }
 
             return;
