@@ -17,6 +17,7 @@ namespace Intel.EVLEVIA.Common.Configuration
         private static volatile HybridSettingsData _hybridSettingsData;
         private static volatile UiSettingsData _defaultUiSettingsData;
         private static bool _corrupted;
+        private static bool _defaultCorrupted;
         private static bool _unRecoverableErrorFound;
         private static bool _corruptedRetrieved;
         private static bool _updateAvailable;
@@ -143,14 +144,14 @@ namespace Intel.EVLEVIA.Common.Configuration
                         if (_defaultUiSettingsData == null)
                         {
                             XmlFile<UiSettingsData>.LoadDefault = true;
-                            _defaultUiSettingsData = UiSettingsData.Load(out _corrupted);
+                            _defaultUiSettingsData = UiSettingsData.Load(out _defaultCorrupted);
                             XmlFile<UiSettingsData>.LoadDefault = false;
                         }
                     }
                 }
                 string productName = LocalizedMessages.GetUnlocalizedMessage(MessagesId.IntelProductName);
 
-                if (!_corrupted)
+                if (!_defaultCorrupted)
                 {
                     productName = (_defaultUiSettingsData == null || StringUtils.IsTrimmedStringNullOrEmpty(_defaultUiSettingsData.ProductName))
                                       ? LocalizedMessages.GetUnlocalizedMessage(MessagesId.IntelProductName)
@@ -170,7 +171,7 @@ namespace Intel.EVLEVIA.Common.Configuration
                     {
                         if (_uiSettingsData == null)
                         {
-                            _uiSettingsData = UiSettingsData.Load(out _corrupted);
+                            _uiSettingsData = UISettingsData;
                         }
                     }
                 }
@@ -214,14 +215,14 @@ namespace Intel.EVLEVIA.Common.Configuration
 
         public static bool UnRecoverableErrorFound
         {
-            get { lock ((object)_unRecoverableErrorFound) { return _unRecoverableErrorFound; } }
-            set { lock ((object)_unRecoverableErrorFound) { _unRecoverableErrorFound = value; } }
+            get { lock (SynchRoot) { return _unRecoverableErrorFound; } }
+            set { lock (SynchRoot) { _unRecoverableErrorFound = value; } }
         }
 
         public static bool UpdateAvailable
         {
-            get { lock ((object)_updateAvailable) { return _updateAvailable; } }
-            set { lock ((object)_updateAvailable) { _updateAvailable = value; } }
+            get { lock (SynchRoot) { return _updateAvailable; } }
+            set { lock (SynchRoot) { _updateAvailable = value; } }
         }
 
         public static BitmapImage CustomLogoLeft
