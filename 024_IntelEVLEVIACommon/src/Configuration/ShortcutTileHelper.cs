@@ -30,7 +30,7 @@ namespace Intel.EVLEVIA.Common.Configuration
             if (StringUtils.ToLowerReplaceCopyrights(productName) != StringUtils.ToLowerReplaceCopyrights(defIntelProductName))
             {
                 linkFileInfo.appStartMenuDirName  = productName.Replace("®","(R)");
-                linkFileInfo.appStartMenuFileName = productName + " " + LocalizedMessages.GetMessage(MessagesId.ApplicationLinkIconName) + ".lnk".Replace("®","(R)");                
+                linkFileInfo.appStartMenuFileName = (productName + " " + LocalizedMessages.GetMessage(MessagesId.ApplicationLinkIconName) + ".lnk").Replace("®","(R)");                
             }
             else
             {
