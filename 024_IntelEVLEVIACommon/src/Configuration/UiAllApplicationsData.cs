@@ -140,7 +140,7 @@ namespace Intel.EVLEVIA.Common.Configuration
                 catch (Exception ex)
                 {
                     EvleviaLogger.Instance.Error(ex);
-                    return nonIntelApps;
+                    continue;
                 }
             }
             return nonIntelApps;
@@ -249,7 +249,7 @@ namespace Intel.EVLEVIA.Common.Configuration
                         catch (Exception ex)
                         {
                             EvleviaLogger.Instance.Error(ex);
-                            return _allNonIntelApps;
+                            continue;
                         }
                     }
                 }
