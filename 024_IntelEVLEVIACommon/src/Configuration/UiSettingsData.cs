@@ -50,7 +50,7 @@ namespace Intel.EVLEVIA.Common.Configuration
             bool unused;
             // call load
             UiSettingsData uiSettingsData = Load(out unused);
-            if(forceLight)
+            if(forceLight && uiSettingsData != null)
             {
                 uiSettingsData.BackgroundColor = BackgroundColorTheme.Light;
             }
