@@ -197,6 +197,8 @@ namespace Intel.EVLEVIA.Common.UI.Controls
 
         public static void ShowMsg(string title, string message, MessageBoxType msgType, bool canStopShowing, BindingBase stopShowBinding, object dataContext, Action<bool?> replyCallback, bool canShowAsBalloon, params MessageBoxButtonDefinition[] definitions)
         {
+            bool replied = false;
+            Action<bool?> guardedCallback = replyCallback == null ? null : new Action<bool?>(r => { replied = true; replyCallback(r); });
             try
             {
                 // Window creation has to run on the application's dispatcher thread. Invoke is
@@ -204,13 +206,18 @@ namespace Intel.EVLEVIA.Common.UI.Controls
                 // call returns.
                 if (Dispatcher.CurrentDispatcher != Application.Current.Dispatcher)
                 {
-                    Application.Current.Dispatcher.Invoke(() => { ShowMsgInThread(title, message, msgType, canStopShowing, stopShowBinding, dataContext, replyCallback, canShowAsBalloon, definitions); });
+                    Application.Current.Dispatcher.Invoke(() => { ShowMsgInThread(title, message, msgType, canStopShowing, stopShowBinding, dataContext, guardedCallback, canShowAsBalloon, definitions); });
                     return;
                 }
-                ShowMsgInThread(title, message, msgType, canStopShowing, stopShowBinding, dataContext, replyCallback, canShowAsBalloon, definitions);
+                ShowMsgInThread(title, message, msgType, canStopShowing, stopShowBinding, dataContext, guardedCallback, canShowAsBalloon, definitions);
             }
-            catch
+            catch (Exception ex)
             {
+                EvleviaLogger.Instance.Error(ex);
+                if (replied)
+                {
+                    return;
+                }
                 // Fallback path: when the custom dialog cannot be shown, the message type is
                 // mapped to a standard system message box. Confirmation gets Yes/No/Cancel; every
                 // other type gets a single OK button.
@@ -312,6 +319,8 @@ namespace Intel.EVLEVIA.Common.UI.Controls
                     };
                     // The handlers are added on every show and removed again in the click or close
                     // handler. This keeps each balloon from firing more than one reply.
+                    appNotifyIcon.BalloonTipClicked -= OnBalloonClicked;
+                    appNotifyIcon.BalloonTipClosed -= OnBalloonClosed;
                     appNotifyIcon.BalloonTipClicked += OnBalloonClicked;
                     appNotifyIcon.BalloonTipClosed += OnBalloonClosed;
                     _isBalloonShowing = true;
@@ -378,6 +387,8 @@ namespace Intel.EVLEVIA.Common.UI.Controls
                 };
                 // These handlers differ from the ones the message-box balloon uses, so each kind
                 // of balloon removes only its own pair.
+                appNotifyIcon.BalloonTipClicked -= OnBalloonTipClicked;
+                appNotifyIcon.BalloonTipClosed -= OnBalloonTipClosed;
                 appNotifyIcon.BalloonTipClicked += OnBalloonTipClicked;
                 appNotifyIcon.BalloonTipClosed += OnBalloonTipClosed;
                 _isBalloonShowing = true;
@@ -442,7 +453,7 @@ namespace Intel.EVLEVIA.Common.UI.Controls
         /// </summary>
         public static void SimulateBalloonClicke()
         {
-            if (_isBalloonShowing)
+            if (_isBalloonShowing && currentData != null && currentData.ButtonDefinitions != null)
             {
                 OnBalloonClicked(null, null);
             }
