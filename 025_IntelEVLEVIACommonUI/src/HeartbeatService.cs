@@ -87,6 +87,7 @@ namespace Intel.EVLEVIA.Common.UI
             if ((disposing) && (_heartbeatTimer != null))
             {
                 _heartbeatTimer.Dispose();
+                _heartbeatTimer = null;
             }
 
             _disposed = true;
