@@ -77,9 +77,11 @@ namespace Intel.EVLEVIA.Common.UI
        /// </summary>
         public static string GetLocalCulture()
         {
-            // The relative culture name, such as de-DE, is checked against the process's current
+            // The culture name, such as de-DE, is checked against the application's Documentation
             // directory. When no directory of that name exists, the result falls back to en-US.
-            if (!Directory.Exists(Thread.CurrentThread.CurrentUICulture.Name))
+            if (Thread.CurrentThread.CurrentUICulture.Name.Length == 0 ||
+                !Directory.Exists(Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory)
+                                  + ChmPathLocation + Thread.CurrentThread.CurrentUICulture.Name))
             {
                 return "en-US";
             }
