@@ -148,7 +148,7 @@ namespace Intel.EVLEVIA.IsvSdk
                                 var randomtimeOut = new Random().Next(3000, 11000);
                                 try
                                 {
-                                    pipeClient.Connect(randomtimeOut);
+                                    System.Threading.Thread.Sleep(randomtimeOut);
                                 }
                                 catch (System.TimeoutException)
                                 {
