@@ -62,12 +62,14 @@ namespace Intel
                 var isRunning = false;
                 try
                 {
-                    var sc = new ServiceController(ServiceName);
-                    // Only Running gives true; StartPending or any error gives false, so
-                    // StartServiceIfNotRunning still calls StartEvleviaService, which then just waits.
-                    if (sc.Status == ServiceControllerStatus.Running)
+                    using (var sc = new ServiceController(ServiceName))
                     {
-                        isRunning = true;
+                        // Only Running gives true; StartPending or any error gives false, so
+                        // StartServiceIfNotRunning still calls StartEvleviaService, which then just waits.
+                        if (sc.Status == ServiceControllerStatus.Running)
+                        {
+                            isRunning = true;
+                        }
                     }
                 }
                 catch
@@ -98,7 +100,9 @@ namespace Intel
             {
                 var programFilesDir = $@"{Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles)}\Intel\Intel(R) Small Business Advantage\UI";
                 if (!Directory.Exists(programFilesDir))
-                    programFilesDir = programFilesDir.Replace("Program Files", "Program Files (x86)");
+                    programFilesDir = programFilesDir.Contains("Program Files (x86)")
+                        ? programFilesDir.Replace("Program Files (x86)", "Program Files")
+                        : programFilesDir.Replace("Program Files", "Program Files (x86)");
                 var evlevia = Path.Combine(programFilesDir, "IntelSmallBusinessAdvantage.exe");
                 var evleviaLaunchInfo = new ProcessStartInfo(evlevia, "-minimized")
                 {
@@ -118,12 +122,14 @@ namespace Intel
         {
             try
             {
-                var query = new ManagementObjectSearcher("SELECT UserName FROM Win32_ComputerSystem");
-                var queryCollection = query.Get();
-                // First() throws on an empty result, which the catch turns into an empty string; a
-                // null UserName also yields an empty string.
-                string username = queryCollection.Cast<ManagementBaseObject>().First()["UserName"] as string;
-                return username ?? String.Empty;
+                using (var query = new ManagementObjectSearcher("SELECT UserName FROM Win32_ComputerSystem"))
+                using (var queryCollection = query.Get())
+                {
+                    // First() throws on an empty result, which the catch turns into an empty string; a
+                    // null UserName also yields an empty string.
+                    string username = queryCollection.Cast<ManagementBaseObject>().First()["UserName"] as string;
+                    return username ?? String.Empty;
+                }
             }
             catch
             {
@@ -133,12 +139,15 @@ namespace Intel
 
         internal static void ShutdownEvleviaUi()
         {
-            // Names match without ".exe", unlike the WMI query, and every matching process is
-            // killed whatever its owner; a Kill exception ends the loop and, inside RestartEvleviaUi,
+            // Names match without ".exe", unlike the WMI query, and only matching processes in the
+            // current session are killed; a Kill exception ends the loop and, inside RestartEvleviaUi,
             // also skips the relaunch.
             var processes = Process.GetProcessesByName(EvleviaInstanceName);
+            var currentSessionId = Process.GetCurrentProcess().SessionId;
             foreach (var process in processes)
             {
+                if (process.SessionId != currentSessionId)
+                    continue;
                 process.Kill();
             }
         }
@@ -150,22 +159,28 @@ namespace Intel
             var escapedName = (processName ?? String.Empty).Replace("\\", "\\\\").Replace("'", "\\'");
             var query = new ObjectQuery(
                 $"Select * from Win32_Process Where Name = '{escapedName}'");
-            var processesWmiSearcher = new ManagementObjectSearcher(query);
-            // The query runs again for the loop below; this first run only exits early when
-            // nothing matches.
-            if (processesWmiSearcher.Get().Count == 0)
-                return false;
-
-            foreach (ManagementObject mObj in processesWmiSearcher.Get())
+            using (var processesWmiSearcher = new ManagementObjectSearcher(query))
+            using (var processes = processesWmiSearcher.Get())
             {
-                // GetOwnerSid fills the argument array, and its first element holds the owner SID
-                // string; a null SID never matches.
-                var s = new string[1];
-                mObj.InvokeMethod("GetOwnerSid", s);
-                var processSid = s[0];
-                if (_user.User != null && processSid == _user.User.Value)
+                // Counting walks the results once before the loop below; it only exits early when
+                // nothing matches.
+                if (processes.Count == 0)
+                    return false;
+
+                foreach (ManagementObject mObj in processes)
                 {
-                    return true;
+                    using (mObj)
+                    {
+                        // GetOwnerSid fills the argument array, and its first element holds the owner SID
+                        // string; a null SID never matches.
+                        var s = new string[1];
+                        mObj.InvokeMethod("GetOwnerSid", s);
+                        var processSid = s[0];
+                        if (_user.User != null && processSid == _user.User.Value)
+                        {
+                            return true;
+                        }
+                    }
                 }
             }
             return false;
@@ -175,26 +190,28 @@ namespace Intel
         {
             try
             {
-                var sc = new ServiceController(ServiceName);
-                // Start is called only from a stopped state, so StartPending goes straight to the
-                // wait.
-                if (sc.Status != ServiceControllerStatus.Running &&
-                    sc.Status != ServiceControllerStatus.StartPending)
+                using (var sc = new ServiceController(ServiceName))
                 {
-                    try
+                    // Start is called only from a stopped state, so StartPending goes straight to the
+                    // wait.
+                    if (sc.Status != ServiceControllerStatus.Running &&
+                        sc.Status != ServiceControllerStatus.StartPending)
                     {
-                        sc.Start();
+                        try
+                        {
+                            sc.Start();
+                        }
+                        catch
+                        {
+                            throw new ServiceIsNotRunningException(IsvResources.Service_not_running_exception);
+                        }
                     }
-                    catch
-                    {
-                        throw new ServiceIsNotRunningException(IsvResources.Service_not_running_exception);
-                    }
-                }
 
-                // WaitForStatus throws on timeout, and the outer catch rethrows it as
-                // ServiceIsNotRunningException, so the method returns true or throws, never false.
-                sc.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromMinutes(timeoutInMinutes));
-                return true;
+                    // WaitForStatus throws on timeout, and the outer catch rethrows it as
+                    // ServiceIsNotRunningException, so the method returns true or throws, never false.
+                    sc.WaitForStatus(ServiceControllerStatus.Running, TimeSpan.FromMinutes(timeoutInMinutes));
+                    return true;
+                }
             }
             catch
             {

@@ -425,14 +425,16 @@ namespace Intel.EVLEVIA.UI
         public static bool CheckIsctOnPc()
         {
             // The ProgramFiles folder depends on process bitness. If the folder is missing there,
-            // the same path with "Program Files (x86)" in its place is tried, so C:\Program
-            // Files\... becomes C:\Program Files (x86)\....
+            // the same path in the other Program Files folder is tried, so C:\Program
+            // Files\... becomes C:\Program Files (x86)\... and the other way round.
             string isctPath = Environment.GetFolderPath(Environment.SpecialFolder.ProgramFiles) + "\\Intel\\Intel(R) Smart Connect Technology Agent";
 
             //check if x64 
             if (!Directory.Exists(isctPath))
             {
-                isctPath = isctPath.Replace("Program Files", "Program Files (x86)");
+                isctPath = isctPath.Contains("Program Files (x86)")
+                    ? isctPath.Replace("Program Files (x86)", "Program Files")
+                    : isctPath.Replace("Program Files", "Program Files (x86)");
                 if (!Directory.Exists(isctPath))
                 {
                     return false;
