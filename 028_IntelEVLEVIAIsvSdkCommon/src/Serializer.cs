@@ -23,6 +23,7 @@ namespace Intel.EVLEVIA.IsvSdk.Common
 			}
 			catch (Exception)
 			{
+				throw;
 			}
 			return result;
 		}
