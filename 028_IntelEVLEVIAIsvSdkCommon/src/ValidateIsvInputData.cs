@@ -129,7 +129,7 @@ namespace Intel.EVLEVIA.IsvSdk.Common
 
                 // A null input throws here and is caught, so null returns false.
                 string lowerInput = strIn.ToLowerInvariant();
-                return Uri.IsWellFormedUriString(lowerInput, UriKind.RelativeOrAbsolute) && Regex.IsMatch(strIn, "^(http|https)://");
+                return Uri.IsWellFormedUriString(lowerInput, UriKind.RelativeOrAbsolute) && Regex.IsMatch(lowerInput, "^(http|https)://");
             }
             catch (Exception)
             {
@@ -258,9 +258,9 @@ namespace Intel.EVLEVIA.IsvSdk.Common
                 retVal = retVal && task.ExecutionCommandPath.Length <= GetMaxLengthOfField(FieldType.HealthCenterExecutionCommand);
 
                 // Arguments are optional. When present, they are measured against the
-                // HealthCenterExecutionCommand limit.
+                // HealthCenterExecutionCommandArgs limit.
                 if (!string.IsNullOrEmpty(task.ExecutionCommandArguments))
-                    retVal = retVal && task.ExecutionCommandArguments.Length <= GetMaxLengthOfField(FieldType.HealthCenterExecutionCommand);
+                    retVal = retVal && task.ExecutionCommandArguments.Length <= GetMaxLengthOfField(FieldType.HealthCenterExecutionCommandArgs);
                 
                 // The first invalid task throws, so later tasks are not checked.
                 if (!retVal)
