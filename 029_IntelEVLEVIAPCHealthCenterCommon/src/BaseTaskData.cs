@@ -148,9 +148,8 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
 
             set
             {
-                // 60 passes this check; TimeSpan then carries it into the hour, so hour 9 with
-                // minute 60 becomes 10:00.
-                if (value < 0 || value > 60)
+                // Valid minutes are 0 to 59; the current hour is kept.
+                if (value < 0 || value > 59)
                 {
                     throw new ArgumentOutOfRangeException("TimeOfDayMinute");
                 }
