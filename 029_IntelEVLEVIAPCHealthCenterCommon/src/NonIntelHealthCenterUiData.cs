@@ -43,7 +43,7 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                     return _nonIntelHealthCenterTasksDictionary;
                 }
 
-                _nonIntelHealthCenterTasksDictionary = new Dictionary<string, List<HealthCenterConfigurationItem>>(
+                var tasksDictionary = new Dictionary<string, List<HealthCenterConfigurationItem>>(
                     StringComparer.InvariantCultureIgnoreCase);
 
                 try
@@ -54,7 +54,7 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                     // returns an empty list.
                     if (!directory.Exists)
                     {
-                        return _nonIntelHealthCenterTasksDictionary;
+                        return tasksDictionary;
                     }
 
                     foreach (var lang in LocalizationHelper.SupportedLanguages)
@@ -74,9 +74,9 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                                 {
                                     var localTaskFileInfo = taskFileInfo;
                                     HealthCenterUiData healthCenterData =
-                                        XmlFile<HealthCenterUiData>.LoadSpecificLocal(localTaskFileInfo.FullName,
-                                            XmlFileSecurity.None,
-                                            lang);
+                                        CertifiedXml.LoadOrConfirmUnsigned(() => XmlFile<HealthCenterUiData>.LoadSpecificLocal(localTaskFileInfo.FullName,
+                                            XmlFileSecurity.Signed,
+                                            lang));
                                     var localizedTasks = healthCenterData.HealthCenterTasks;
                                     // A file with no task list adds nothing instead of throwing
                                     // inside AddRange.
@@ -96,12 +96,16 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                         // Add throws on a duplicate key, and the comparer ignores case, so two
                         // supported languages differing only in case would stop the loop at the
                         // outer catch.
-                        _nonIntelHealthCenterTasksDictionary.Add(lang, taskList);
+                        tasksDictionary.Add(lang, taskList);
                     }
                 }
                 catch (Exception exception)
                 {
                     EvleviaLogger.Instance.Error(exception);
+                }
+                finally
+                {
+                    _nonIntelHealthCenterTasksDictionary = tasksDictionary;
                 }
 
                 return _nonIntelHealthCenterTasksDictionary;
@@ -138,17 +142,17 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                 {
                     if (_healthCenterData == null)
                     {
+                        HealthCenterUiData loadedData = new HealthCenterUiData();
                         try
                         {
-                            // Assigned before reading files, so on any failure callers still get a
+                            // Published once reading ends, so on any failure callers still get a
                             // non-null object with whatever tasks were merged so far.
-                            _healthCenterData = new HealthCenterUiData();
 
                             DirectoryInfo taskDataDirectory = new DirectoryInfo(GlobalApplicationInfo.ApplicationDataPath);
 
                             if (!taskDataDirectory.Exists)
                             {
-                                return _healthCenterData;
+                                return loadedData;
                             }
 
                             FileInfo[] serializedTaskFilesInfo =
@@ -163,8 +167,8 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                                     {
                                         var localTaskFileInfo = taskFileInfo;
 
-                                        // Files are loaded with signature checking here, unlike
-                                        // the per-language loader above which uses no security.
+                                        // Files are loaded with signature checking here, as in
+                                        // the per-language loader above.
                                         HealthCenterUiData healthCenterData =
                                             CertifiedXml.LoadOrConfirmUnsigned(() => XmlFile<HealthCenterUiData>.Load(localTaskFileInfo.FullName,
                                                 XmlFileSecurity.Signed,
@@ -172,7 +176,7 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
 
                                         // Tasks from all accepted files are merged into one list
                                         // in the order GetFiles returns the files.
-                                        _healthCenterData.HealthCenterTasks.AddRange(healthCenterData.HealthCenterTasks);
+                                        loadedData.HealthCenterTasks.AddRange(healthCenterData.HealthCenterTasks);
                                     }
                                     catch (Exception ex)
                                     {
@@ -184,6 +188,10 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                         catch (Exception ex)
                         {
                             EvleviaLogger.Instance.Error(ex);
+                        }
+                        finally
+                        {
+                            _healthCenterData = loadedData;
                         }
                     }
                 }
