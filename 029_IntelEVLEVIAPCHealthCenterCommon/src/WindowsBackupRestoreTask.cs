@@ -46,18 +46,20 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                 }
                 // Starts even when no file was found. The resulting exception is caught and
                 // logged, and false is returned.
-                Process p = new Process {
+                using (Process p = new Process {
                             StartInfo =
                             {
                                 FileName = sdcltFilePath,
                                 Arguments = "/kickoffjob",
                                 CreateNoWindow = true,
                                 UseShellExecute = true
-                            }};
-                p.Start();
-                // Blocks until sdclt exits. A zero exit code counts as success.
-                p.WaitForExit();
-                return (p.ExitCode == 0);
+                            }})
+                {
+                    p.Start();
+                    // Blocks until sdclt exits. A zero exit code counts as success.
+                    p.WaitForExit();
+                    return (p.ExitCode == 0);
+                }
             }
             catch (Exception e)
             {
@@ -85,10 +87,14 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
 
                 // Throws if the value is missing or is not a DWORD. The callers catch the
                 // exception.
-                var ret = (int)key.GetValue("LastResultCode");
-
-                key.Close();
-                return ret;
+                try
+                {
+                    return (int)key.GetValue("LastResultCode");
+                }
+                finally
+                {
+                    key.Close();
+                }
             }
         }
 
@@ -244,6 +250,10 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                             months++;
                             last = NextTimeScheduled.AddMonths(-months);
                         }
+                    }
+                    else
+                    {
+                        last = last.AddDays(DateTime.DaysInMonth(last.Year, last.Month) - last.Day);
                     }
 
                     return last;
