@@ -43,7 +43,8 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
         {
             get
             {
-                if (Task.LastTaskResult == FirefoxIsUpError)
+                var task = Task;
+                if (task != null && task.LastTaskResult == FirefoxIsUpError)
                 {
                     return LocalizedMessages.GetMessage(MessagesId.TasksFirefoxIsAlreadyUpToDate);
                 }
@@ -207,9 +208,10 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
             {
                 var res = false;
                 // A nonzero result counts as a failure only if the task has a real last-run time.
-                if (DeleteCacheEntriesTask.LastTaskResult != 0 && DeleteCacheLastTimeTaskRun != DateTime.MinValue)
+                var deleteCacheTask = DeleteCacheEntriesTask;
+                if (deleteCacheTask != null && deleteCacheTask.LastTaskResult != 0 && DeleteCacheLastTimeTaskRun != DateTime.MinValue)
                 {
-                    if (!(WindowsVersion.Version == Intel.EVLEVIA.Utils.OperatingSystemVersion.Win7 && DeleteCacheEntriesTask.LastTaskResult == SCHED_S_TASK_QUEUED))
+                    if (!(WindowsVersion.Version == Intel.EVLEVIA.Utils.OperatingSystemVersion.Win7 && deleteCacheTask.LastTaskResult == SCHED_S_TASK_QUEUED))
                     {
                         res = true;
                     }

@@ -259,7 +259,7 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
             }
             catch (Exception e)
             {
-                EvleviaLogger.Instance.Error("Unable to run task " + task.Name);
+                EvleviaLogger.Instance.Error("Unable to run task " + (task != null ? task.Name : TaskName));
                 EvleviaLogger.Instance.Error(e);
                 return false;
             }
@@ -469,8 +469,9 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
             {
                 // A non-zero last result from a real previous run counts as a missed run. The
                 // MinValue check excludes tasks that have never run.
+                IRegisteredTask task = this.Task;
                 return base.IsMissedSchedule ||
-                    (this.Task.LastTaskResult != 0 && this.LastTimeTaskRun != DateTime.MinValue);
+                    (task != null && task.LastTaskResult != 0 && this.LastTimeTaskRun != DateTime.MinValue);
             }
         }
 
@@ -807,7 +808,7 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                     string directory = Path.GetDirectoryName(expandPath);
 
                     _fileSystemWatcher.Path = directory;
-                    _fileSystemWatcher.NotifyFilter = NotifyFilters.LastWrite | NotifyFilters.CreationTime;
+                    _fileSystemWatcher.NotifyFilter = NotifyFilters.LastWrite | NotifyFilters.CreationTime | NotifyFilters.FileName;
                     _fileSystemWatcher.Filter = fileName;
                     _fileSystemWatcher.Changed += new FileSystemEventHandler(OnChanged);
                     _fileSystemWatcher.Created += new FileSystemEventHandler(OnChanged);
