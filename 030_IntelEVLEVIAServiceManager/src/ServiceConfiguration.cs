@@ -295,6 +295,7 @@ namespace Intel.EVLEVIA.ServiceManager
         {
             try
             {
+                Dispose();
                 _messageEventWatcher = new MessageEventWatcherImpl();
                 _messageEventWatcher.EventArrived += handler.Invoke; 
                 _messageEventWatcher.Start();
@@ -321,6 +322,7 @@ namespace Intel.EVLEVIA.ServiceManager
         {
             try
             {
+                Dispose();
                 _messageEventWatcher = new MessageEventWatcherImpl(applicationId.ToString());
                 _messageEventWatcher.EventArrived += handler.Invoke;
                 _messageEventWatcher.Start();
