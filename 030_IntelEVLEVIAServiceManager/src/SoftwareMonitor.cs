@@ -41,7 +41,7 @@ namespace Intel.EVLEVIA.ServiceManager
 
                 SoftwareMonitorImpl swMon = new SoftwareMonitorImpl();
                 List<Software> swToMgr = new List<Software>();
-                swToMgr.AddRange(softwaresToMonitor.Select(sw => new Software() {ApplicationName = sw.ApplicationName, ExecutableName = {sw.ExecutableName}, Type = sw.Type, Guid = new Guid(sw.Guid)}));
+                swToMgr.AddRange(softwaresToMonitor.Select(sw => new Software() {ApplicationName = sw.ApplicationName, ExecutableName = {sw.ExecutableName}, Type = sw.Type, Guid = sw.Guid == null ? Guid.Empty : new Guid(sw.Guid)}));
                 return swMon.SetMonitoredSoftwares(servicePassword, swToMgr);
             }
             catch (Exception e)
