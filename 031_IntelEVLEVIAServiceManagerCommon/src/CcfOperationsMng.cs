@@ -279,10 +279,10 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         /// </summary>
         private int requestHandler(EvleviaCcfAssociate associate)
         {
-            // Every incoming request gets REJECT, cast to int for the library callback, whichever
+            // Every incoming request gets SUCCESS, cast to int for the library callback, whichever
             // associate asked.
             EvleviaCcf.EvleviaCcfConversation.RequestResponse response =
-                EvleviaCcf.EvleviaCcfConversation.RequestResponse.REJECT;
+                EvleviaCcf.EvleviaCcfConversation.RequestResponse.SUCCESS;
 
             _logger.Verbose("CCF Operation Manager: Accept the conversation");
 
