@@ -21,9 +21,11 @@ namespace Intel.EVLEVIA.ServiceManager.Common
             {
                 try
                 {
-                    RegistryKey iecRegistryKey = Registry.Users.OpenSubKey(WindowsUtils.CurrentUser + @"\Software\Classes\ActivatableClasses\Package");
-                    if (iecRegistryKey != null)
-                        return iecRegistryKey.GetSubKeyNames().Any(key => key.StartsWith("AppUp.IntelExperienceCenter", StringComparison.InvariantCultureIgnoreCase));
+                    using (RegistryKey iecRegistryKey = Registry.Users.OpenSubKey(WindowsUtils.CurrentUser + @"\Software\Classes\ActivatableClasses\Package"))
+                    {
+                        if (iecRegistryKey != null)
+                            return iecRegistryKey.GetSubKeyNames().Any(key => key.StartsWith("AppUp.IntelExperienceCenter", StringComparison.InvariantCultureIgnoreCase));
+                    }
                 }
                 catch (Exception ex)
                 {
@@ -105,10 +107,12 @@ namespace Intel.EVLEVIA.ServiceManager.Common
             string currentUser;
             try
             {
-                ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT UserName FROM Win32_ComputerSystem");
-                ManagementObjectCollection collection = searcher.Get();
-                ManagementBaseObject managementObject = collection.Cast<ManagementBaseObject>().First();
-                currentUser = (string)managementObject["UserName"] ?? "";
+                using (ManagementObjectSearcher searcher = new ManagementObjectSearcher("SELECT UserName FROM Win32_ComputerSystem"))
+                using (ManagementObjectCollection collection = searcher.Get())
+                {
+                    ManagementBaseObject managementObject = collection.Cast<ManagementBaseObject>().First();
+                    currentUser = (string)managementObject["UserName"] ?? "";
+                }
             }
             catch (Exception ex)
             {
@@ -122,19 +126,22 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         private static bool RegisterEVLEVIAProtocolHandler()
         {
             var rootKey = Registry.ClassesRoot;
-            rootKey = rootKey.CreateSubKey(SynoLorProtocolName);
-            if (rootKey == null)
-                return false;
-            rootKey.SetValue(string.Empty, "URL:synolor Protocol");
-            rootKey.SetValue("URL Protocol", string.Empty);
-            rootKey = rootKey.CreateSubKey(@"shell\open\command");
-            if (rootKey == null)
-                return false;
-            rootKey.SetValue(string.Empty, SynoLorExePath + " \"%1\"");
-            rootKey.Close();
-            var key = Registry.ClassesRoot.OpenSubKey(SynoLorProtocolName, true);
-            var defaultIcon = key.CreateSubKey("DefaultIcon");
-            defaultIcon.SetValue(string.Empty, SynoLorExePath);
+            using (var protocolKey = rootKey.CreateSubKey(SynoLorProtocolName))
+            {
+                if (protocolKey == null)
+                    return false;
+                protocolKey.SetValue(string.Empty, "URL:synolor Protocol");
+                protocolKey.SetValue("URL Protocol", string.Empty);
+                using (var commandKey = protocolKey.CreateSubKey(@"shell\open\command"))
+                {
+                    if (commandKey == null)
+                        return false;
+                    commandKey.SetValue(string.Empty, SynoLorExePath + " \"%1\"");
+                }
+            }
+            using (var key = Registry.ClassesRoot.OpenSubKey(SynoLorProtocolName, true))
+            using (var defaultIcon = key.CreateSubKey("DefaultIcon"))
+                defaultIcon.SetValue(string.Empty, SynoLorExePath);
             return true;
         }
 
@@ -245,7 +252,7 @@ namespace Intel.EVLEVIA.ServiceManager.Common
                     return;
 
                 var rootKey = Registry.ClassesRoot;
-                rootKey.DeleteSubKey(SynoLorProtocolName);
+                rootKey.DeleteSubKeyTree(SynoLorProtocolName);
             }
             catch (Exception ex)
             {
