@@ -47,7 +47,7 @@ namespace Intel.EVLEVIA.ServiceManager.Common
 
                 string appId = reader.ReadElementString("Key");
                 reader.MoveToContent();
-                SecureString value = SecurityUtils.ConvertToSecureString(Encoding.ASCII.GetString(Convert.FromBase64String(reader.ReadElementString("Value"))));
+                SecureString value = SecurityUtils.ConvertToSecureString(Encoding.UTF8.GetString(Convert.FromBase64String(reader.ReadElementString("Value"))));
                 reader.ReadEndElement();
                 reader.MoveToContent();
 
@@ -67,7 +67,7 @@ namespace Intel.EVLEVIA.ServiceManager.Common
             {
                 writer.WriteStartElement("entry");
                 writer.WriteElementString("Key", pair.Key);
-                string encodedValue = pair.Value == null ? "" : Convert.ToBase64String(Encoding.ASCII.GetBytes(SecurityUtils.ConvertToString(pair.Value)));
+                string encodedValue = pair.Value == null ? "" : Convert.ToBase64String(Encoding.UTF8.GetBytes(SecurityUtils.ConvertToString(pair.Value)));
                 writer.WriteElementString("Value", encodedValue);
                 writer.WriteEndElement();
             }
