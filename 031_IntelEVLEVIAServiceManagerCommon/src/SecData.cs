@@ -32,9 +32,9 @@ namespace Intel.EVLEVIA.ServiceManager.Common
             bool result = false;            
             if (secData != null)
             {
-               result = ServicePasswordHash.Equals( secData.ServicePasswordHash ) &&
-                                RemediationQuestion.Equals( secData.RemediationQuestion ) &&
-                                RemediationAnswerHash.Equals( secData.RemediationAnswerHash );
+               result = String.Equals( ServicePasswordHash, secData.ServicePasswordHash ) &&
+                                String.Equals( RemediationQuestion, secData.RemediationQuestion ) &&
+                                String.Equals( RemediationAnswerHash, secData.RemediationAnswerHash );
             }
 
             return result;
