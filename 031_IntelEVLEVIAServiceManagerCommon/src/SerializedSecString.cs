@@ -100,7 +100,10 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         {
             // If we encounter an empty element, there is nothing to read
             if (reader.IsEmptyElement)
+            {
+                reader.Read();
                 return;
+            }
 
             reader.ReadStartElement();
 
