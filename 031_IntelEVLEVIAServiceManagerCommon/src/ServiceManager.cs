@@ -808,6 +808,7 @@ namespace Intel.EVLEVIA.ServiceManager.Common
             Action restarterCallback = () =>
             {
                 status = CcfOperations.GetAuthenticationMessage(password.ToCharArray(), out tmpMessage);
+                ((Status)status).ThrowOnError();
             };
 
             EvleviaServiceController.ServiceRestarter(restarterCallback);
@@ -837,6 +838,7 @@ namespace Intel.EVLEVIA.ServiceManager.Common
             Action restarterCallback = () =>
             {
                 status = CcfOperations.GetManagersFromTrustedPeople(out listOfManagerStr);
+                ((Status)status).ThrowOnError();
             };
 
             EvleviaServiceController.ServiceRestarter(restarterCallback);
