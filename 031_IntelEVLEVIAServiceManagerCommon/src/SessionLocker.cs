@@ -22,6 +22,7 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         private readonly MessagesId _msgLockedReboot;
         private readonly IMessages _messages;
         private Timer _lockTimer;
+        private static readonly object _timerSync = new object();
 
         /// <summary>
         /// Number of attempts to submit the password after which
@@ -137,15 +138,20 @@ namespace Intel.EVLEVIA.ServiceManager.Common
                 {
                     sessionUnlockTime = DateTime.Now + new TimeSpan(0, minutes, 0);
                 }
-                _sessionData.SessionStartTimeStamp = DateTime.Now.Ticks;
-                _sessionData.SessionUnlockTimeStamp = sessionUnlockTime.Ticks;
-                _saveData();
+                lock (_timerSync)
+                {
+                    _sessionData.SessionStartTimeStamp = DateTime.Now.Ticks;
+                    _sessionData.SessionUnlockTimeStamp = sessionUnlockTime.Ticks;
+                    _saveData();
 
-                StartLockTimer();
+                    StartLockTimer();
+
+                    if (minutes != 0)
+                        _isLocked = true;
+                }
 
                 if (_messages != null && minutes != 0)
                 {
-                    _isLocked = true;
                     var severity = SeverityLevel.ERROR;
                     MessagesId msg = minutes != UntilReboot ? MessagesId.SESSION_MANAGER_LOCK_UNTIL_TIME : MessagesId.SESSION_MANAGER_LOCK_UNTIL_REBOOT;
                     
@@ -206,7 +212,7 @@ namespace Intel.EVLEVIA.ServiceManager.Common
                     return;
                 }
 
-                var timeToUnlock = unlockTime - startTime;
+                var timeToUnlock = unlockTime - DateTime.Now;
 
                 if (timeToUnlock.TotalMilliseconds > 0)
                 {
@@ -222,11 +228,14 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         /// </summary>
         private void DisposeLockTimer()
         {
-            if (_lockTimer != null)
+            lock (_timerSync)
             {
-                _lockTimer.Enabled = false;
-                _lockTimer.Dispose();
-                _lockTimer = null;
+                if (_lockTimer != null)
+                {
+                    _lockTimer.Enabled = false;
+                    _lockTimer.Dispose();
+                    _lockTimer = null;
+                }
             }
         }
 
@@ -237,10 +246,15 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         /// <param name="e">Args</param>
         private void _lockTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
-            DisposeLockTimer();
-            _sessionData.SessionUnlockTimeStamp = 0;
-            _isLocked = false;
-            _saveData();
+            lock (_timerSync)
+            {
+                if (sender != _lockTimer)
+                    return;
+                DisposeLockTimer();
+                _sessionData.SessionUnlockTimeStamp = 0;
+                _isLocked = false;
+                _saveData();
+            }
         }
 
         /// <summary>

@@ -65,12 +65,17 @@ namespace Foundation.Tests
             var expected = new Dictionary<int, double> { { 3, 1 }, { 6, 3 } };
             for (var attempt = 1; attempt <= 8; attempt++)
             {
-                locker.HandleInvalidFieldValue(false);
+                // From the third attempt on the session is locked, with or without a message sink.
+                var locked = Record.Exception(() => locker.HandleInvalidFieldValue(false));
+                if (attempt < 3)
+                    Assert.Null(locked);
+                else
+                    Assert.IsType<EVLEVIASessionLockedException>(locked);
                 double minutes;
                 Assert.Equal(expected.TryGetValue(attempt, out minutes) ? minutes : 0, lockMinutes());
             }
 
-            locker.HandleInvalidFieldValue(false);
+            Assert.IsType<EVLEVIASessionLockedException>(Record.Exception(() => locker.HandleInvalidFieldValue(false)));
             Assert.Equal(9, data.NumAttempts);
             Assert.Equal(DateTime.MaxValue.Ticks, data.SessionUnlockTimeStamp);
 
