@@ -159,12 +159,12 @@ namespace Intel.EVLEVIA.UsbBlocker.UI
         /// <returns></returns>
         private bool ResponseToMessage(CcfMessage ccfMessage, string originalMessage)
         {
-            EvleviaLogger.Instance.Verbose(_logMsgPrefix + "Message Received: " + ccfMessage.CcfMessageType);
-
             if (ccfMessage == null || originalMessage.IsTrimmedStringNullOrEmpty())
             {
                 return false;
             }
+
+            EvleviaLogger.Instance.Verbose(_logMsgPrefix + "Message Received: " + ccfMessage.CcfMessageType);
 
             ccfMessage = GetAnyMessage(ccfMessage, originalMessage);  // validate the message signature, and if needed, decrypt it
 
@@ -452,6 +452,7 @@ namespace Intel.EVLEVIA.UsbBlocker.UI
                         if (serviceManager.CCF_SignMessage(password, message, out signedEncryptedMsg) != 0)
                         {
                             Status = "Failed to sign the data";
+                            return false;
                         }
                         break;
 
