@@ -212,6 +212,11 @@ namespace Intel.EVLEVIA.UsbBlocker.UI.ViewModel
                                                                           return;
                                                                       }
 
+                                                                      if (authenticationRequest == null)
+                                                                      {
+                                                                          return;
+                                                                      }
+
                                                                       CcfOperationsMng.Instance.AddEvleviaInstanceToTheListOfTrustedSbas(PasswordCheckViewModel.Password, authenticationRequest.EvleviaAssociate);
 
                                                                       SendAcceptAssociateMessage(CcfUsbUnlockResponseType.Accept);
