@@ -227,6 +227,8 @@ namespace Intel.EVLEVIA.UsbBlocker.UI.ViewModel
             AddConnectedDevicesToWhiteList();
 
             NotifyPropertyChanged("IsWhiteListEmpty");
+
+            ConnectedDevicesCollectionView.Refresh();
         }
         /// <summary>
         /// Before clearing, HelpTopic is detached from the old items so that discarded view models
@@ -331,7 +333,9 @@ namespace Intel.EVLEVIA.UsbBlocker.UI.ViewModel
                 ConnectedDevices.Clear();
             }
 
+            ConnectedDevices.CollectionChanged -= OnCollectionChanged;
             ConnectedDevices.CollectionChanged += OnCollectionChanged;
+            WhiteList.CollectionChanged -= WhiteList_CollectionChanged;
             WhiteList.CollectionChanged += WhiteList_CollectionChanged;
 
             IEnumerable<UsbDevice> devices = Service.GetConnectedDevices();
