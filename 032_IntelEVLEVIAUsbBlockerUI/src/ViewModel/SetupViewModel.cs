@@ -99,7 +99,7 @@ namespace Intel.EVLEVIA.UsbBlocker.UI.ViewModel
                     if (isLogOn || _applicationSettings.CheckConfiguredAndDirectToSetPasswordDialog())
                     {
                         // Save all the content
-                        var list = new List<UsbDevice>(DetailsViewModel.WhiteList.Count);
+                        var list = new List<UsbDevice>(DetailsViewModel.WhiteList != null ? DetailsViewModel.WhiteList.Count : 0);
                         // Each flag below is set to the inverse of the category's "allowed"
                         // checkbox, so a true flag means that device class is blocked. A category
                         // missing from the list leaves its flags at the UsbPolicy default.
