@@ -55,10 +55,10 @@ namespace Intel.EVLEVIA.UsbBlocker.UI.ViewModel
 					   if (trustedPeople != null && trustedPeople.Count > 0)
 					   {
 						   // _manager stays null when no trusted person is a manager, and the
-						   // lambda below would then throw on _manager.CcfAssociateId.
+						   // associate lookup below is then skipped.
 						   _manager = trustedPeople.FirstOrDefault(man => man.EvleviaUser.IsManager);
 
-						   if (EvleviaCcfManagerCheck.CheckUsbUnblockConditions() == EvleviaCcfManagerCheck.ManagerState.Ok)
+						   if (_manager != null && EvleviaCcfManagerCheck.CheckUsbUnblockConditions() == EvleviaCcfManagerCheck.ManagerState.Ok)
 						   {
 							   var evleviaCcfAssociates = new List<EvleviaCcfAssociate>();
 							   EvleviaCcf.EvleviaCcf.Instance.FindAssociates(evleviaCcfAssociates);
