@@ -122,15 +122,14 @@ namespace Intel.EVLEVIA.UsbBlocker.UI.ViewModel
 				return;
 			}
 
-			// The last online manager is taken here, while StartInvite invites the first entry, so
-			// the two differ when more than one manager is online.
+			// The first online manager is taken here, the same entry StartInvite invites.
 			_manager = _colleagueList.Select(collegue =>
 							new EvleviaAssociate()
 							{
 								CcfAssociateAvatar = collegue.Avatar,
 								CcfAssociateName = collegue.Name,
 								CcfAssociateId = new Guid(collegue.ID)
-							}).Last();
+							}).First();
 
 			var serviceManager = new ServiceManager.Common.ServiceManager();
 			var manager = serviceManager.CCF_GetAssociate(_manager.CcfAssociateId.ToString());
@@ -230,6 +229,7 @@ namespace Intel.EVLEVIA.UsbBlocker.UI.ViewModel
 			var myAssociate = serviceMng.CCF_GetMyAssociate();
 			if (myAssociate == null)
 			{
+				Status = Resources.CcfUnblock_InvalidDataStr;
 				StatusIcon = StatusBadgeGet(ApplicationStatus.Critical);
 				EvleviaLogger.Instance.Verbose(_logMsgPrefix + Status);
 				return;
