@@ -234,7 +234,8 @@ namespace Intel.EVLEVIA.UsbBlocker.UI.ViewModel {
                                            if (IsWindowEnabled) {
                                              // A denial carries AllowOnce as its period; the
                                              // response type is what marks it as denied.
-                                             SendUsbUnblockResponseMessage(false, CcfUsbUnlockAllowPeriod.AllowOnce);
+                                             if (_usbUnlockRequest != null)
+                                               SendUsbUnblockResponseMessage(false, CcfUsbUnlockAllowPeriod.AllowOnce);
                                              _EvleviaConversation.ConversationHandler_Ended();
                                            }
                                            if (param != null) {
@@ -257,9 +258,9 @@ namespace Intel.EVLEVIA.UsbBlocker.UI.ViewModel {
     public System.Windows.Input.ICommand AllowAlwaysCommand {
       get {
         return new RelayCommand<Window>(param => {
-                                          // An invalid password leaves the window open with
+                                          // No request yet, or an invalid password, leaves the window open with
                                           // nothing sent.
-                                          if (PasswordCheckViewModel.ValidatePassword() == false)
+                                          if (_usbUnlockRequest == null || PasswordCheckViewModel.ValidatePassword() == false)
                                             return;
 
                                           SendUsbUnblockResponseMessage(true, CcfUsbUnlockAllowPeriod.AllowAlways);
@@ -275,7 +276,7 @@ namespace Intel.EVLEVIA.UsbBlocker.UI.ViewModel {
     public System.Windows.Input.ICommand AllowOnceCommand {
       get {
         return new RelayCommand<Window>(param => {
-                                          if (PasswordCheckViewModel.ValidatePassword() == false)
+                                          if (_usbUnlockRequest == null || PasswordCheckViewModel.ValidatePassword() == false)
                                             return;
 
                                           SendUsbUnblockResponseMessage(true, CcfUsbUnlockAllowPeriod.AllowOnce);
