@@ -17,7 +17,14 @@ namespace Intel.EVLEVIA.UsbBlocker.UI.ViewModel
             // this many bytes.
             int size = Marshal.SizeOf(typeof(T));
             Byte[] bytes = new Byte[size];
-            inputStream.Read(bytes, 0, size);
+            int offset = 0;
+            while (offset < size)
+            {
+                int read = inputStream.Read(bytes, offset, size - offset);
+                if (read <= 0)
+                    throw new EndOfStreamException();
+                offset += read;
+            }
             IntPtr ptr = Marshal.AllocHGlobal(size);
             Marshal.Copy(bytes, 0, ptr, size);
             var returnStructure = Marshal.PtrToStructure(ptr, typeof(T));
@@ -32,7 +39,7 @@ namespace Intel.EVLEVIA.UsbBlocker.UI.ViewModel
             int size = Marshal.SizeOf(typeof(T));
             Byte[] bytes = new Byte[size];
             IntPtr ptr = Marshal.AllocHGlobal(size);
-            Marshal.StructureToPtr(structure, ptr, true);
+            Marshal.StructureToPtr(structure, ptr, false);
             Marshal.Copy(ptr, bytes, 0, size);
             Marshal.FreeHGlobal(ptr);
             outputStream.Write(bytes, 0, size);
