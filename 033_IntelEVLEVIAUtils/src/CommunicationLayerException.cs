@@ -14,6 +14,7 @@ namespace Intel.EVLEVIA.Utils
     /// <summary>
     /// Represents an exception that communication layer throws.
     /// </summary>
+    [Serializable]
     public class CommunicationLayerException : EVLEVIAException
     {
         /// <summary>
@@ -130,7 +131,14 @@ namespace Intel.EVLEVIA.Utils
         protected CommunicationLayerException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
+            _status = (Status)info.GetValue("Status", typeof(Status));
         }
         #endregion
+
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("Status", _status, typeof(Status));
+        }
     }
 }

@@ -75,6 +75,15 @@ namespace Intel.EVLEVIA.Utils
         protected EVLEVIAException(SerializationInfo info, StreamingContext context)
             : base(info, context)
         {
+            _eventId = (MessagesId)info.GetValue("EventId", typeof(MessagesId));
+            _descriptionId = (MessagesId)info.GetValue("DescriptionId", typeof(MessagesId));
+        }
+
+        public override void GetObjectData(SerializationInfo info, StreamingContext context)
+        {
+            base.GetObjectData(info, context);
+            info.AddValue("EventId", _eventId, typeof(MessagesId));
+            info.AddValue("DescriptionId", _descriptionId, typeof(MessagesId));
         }
 
         /// <summary>
