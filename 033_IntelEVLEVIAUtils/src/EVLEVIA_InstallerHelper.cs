@@ -93,7 +93,8 @@ namespace Intel.EVLEVIA.Utils
 
             EvleviaLogger.Instance.SupportInfo(String.Format(@"StartProcess: filename: {0} arguments: {1}", filename, arguments));
 
-            var process = new Process() { StartInfo = pStartInfo };
+            using (var process = new Process() { StartInfo = pStartInfo })
+            {
 
             process.Start();
             // Output is read to the end before waiting, so a tool that fills the pipe buffer
@@ -108,6 +109,7 @@ namespace Intel.EVLEVIA.Utils
             {
                 Utils.EvleviaLogger.Instance.Error(String.Format(@"Error StartProcess {0}", exitCode));
                 throw new Exception();
+            }
             }
         }
 
