@@ -54,7 +54,7 @@ namespace Intel.EVLEVIA.Utils
 		    {
 		        return string.Empty;
 		    }
-			return ResourceManager.GetString(msg.ToString(), resourceCulture);
+			return GetMessage(msg.ToString(), resourceCulture);
 		}
 
         /// <summary>
@@ -85,7 +85,7 @@ namespace Intel.EVLEVIA.Utils
 		    {
 		        return string.Empty;
 		    }
-			return ResourceManager.GetString(msg.ToString(), culture);
+			return GetMessage(msg.ToString(), culture);
 		}
 
         /// <summary>
