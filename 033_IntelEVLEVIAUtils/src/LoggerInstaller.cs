@@ -89,7 +89,7 @@ namespace Intel.EVLEVIA.Utils
             }
             // CreateSubKey opens the key when it already exists, so this step does not fail on a
             // repeat install. It runs before base.Install adds the sources.
-            Registry.LocalMachine.CreateSubKey(string.Format("SYSTEM\\CurrentControlSet\\services\\eventlog\\{0}", LocalizedMessages.GetMessage(NonLocalizedMessagesId.EventLogLogName)));
+            using (Registry.LocalMachine.CreateSubKey(string.Format("SYSTEM\\CurrentControlSet\\services\\eventlog\\{0}", LocalizedMessages.GetMessage(NonLocalizedMessagesId.EventLogLogName)))) { }
 			base.Install(stateSaver);
 		}
 
