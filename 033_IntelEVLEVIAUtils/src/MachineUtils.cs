@@ -15,15 +15,20 @@ namespace Intel.EVLEVIA.Utils
 
             ////WMI
             SelectQuery sQuery = new SelectQuery("Win32_ComputerSystemProduct");
-            ManagementObjectSearcher mgmtSearcher = new ManagementObjectSearcher(sQuery);
-            ManagementObjectCollection moc = mgmtSearcher.Get();
-            foreach (ManagementObject mo in moc)
+            using (ManagementObjectSearcher mgmtSearcher = new ManagementObjectSearcher(sQuery))
+            using (ManagementObjectCollection moc = mgmtSearcher.Get())
             {
-                // A null UUID becomes an empty string here, so the loop moves on to the next
-                // instance.
-                uuid = Convert.ToString(mo["UUID"]);
-                if (uuid.Length > 0)
-                    break;
+                foreach (ManagementObject mo in moc)
+                {
+                    using (mo)
+                    {
+                        // A null UUID becomes an empty string here, so the loop moves on to the next
+                        // instance.
+                        uuid = Convert.ToString(mo["UUID"]);
+                        if (uuid.Length > 0)
+                            break;
+                    }
+                }
             }
             return uuid;
         }
