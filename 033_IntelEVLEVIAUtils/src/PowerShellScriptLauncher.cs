@@ -70,10 +70,17 @@ namespace Intel.EVLEVIA.Utils
             pipeline.Commands.Add("Out-String");
 
             //Invoke/execute the above mentioned commands
-            Collection<PSObject> StatusMsg = pipeline.Invoke();
-
-            //Close the runspace
-            runspace.Close();
+            Collection<PSObject> StatusMsg;
+            try
+            {
+                StatusMsg = pipeline.Invoke();
+            }
+            finally
+            {
+                //Close the runspace
+                runspace.Close();
+                runspace.Dispose();
+            }
 
             // Out-String turns the signature objects into text. Signing counts as successful when
             // any output contains "Valid"; otherwise every output line is logged and an exception
