@@ -52,7 +52,7 @@ namespace Intel.EVLEVIA.Utils
             ServiceProxyLoadError = 20488,
             BadParameter = 20489,
             NoAdminRight = 20490,
-            SafeModeNotInstalled = 204491,
+            SafeModeNotInstalled = 20491,
             DownloadError = 20492,
             InstallError = 20493,
             Error = -1
