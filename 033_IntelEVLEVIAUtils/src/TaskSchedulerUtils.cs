@@ -100,8 +100,9 @@ namespace Intel.EVLEVIA.Utils
 
                 EvleviaLogger.Instance.Verbose("Scheduling " + taskData.TaskName + " DONE");
             }
-            catch (Exception)
+            catch (Exception e)
             {
+                EvleviaLogger.Instance.Error(e, "Scheduling " + taskData.TaskName + " failed");
             }
 
 
