@@ -63,7 +63,7 @@ namespace Intel.Services.Security.Helpers
         /// <summary>
         /// Gets the value indicating the minimum number of uppercase characters in a password.
         /// </summary>
-        public UInt32 PasswordPolicyMinNumCaps { get; set; }
+        public UInt32 PasswordPolicyMinNumCaps { get; private set; }
 
         /// <summary>
         /// Gets the value indicating the minimum number of digits in a password.
