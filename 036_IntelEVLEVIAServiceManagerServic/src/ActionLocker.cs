@@ -96,9 +96,6 @@ namespace Intel.EVLEVIA.ServiceManager.Service
                 {
                     return true;
                 }
-                // The lock has run out; clearing the stamp here is kept only by a later Save,
-                // which ProcessAction and RecordAction do.
-                lockData.LockStartTimeStamp = 0;
                 var maxPeriods = lockSetting.LockPeriods.Keys.Last();
                 if (lockSetting.ClearBehaviour == LockClearBehaviour.ClearAfterLastPeriod)
                 {
@@ -115,7 +112,14 @@ namespace Intel.EVLEVIA.ServiceManager.Service
                 }
                 // Without a reset, a counter at the last threshold stays locked even after its
                 // lock time is over.
-                return lockData.Counter >= maxPeriods;
+                if (lockData.Counter >= maxPeriods)
+                {
+                    return true;
+                }
+                // The lock has run out; clearing the stamp here is kept only by a later Save,
+                // which ProcessAction and RecordAction do.
+                lockData.LockStartTimeStamp = 0;
+                return false;
             }
             return false;
         }
