@@ -238,11 +238,11 @@ namespace Intel.EVLEVIA.ServiceManager.Service
                 return;
             }
             var xmlDocument = LoadData(result);
-            var evleviaProfile = EvleviaProfile.DeSerialize(xmlDocument.XmlDocument.InnerXml);
             if (xmlDocument.ConfigurationFileLoadStatus != ConfigurationFileLoadStatus.Success)
             {
                 return;
             }
+            var evleviaProfile = EvleviaProfile.DeSerialize(xmlDocument.XmlDocument.InnerXml);
             var ccfApp = evleviaProfile.Apps.Find(app => app._appID == GlobalApplicationInfo.CcfDataGuid);
             if (ccfApp != null)
             {
@@ -261,6 +261,13 @@ namespace Intel.EVLEVIA.ServiceManager.Service
             profileDataStatus = 0;
             var status = ExpImpProfileStatus.Unknown;
             var decryptedProfileData = Encryption.GetDecryptedData(profileData, encryptionPassword);
+            if (decryptedProfileData.IsNullOrEmpty())
+            {
+                hostName = string.Empty;
+                IsManagerProfile = false;
+                profileDataStatus = (int) status;
+                return;
+            }
             var intelSignedXml = LoadData(decryptedProfileData);
             var exportImportData = EvleviaProfile.DeSerialize(intelSignedXml.XmlDocument.InnerXml);
             if (intelSignedXml.ConfigurationFileLoadStatus == ConfigurationFileLoadStatus.Success)
