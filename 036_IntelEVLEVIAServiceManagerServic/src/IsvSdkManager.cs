@@ -107,29 +107,30 @@ namespace Intel.EVLEVIA.ServiceManager.Service
 
             // CreateSubKey opens the key if it already exists, so a second token for the same GUID
             // overwrites the "guid" and "token" values in place.
-            RegistryKey rk = Registry.LocalMachine.CreateSubKey(softwareRegistryPath + guid);
+            using (RegistryKey rk = Registry.LocalMachine.CreateSubKey(softwareRegistryPath + guid))
             // The same data is written under the Wow6432Node path as well, so 32-bit and 64-bit
             // readers both find the token.
-            RegistryKey rk64 = Registry.LocalMachine.CreateSubKey(wow6432SoftwareRegistryPath + guid);
-
-            // Both keys are checked before anything is written, so a failure leaves neither key
-            // holding a token.
-            if (rk == null || rk64 == null)
+            using (RegistryKey rk64 = Registry.LocalMachine.CreateSubKey(wow6432SoftwareRegistryPath + guid))
             {
-                _logger.Error("Couldn't save isv parameters");
-                throw new InvalidOperationException();
+                // Both keys are checked before anything is written, so a failure leaves neither key
+                // holding a token.
+                if (rk == null || rk64 == null)
+                {
+                    _logger.Error("Couldn't save isv parameters");
+                    throw new InvalidOperationException();
+                }
+
+                // Allow only Admins & the system user to access the registry.
+                SetRegistryAccessControl(rk64);
+                rk64.SetValue("guid", guid);
+                // The token is stored as plain text in the registry value; only the ACL set above
+                // limits who can read it.
+                rk64.SetValue("token", SecurityUtils.ConvertToString(isvToken));
+
+                SetRegistryAccessControl(rk);
+                rk.SetValue("guid", guid);
+                rk.SetValue("token", SecurityUtils.ConvertToString(isvToken));
             }
-
-            // Allow only Admins & the system user to access the registry.
-            SetRegistryAccessControl(rk64);
-            rk64.SetValue("guid", guid);
-            // The token is stored as plain text in the registry value; only the ACL set above
-            // limits who can read it.
-            rk64.SetValue("token", SecurityUtils.ConvertToString(isvToken));
-
-            SetRegistryAccessControl(rk);
-            rk.SetValue("guid", guid);
-            rk.SetValue("token", SecurityUtils.ConvertToString(isvToken));
         }
 
         private void SetRegistryAccessControl(RegistryKey reg)
@@ -543,7 +544,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service
 
                     // The comparison may update the stored data; a mismatch marks the task
                     // compromised.
-                    var isCompromised = !savedCertInfo.IsSignaturePartiallyEqualAndUpdate(taskFileCertInfo);
+                    var isCompromised = savedCertInfo == null || !savedCertInfo.IsSignaturePartiallyEqualAndUpdate(taskFileCertInfo);
                     if (isCompromised)
                     {
                         _logger.Error(task.ExecutionCommandPath + " signature is compromised");
