@@ -277,6 +277,11 @@ namespace Intel.EVLEVIA.ServiceManager.Service
                 _messages.AddMessageWithProductNameAsTitle(MessagesId.MailSendTestFailed, MessagesId.MailClientErrorCouldNotSend, SeverityLevel.Error, SeverityLevel.Info);
                 return;
             }
+            finally
+            {
+                mailMessage.Dispose();
+                smtpClient.Dispose();
+            }
             _messages.AddMessageWithProductNameAsTitle(MessagesId.MailSendTestSuccessful, MessagesId.NoMessage, SeverityLevel.Info, SeverityLevel.Info);
         }
 
@@ -333,6 +338,8 @@ namespace Intel.EVLEVIA.ServiceManager.Service
                     {
                         _pendingMails.Dequeue();
                     }
+                    context.Mail.Dispose();
+                    context.SmtpClient.Dispose();
                     _messages.AddMessageWithProductNameAsTitle(MessagesId.MailSendFailed, MessagesId.MailClientErrorCouldNotSendAlert, SeverityLevel.Error, SeverityLevel.Info);
                 }
             }
@@ -343,6 +350,8 @@ namespace Intel.EVLEVIA.ServiceManager.Service
                 {
                     _pendingMails.Dequeue();
                 }
+                context.Mail.Dispose();
+                context.SmtpClient.Dispose();
                 MarkAllMessagesAsSent(context.Messages);
             }
 
