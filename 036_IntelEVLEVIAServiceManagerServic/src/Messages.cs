@@ -449,7 +449,10 @@ namespace Intel.EVLEVIA.ServiceManager.Service
         {
             try
             {
-                _evleviaMessagesData.Save();
+                lock (MsgLock)
+                {
+                    _evleviaMessagesData.Save();
+                }
             }
             catch (Exception exception)
             {
@@ -556,6 +559,8 @@ namespace Intel.EVLEVIA.ServiceManager.Service
         {
             // Unlike the message bookkeeping, which clears the messages list when an issue goes away, this one doesn't
             // want to clear it out - it is used to indicate a task that we can't fix automatically, but the user can fix.
+            lock (MsgLock)
+            {
             _evleviaMessagesData.EvleviaMessages.Where(
                     message =>
                     message.ApplicationId == appId && (int) eventid == message.EventId && message.EventSubId == eventSubId).
@@ -566,15 +571,19 @@ namespace Intel.EVLEVIA.ServiceManager.Service
                             message.NeedRepair = false;
                         });
             _evleviaMessagesData.Save();
+            }
         }
 
         public void RemoveMessage(Guid appId, MessagesId eventid)
         {
             // Every message of this application and event is removed, whatever its sub-event.
+            lock (MsgLock)
+            {
             _evleviaMessagesData.EvleviaMessages.RemoveAll(
               message =>
               message.ApplicationId == appId && (int)eventid == message.EventId);
             _evleviaMessagesData.Save();
+            }
         }
 
         public void SetMessageFilter(MessagesFilterSettings filter)
@@ -614,7 +623,11 @@ namespace Intel.EVLEVIA.ServiceManager.Service
         {
             // A null guid returns every message. Any other value must be a valid Guid string, or
             // the Guid constructor throws while the list is being filtered.
-            var appMessages = guid != null ? _evleviaMessagesData.EvleviaMessages.Where(message => message.ApplicationId == new Guid(guid)).ToList() : _evleviaMessagesData.EvleviaMessages.ToList();
+            List<EvleviaMessage> appMessages;
+            lock (MsgLock)
+            {
+                appMessages = guid != null ? _evleviaMessagesData.EvleviaMessages.Where(message => message.ApplicationId == new Guid(guid)).ToList() : _evleviaMessagesData.EvleviaMessages.ToList();
+            }
             var alertMessages = new List<IsvSdkAlert>();
 
             alertMessages.AddRange(appMessages.Select(message => new IsvSdkAlert
@@ -871,6 +884,11 @@ namespace Intel.EVLEVIA.ServiceManager.Service
             if (_timer != null)
             {
                 _timer.Dispose();
+            }
+            // Without a bookkeeper nothing was read this session, and the stored states stay.
+            if (_severityStateBookkeeper != null)
+            {
+                SaveMessagesSeverityState();
             }
             // After Dispose the finalizer is suppressed, so an explicitly disposed instance never
             // saves its severity state through the finalizer.
