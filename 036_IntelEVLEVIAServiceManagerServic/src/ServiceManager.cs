@@ -253,6 +253,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service
             catch (Exception ex)
             {
                 _logger.Error(ex, SupportInfo.SavingServiceDataFails);
+                throw;
             }
 
             _messages.AddMessageWithProductNameAsTitle(enrollmentSuccessMessage);
@@ -308,6 +309,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service
             catch (Exception ex)
             {
                 _logger.Error(ex, SupportInfo.SavingServiceDataFails);
+                throw;
             }
 
             _messages.AddMessageWithProductNameAsTitle(enrollmentSuccessMessage);
@@ -376,7 +378,8 @@ namespace Intel.EVLEVIA.ServiceManager.Service
 
                 var delayedProgramPath = Path.Combine(BaseExecutablePath, "Service\\EVLEVIALaunchDelay.exe");
                 var uiProgramPath = Path.Combine(BaseExecutablePath, "UI\\IntelSmallBusinessAdvantage.exe");
-                startupRegKey.SetValue("SynoLor", delayedProgramPath + " \"" + uiProgramPath + " -minimized\" 60");
+                startupRegKey.SetValue("SynoLor", "\"" + delayedProgramPath + "\" \"" + uiProgramPath + " -minimized\" 60");
+                startupRegKey.Close();
             }
             catch (Exception exc)
             {
@@ -395,6 +398,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service
                         true);
 
                 startupRegKey.DeleteValue("SynoLor");
+                startupRegKey.Close();
             }
             catch (Exception exc)
             {
@@ -415,7 +419,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service
 
                 if (configuredRegKey == null)
                 {
-                    Registry.LocalMachine.CreateSubKey("Software\\Intel\\Intel(R) Small Business Advantage");
+                    Registry.LocalMachine.CreateSubKey("Software\\Intel\\Intel(R) Small Business Advantage").Close();
                     configuredRegKey =
                     Registry.LocalMachine.OpenSubKey(
                         "Software\\Intel\\Intel(R) Small Business Advantage",
@@ -423,6 +427,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service
                 }
 
                 configuredRegKey.SetValue("ServiceConfigured", ServiceConfigured ? 1 : 0);
+                configuredRegKey.Close();
             }
             catch (Exception exc)
             {
@@ -1053,7 +1058,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service
                 if (_integrationTimer != null)
                 {
                     _integrationTimer.Stop();
-                    _integrationTimer.Elapsed += new ElapsedEventHandler(OnIntegrationTimerElapsed);
+                    _integrationTimer.Elapsed -= new ElapsedEventHandler(OnIntegrationTimerElapsed);
                     _integrationTimer.Dispose();
                     _integrationTimer = null;
                 }
@@ -1652,9 +1657,11 @@ namespace Intel.EVLEVIA.ServiceManager.Service
 
         private bool PassedOOBE()
         {
-            var configurationRegKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Setup\\State");
-            return "IMAGE_STATE_COMPLETE".Equals(
-                ((string)configurationRegKey.GetValue("ImageState")), StringComparison.InvariantCultureIgnoreCase);            
+            using (var configurationRegKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey("SOFTWARE\\Microsoft\\Windows\\CurrentVersion\\Setup\\State"))
+            {
+                return "IMAGE_STATE_COMPLETE".Equals(
+                    ((string)configurationRegKey.GetValue("ImageState")), StringComparison.InvariantCultureIgnoreCase);
+            }
         }
 
         private void ScheduleNotifier()
