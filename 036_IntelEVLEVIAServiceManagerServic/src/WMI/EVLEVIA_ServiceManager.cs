@@ -543,7 +543,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service.WMI
 
             if (result != WmiOkResult)
             {
-                isServiceReady = true;
+                isServiceReady = false;
             }
 
             return result;
