@@ -418,7 +418,7 @@ namespace Intel.EVLEVIA.SoftwareMonitor.Service
             if (softwaresToMonitor != null)
             {
                 softwareDataList.AddRange(softwaresToMonitor
-                    .Where(softwareToMonitor => Enum.IsDefined(typeof(SoftwareState), softwareToMonitor.Type))
+                    .Where(softwareToMonitor => Enum.IsDefined(typeof(SoftwareType), softwareToMonitor.Type))
                     .Select(
                         softwareToMonitor =>
                         new SoftwareData
@@ -625,7 +625,7 @@ namespace Intel.EVLEVIA.SoftwareMonitor.Service
 
                         if ( (int)SoftwareState.Corrupted == softwareToMonitor.State )
                         {
-                            changed = UpdateCorruptedState(softwareToMonitor, oldState);
+                            changed |= UpdateCorruptedState(softwareToMonitor, oldState);
                         }
                         else if (InTransitionState((SoftwareState)softwareToMonitor.State))
                         {
@@ -637,7 +637,7 @@ namespace Intel.EVLEVIA.SoftwareMonitor.Service
                         }
                         else if (softwareToMonitor.State == (int)SoftwareState.Running)
                         {
-                            changed = UpdateRunningState(oldState, softwareToMonitor);
+                            changed |= UpdateRunningState(oldState, softwareToMonitor);
                         }
                     }
 
@@ -816,8 +816,11 @@ namespace Intel.EVLEVIA.SoftwareMonitor.Service
                 return;
             }
 
-            var controller = new ServiceController("fhsvc");
-            var currentFhsvcState = controller.Status;
+            ServiceControllerStatus currentFhsvcState;
+            using (var controller = new ServiceController("fhsvc"))
+            {
+                currentFhsvcState = controller.Status;
+            }
 
             var newState = SoftwareMonitorUtils.ConvertServiceStatusToSoftwareToMonitorState(currentFhsvcState);
             
@@ -928,7 +931,7 @@ namespace Intel.EVLEVIA.SoftwareMonitor.Service
                 var processes = Process.GetProcessesByName(exeName);
                 
                 // Prefers the process whose Id equals the stored Pid, otherwise the first match.
-                // The thread analysis below always uses processes[0].
+                // The thread analysis below uses the chosen process.
                 proc = processes.Length > 0 ? processes[0] : null;
 
                 foreach (var item in processes)
@@ -993,7 +996,7 @@ namespace Intel.EVLEVIA.SoftwareMonitor.Service
                         _logger.Error(ex);
                     }
 
-                    return SoftwareMonitorUtils.AnalyzeProcessStateAccordingToItsThreads(processes[0]);
+                    return SoftwareMonitorUtils.AnalyzeProcessStateAccordingToItsThreads(proc);
                 }
             }
             // A process not found under any name is reported as Zombie.
@@ -1037,8 +1040,7 @@ namespace Intel.EVLEVIA.SoftwareMonitor.Service
                 // the catch maps that to Zombie.
                 foreach (var exeName in softwareData.ExecutableName)
                 {
-                    var serviceController = new ServiceController(exeName);
-                    if (serviceController != null)
+                    using (var serviceController = new ServiceController(exeName))
                     {
                         var serviceStatus = serviceController.Status;
                         softwareState = SoftwareMonitorUtils.ConvertServiceStatusToSoftwareToMonitorState(serviceStatus);
@@ -1151,15 +1153,20 @@ namespace Intel.EVLEVIA.SoftwareMonitor.Service
 
         public void Unconfigure()
         {
-            if (_agentPresenceUtils.DeleteAllAgents() == false)
+            lock (SynchRoot)
             {
-                _swMonitoringStatus = SeverityLevel.Critical;
-                _messages.AddMessage(SoftwareMonitorImpl.ApplicationId, MessagesId.SoftwareMonitorTitle, MessagesId.SoftwareMonitorNotWorking, SeverityLevel.Critical, _swMonitoringStatus);
-            }
+                _timer.Enabled = false;
 
-            // An empty list clears the stored configuration and removes repair alerts for every
-            // entry.
-            SaveSoftwaresToMonitor(new List<EVLEVIA_MonitoredSoftware>());
+                if (_agentPresenceUtils.DeleteAllAgents() == false)
+                {
+                    _swMonitoringStatus = SeverityLevel.Critical;
+                    _messages.AddMessage(SoftwareMonitorImpl.ApplicationId, MessagesId.SoftwareMonitorTitle, MessagesId.SoftwareMonitorNotWorking, SeverityLevel.Critical, _swMonitoringStatus);
+                }
+
+                // An empty list clears the stored configuration and removes repair alerts for every
+                // entry.
+                SaveSoftwaresToMonitor(new List<EVLEVIA_MonitoredSoftware>());
+            }
         }
 
         public void Recover()
