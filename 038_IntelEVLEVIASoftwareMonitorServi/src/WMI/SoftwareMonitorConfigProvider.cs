@@ -123,7 +123,7 @@ namespace Intel.EVLEVIA.SoftwareMonitor.Service.WMI
             catch (Exception e)
             {
                 Logger.Error(e);
-                return null;
+                throw;
             }
         }
 
@@ -233,7 +233,7 @@ namespace Intel.EVLEVIA.SoftwareMonitor.Service.WMI
             catch (Exception e)
             {
                 Logger.Error(e);
-                return null;
+                throw;
             }
         }
     }
@@ -295,10 +295,10 @@ namespace Intel.EVLEVIA.SoftwareMonitor.Service.WMI
             EVLEVIA_SoftwareMonitorManager monitor = null;
             try
             {
-                // Only version 1 is ever produced. Imports is checked for null but Imports.Monitor
-                // is not, so a missing monitor throws here and a null instance is yielded.
+                // Only version 1 is ever produced. Without an imported monitor,
+                // UserConfiguredSoftwareMonitor stays false.
                 monitor = new EVLEVIA_SoftwareMonitorManager(1) // only one entity is supported
-                    { UserConfiguredSoftwareMonitor = Imports != null && Imports.Monitor.UserConfiguredSoftwareMonitor };
+                    { UserConfiguredSoftwareMonitor = Imports != null && Imports.Monitor != null && Imports.Monitor.UserConfiguredSoftwareMonitor };
             }
             catch (Exception e)
             {
@@ -322,23 +322,24 @@ namespace Intel.EVLEVIA.SoftwareMonitor.Service.WMI
 
             if (executableNames != null)
             {
-                // The three arrays are parallel and must have equal lengths. guids is not checked
-                // here, and a null executable or application name throws in the length checks
-                // below.
+                // The four arrays are parallel and must have equal lengths. A null executable or
+                // application name is rejected in the checks below.
                 if (softwareTypes == null ||
                     executableNames.Length != softwareTypes.Length || 
                     applicationNames == null ||
-                    executableNames.Length != applicationNames.Length)
+                    executableNames.Length != applicationNames.Length ||
+                    guids == null ||
+                    executableNames.Length != guids.Length)
                 {
                     return InvalidParameter;
                 }
 
-                if (executableNames.Any(executableName => executableName.Length > MaxExecutableNameLength))
+                if (executableNames.Any(executableName => executableName == null || executableName.Length > MaxExecutableNameLength))
                 {
                     return InvalidParameter;
                 }
 
-                if (applicationNames.Any(applicationName => applicationName.Length > MaxNameLength))
+                if (applicationNames.Any(applicationName => applicationName == null || applicationName.Length > MaxNameLength))
                 {
                     return InvalidParameter;
                 }
