@@ -118,7 +118,10 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
             get
             {
                 List<string> whiteList = WhiteList.Select(device => device.DeviceInstanceId).ToList();
-                whiteList.AddRange(_tempWhiteList);
+                lock (_tempWhiteList)
+                {
+                    whiteList.AddRange(_tempWhiteList);
+                }
 
                 return whiteList;
             }
@@ -221,8 +224,9 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
                     {
                         return true;
                     }
-                    var searchForDriversConfig = (int)registryKey.GetValue("SearchOrderConfig");
+                    object searchForDriversConfigValue = registryKey.GetValue("SearchOrderConfig");
                     registryKey.Close();
+                    var searchForDriversConfig = (int)searchForDriversConfigValue;
                     
                     return searchForDriversConfig != NeverInstallDriver;
                 }
@@ -279,10 +283,14 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
                 }
 
                 // Checked before adding, so repeated allow-once calls leave one entry per ID.
-                if (!_tempWhiteList.Contains(usbDeviceId))
-                    _tempWhiteList.Add(usbDeviceId);
+                lock (_tempWhiteList)
+                {
+                    if (!_tempWhiteList.Contains(usbDeviceId))
+                        _tempWhiteList.Add(usbDeviceId);
+                }
 
                 bool result = EnableDevice(device);
+                _usbPinvokeLayer.DestroyList(device.DeviceInfoSet);
 
                 if (result && addMessage)
                 {
@@ -320,6 +328,7 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
                     WhiteList.Add(device.usbInfoObject.Device);
 
                 bool result = EnableDevice(device);
+                _usbPinvokeLayer.DestroyList(device.DeviceInfoSet);
 
                 if (result && addMessage)
                 {
@@ -678,7 +687,10 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
                 // Written as a DWORD through the int cast. Failures such as lack of write access
                 // are logged and not rethrown, so callers cannot tell whether the write took
                 // effect.
-                usbOhciKey.SetValue("Start", (int)state);
+                using (usbOhciKey)
+                {
+                    usbOhciKey.SetValue("Start", (int)state);
+                }
             }
             catch (Exception e)
             {
@@ -804,7 +816,10 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
                     // to disable still counts as blocked for IsLockedDevice and later scans.
                     if (deviceInstance.usbInfoObject.BlockThisDevice(Policy, AllowedDevices))
                     {
-                        BlockedDevices.Add(deviceId);
+                        lock (_sync)
+                        {
+                            BlockedDevices.Add(deviceId);
+                        }
                         
                         if (!_usbPinvokeLayer.BlockDevice(deviceInstance.DeviceInfoSet, deviceInstance.DevInfoData))
                         {
@@ -856,7 +871,7 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
             UsbDevice associatedDevice = WhiteList.Find(device => device.DeviceInstanceId == deviceId);
             if(associatedDevice!=null)
             {
-                associatedDevice = deviceInstance.usbInfoObject.Device;
+                WhiteList[WhiteList.FindIndex(device => device.DeviceInstanceId == deviceId)] = deviceInstance.usbInfoObject.Device;
             }
         }
 
@@ -1011,6 +1026,7 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
                 var status = ((object[])parameters)[1].ToString();
                 // Cast rather than ToString because this element is null for a newly seen device.
                 var oldStatus = (string) ((object[]) parameters)[2];
+                USBInstanceInfoData deviceInstance = null;
 
                 try
                 {
@@ -1023,7 +1039,7 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
                         // BlockThisDevice with AllowedDevices.
                         if (isInWhiteList && status.Equals("OK", System.StringComparison.InvariantCultureIgnoreCase))
                             return;
-                        USBInstanceInfoData deviceInstance = FindDevice(deviceId);
+                        deviceInstance = FindDevice(deviceId);
                         if (deviceInstance == null)
                         {
                             // When the device cannot be resolved individually, the whole device
@@ -1047,8 +1063,6 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
                             EnableDevice(deviceInstance);
                             EvleviaLogger.Instance.Verbose("enabled device " + deviceInstance.usbInfoObject.Device.DeviceName);
                         }
-
-                        _usbPinvokeLayer.DestroyList(deviceInstance.DeviceInfoSet);
                     }
                 }
                 catch (Exception ex)
@@ -1059,6 +1073,10 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
                 {
                     // Runs even after the early returns inside the try, before the _sync lock is
                     // released.
+                    if (deviceInstance != null)
+                    {
+                        _usbPinvokeLayer.DestroyList(deviceInstance.DeviceInfoSet);
+                    }
                     _serviceData.Save();
                 }
             }
@@ -1444,7 +1462,10 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
             var newConnectedDevices = GetConnectedDevicesFromWmi();
             // Unplugging an allow-once device ends its permission, so plugging it in again is
             // judged by policy once more.
-            _tempWhiteList.RemoveAll(device => !newConnectedDevices.ContainsKey(device));
+            lock (_tempWhiteList)
+            {
+                _tempWhiteList.RemoveAll(device => !newConnectedDevices.ContainsKey(device));
+            }
 
             foreach (var connectedDevice in newConnectedDevices)
             {
@@ -1463,17 +1484,14 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
                     DeviceArrival(deviceKey, deviceStatus, oldStatus);
                 }
             }
-            // Detach messages are sent only when the snapshot shrank. Example: three devices
-            // before and two after sends one detach, but unplugging one device while plugging in
-            // another (two before, two after) sends none.
-            if (_connectedDevices.Count > newConnectedDevices.Count)
+            // Detach messages are sent for every device ID that is no longer reported. Example:
+            // unplugging one device while plugging in another sends one detach, and a status
+            // change alone sends none.
+            foreach (var connectedDevice in _connectedDevices)
             {
-                foreach (var connectedDevice in _connectedDevices)
+                if (!newConnectedDevices.ContainsKey(connectedDevice.Key))
                 {
-                    if (!newConnectedDevices.Contains(connectedDevice))
-                    {
-                        DeviceDetached(connectedDevice.Key);
-                    }
+                    DeviceDetached(connectedDevice.Key);
                 }
             }
 
@@ -1493,13 +1511,14 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
         /// </summary>
         private static Dictionary<string, string> GetConnectedDevicesFromWmi()
         {
-            var searcher = new ManagementObjectSearcher("select * from Win32_USBControllerDevice ");
-            ManagementObjectCollection usbDevices = searcher.Get();
             var connectedDeviceInstancesAndStatuses = new Dictionary<string, string>();
+            using (var searcher = new ManagementObjectSearcher("select * from Win32_USBControllerDevice "))
+            using (ManagementObjectCollection usbDevices = searcher.Get())
             foreach (ManagementObject mObject in usbDevices)
             {
                 // Dependent holds a WMI object path, which is bound as a ManagementObject and
                 // disposed after its properties are read.
+                using (mObject)
                 using (var usbAsManagementObject = new ManagementObject(mObject["Dependent"].ToString()))
                 {
                     try
@@ -1536,13 +1555,16 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
         /// </summary>
         private bool IsLockedDevice(string deviceId, string deviceStatus)
         {
-            foreach (var deviceInstanceId in BlockedDevices)
+            lock (_sync)
             {
-                if (deviceId.Equals(deviceInstanceId, StringComparison.CurrentCultureIgnoreCase))
+                foreach (var deviceInstanceId in BlockedDevices)
                 {
-                    if (deviceStatus.Equals("OK", StringComparison.InvariantCultureIgnoreCase))
+                    if (deviceId.Equals(deviceInstanceId, StringComparison.CurrentCultureIgnoreCase))
                     {
-                        return true;
+                        if (deviceStatus.Equals("OK", StringComparison.InvariantCultureIgnoreCase))
+                        {
+                            return true;
+                        }
                     }
                 }
             }
