@@ -42,7 +42,10 @@ namespace Intel.EVLEVIA.UsbBlocker.Service.WMI
                 Logger.Error(e);
             }
 
-            yield return item;
+            if (item != null)
+            {
+                yield return item;
+            }
         }
 
         /// <summary>
