@@ -100,14 +100,14 @@ namespace Intel.EVLEVIA.UsbBlocker.Service.pinvoke
         }
 
         /// <summary>
-        /// Veto reasons from CM_Request_Device_Eject; members take implicit values from 0 in
-        /// declaration order, and the native code is read back through that order, so it must not
-        /// change.
+        /// Veto reasons from CM_Request_Device_Eject; Ok and TypeUnknown both take 0 and later
+        /// members take implicit values in declaration order, and the native code is read back
+        /// through that order, so it must not change.
         /// </summary>
         internal enum PNP_VETO_TYPE
         {
             Ok,
-            TypeUnknown,
+            TypeUnknown = 0,
             LegacyDevice,
             PendingClose,
             WindowsApp,
@@ -276,7 +276,7 @@ namespace Intel.EVLEVIA.UsbBlocker.Service.pinvoke
             uint ulFlags,
             IntPtr hMachine);
 
-        [DllImport("setupapi", CharSet = CharSet.Auto, SetLastError = true)]
+        [DllImport("setupapi", CharSet = CharSet.Ansi, SetLastError = true)]
         internal static extern int CM_Locate_DevNodeA(ref int pdnDevInst, string pDeviceID, int ulFlags);
 
         /// <summary>
