@@ -51,7 +51,7 @@ namespace Intel.EVLEVIA.UsbBlocker.Service.pinvoke
         /// the status has DN_HAS_PROBLEM set.
         /// </summary>
         public const int CM_PROB_DEVICE_NOT_THERE = 24;
-        public const int CM_PROB_REGISTRY = 13;
+        public const int CM_PROB_REGISTRY = 0x13;
 
         public const int DN_HAS_PROBLEM = 0x00000400;
         public const int CM_PROB_FAILED_INSTALL = 28;
