@@ -86,6 +86,7 @@ namespace Intel.EVLEVIA.UI.EvleviaWizard
             if (!ConfigurationWizardsUtils.IsEvleviaWizardCompatible())
             {
                 MessageBoxView.WizardError(Resources_Wizard.NotCompatibleWizard);
+                Current.Shutdown();
                 return;
             }
 
@@ -141,8 +142,10 @@ namespace Intel.EVLEVIA.UI.EvleviaWizard
         {
             try
             {
-                var localMachineRegKey = Registry.LocalMachine.OpenSubKey("Software\\Intel\\Intel(R) Small Business Advantage");
-                return localMachineRegKey != null;
+                using (var localMachineRegKey = Registry.LocalMachine.OpenSubKey("Software\\Intel\\Intel(R) Small Business Advantage"))
+                {
+                    return localMachineRegKey != null;
+                }
             }
             catch (Exception)
             {
@@ -212,7 +215,7 @@ namespace Intel.EVLEVIA.UI.EvleviaWizard
                 {
                     try
                     {
-                        if (e.Args.Count() > i)
+                        if (e.Args.Count() > i + 1)
                         {
                             i++;
                             uiCultureStr = e.Args[i];
