@@ -669,6 +669,7 @@ namespace Intel.EVLEVIA.UI
                 MessageBoxView.Error(Common.UI.Properties.Resources.App_Shutdown_UnsupportedPlatform);
                 EvleviaLogger.Instance.SupportInfo(SupportInfo.PlatformNotSupported);
                 Current.Shutdown(UnsupportedOperatingSystemErrorCode);
+                Environment.Exit(UnsupportedOperatingSystemErrorCode);
             }
             catch (System.Security.SecurityException ex)
             {
