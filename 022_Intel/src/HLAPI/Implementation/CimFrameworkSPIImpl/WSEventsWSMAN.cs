@@ -81,7 +81,7 @@ namespace HLAPI.Implementation.CimFrameworkSPIImpl
         /// </summary>
         private int CompareVersion(string other)
         {
-            return new Version(version).CompareTo(new Version(other));
+            return Utils.CompareVersions(version, other);
         }
 
         // <summary>

@@ -306,14 +306,7 @@ namespace Intel.Manageability.COM
 
             if (disposing)
             {
-                // The connection is disposed before the power and redirection wrappers that were
-                // built on it.
-                if (instance != null)
-                    instance.Dispose();
-                if (_power != null)
-                    _power.Dispose();
-                if (_redirection != null)
-                    _redirection.Dispose();
+                ReleaseConnection();
             }
 
             _disposed = true;
@@ -352,19 +345,23 @@ namespace Intel.Manageability.COM
         // built again on the new one when next used.
         private void ReplaceInstance(AMTInstanceManager created)
         {
-            if (instance != null)
-            {
-                instance.Dispose();
-                if (_power != null)
-                    _power.Dispose();
-                if (_redirection != null)
-                    _redirection.Dispose();
-                _power = null;
-                _kvm = null;
-                _alarmClock = null;
-                _redirection = null;
-            }
+            ReleaseConnection();
+            _power = null;
+            _kvm = null;
+            _alarmClock = null;
+            _redirection = null;
             instance = created;
+        }
+
+        // The connection is disposed before the power and redirection wrappers that were built on it.
+        private void ReleaseConnection()
+        {
+            if (instance != null)
+                instance.Dispose();
+            if (_power != null)
+                _power.Dispose();
+            if (_redirection != null)
+                _redirection.Dispose();
         }
     }
 }

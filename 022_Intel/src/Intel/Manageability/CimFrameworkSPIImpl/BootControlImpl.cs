@@ -42,7 +42,7 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
                 if (_BootControl == null)
                 {
                     string version = AMTInstance.MajorVersion + "." + AMTInstance.MinorVersion;
-                    if (new Version(version).CompareTo(new Version(3, 2)) >= 0) //CIMpl is used forR3.2 adn R4.0
+                    if (Utils.Utils.CompareVersions(version, "3.2") >= 0) //CIMpl is used forR3.2 adn R4.0
                     {
                         _BootControl = new CimBootControlImpl(AMTInstance);
                     }
