@@ -33,7 +33,10 @@ namespace Intel.EVLEVIA.UI.Services
 			dialog.DereferenceLinks = dereferenceLinks;
 			dialog.InitialDirectory = initialDirectory;
 			dialog.Multiselect = multiselect;
-			dialog.ShowDialog();
+			if (dialog.ShowDialog() != true)
+			{
+				return new string[0];
+			}
 			if (multiselect)
 			{
 				return dialog.FileNames;
