@@ -27,6 +27,7 @@ namespace Intel.EVLEVIA.UI.Services
 			}
 			_hybridSettings = HybridCommonSettingData.Load();
 			if (_hybridSettings == null || _hybridSettings.HybridSoftware == null ||
+				_hybridSettings.HybridFiltering == null ||
 				_hybridSettings.HybridFiltering.HybridApplicationFilterings == null)
 			{
 				return;
