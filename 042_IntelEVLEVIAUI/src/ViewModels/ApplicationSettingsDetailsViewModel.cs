@@ -1437,8 +1437,8 @@ namespace Intel.EVLEVIA.UI.ViewModels
 
             // Nothing is written when there is no data, or when neither the new nor the stored
             // settings have a login. Identical login, SSL, host, port, authentication and computer
-            // name with no new mail password typed also count as unchanged. Note that a null host
-            // or computer name in the new data counts as a match.
+            // name with no new mail password typed, or the stored one typed again, also count as
+            // unchanged. Note that a null host or computer name in the new data counts as a match.
             if (smtpData == null ||
                 (string.IsNullOrEmpty(smtpData.Login)
                 && string.IsNullOrEmpty(oldSmtpData.Login))
@@ -1449,8 +1449,8 @@ namespace Intel.EVLEVIA.UI.ViewModels
                      smtpData.Port.Equals(oldSmtpData.Port) &&
                      oldSmtpData.ServerAuthentication == smtpData.ServerAuthentication &&
                     (computerName == null || computerName.Equals(oldComputerName)) &&
-                    (smtpData.MailPassword == null || smtpData.MailPassword.Length == 0)) ||
-                    (oldSmtpData != null && oldSmtpData.MailPassword != null && SecurityUtilsUnsafe.SecureStringEqual((SecureString)smtpData.MailPassword, (SecureString)oldSmtpData.MailPassword)))
+                    (smtpData.MailPassword == null || smtpData.MailPassword.Length == 0 ||
+                    (oldSmtpData != null && oldSmtpData.MailPassword != null && SecurityUtilsUnsafe.SecureStringEqual((SecureString)smtpData.MailPassword, (SecureString)oldSmtpData.MailPassword)))))
             {
                 return;
             }
@@ -1817,7 +1817,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
             bool retVal = false;
             Action<bool?> clb = result =>
             {
-                if (result.Value)
+                if (result == true)
                     retVal = true;
             };
             // The localized text is shown to the user; the unlocalized text above goes to the log.
