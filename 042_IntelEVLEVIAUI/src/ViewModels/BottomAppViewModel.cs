@@ -40,6 +40,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
             {
                 _tooltip = value;
                 NotifyPropertyChanged("Tooltip");
+                NotifyPropertyChanged("ShowTooltip");
             }
         }
 
@@ -71,7 +72,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
 
         /// <summary>
         /// Computed on each read from the current Tooltip through StringUtils rather than stored,
-        /// so it has no setter or change notification of its own.
+        /// so it has no setter; Tooltip's setter raises its change notice.
         /// </summary>
         public bool ShowTooltip
         {
