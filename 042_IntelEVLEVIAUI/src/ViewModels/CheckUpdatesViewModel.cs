@@ -38,8 +38,8 @@ namespace Intel.EVLEVIA.UI.ViewModels
         private System.Windows.Media.Imaging.BitmapImage _customLogo2;
         private System.Windows.Media.Imaging.BitmapImage _successIcon;
         /// <summary>
-        /// Both launch methods hold this around their dispatcher call, so launches from the timer
-        /// thread and from the UI are serialized.
+        /// The UI launch holds this around its dispatcher call and the tray launch holds it inside
+        /// its dispatched action, so launches from the timer thread and from the UI are serialized.
         /// </summary>
         private static readonly object SynchCheckUpdateWindowLaunch = new object();
         /// <summary>
@@ -140,8 +140,8 @@ namespace Intel.EVLEVIA.UI.ViewModels
             }
             set
             {
-                _useIntelProductName = !value;
-                _useCustomProductName = value;
+                _useIntelProductName = value;
+                _useCustomProductName = !value;
                 NotifyPropertyChanged();
                 NotifyPropertyChanged("UseCustomProductName");
             }
@@ -290,10 +290,10 @@ namespace Intel.EVLEVIA.UI.ViewModels
         {
             try
             {
-                lock (SynchCheckUpdateWindowLaunch)
-                {
 					System.Windows.Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, new System.Action(
 								() =>
+                            {
+                            lock (SynchCheckUpdateWindowLaunch)
                             {
                                 // When a dialog is already open, only focus it. ShowDialog blocks
                                 // until the dialog closes, and the Closed handler clears the
@@ -320,8 +320,8 @@ namespace Intel.EVLEVIA.UI.ViewModels
                                 }
 
                                 FocusCheckForUpdateWindow();
+                            }
                             }));
-                }
 		}
 		catch (Exception e)
 		{

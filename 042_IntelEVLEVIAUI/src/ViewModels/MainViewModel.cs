@@ -554,8 +554,8 @@ namespace Intel.EVLEVIA.UI.ViewModels
             get { return _useIntelProductName; }
             set
             {
-                _useIntelProductName = (!value);
-                _useCustomProductName = value;
+                _useIntelProductName = value;
+                _useCustomProductName = !value;
                 NotifyPropertyChanged("UseIntelProductName");
                 NotifyPropertyChanged("UseCustomProductName");
             }
