@@ -367,9 +367,14 @@ namespace Intel.EVLEVIA.UI.ViewModels
                     }
 
                     byte[] result;
-                    // The service returns a status code and the profile bytes. File.Create then
-                    // writes those bytes to the chosen path, replacing any existing file.
+                    // The service returns a status code and the profile bytes. On success, File.Create
+                    // then writes those bytes to the chosen path, replacing any existing file.
                     status = serviceManager.ExportProfile(password, out result);
+                    if (status != (int)EvleviaOperationExecutionStatus.EvleviaExecutionSuccess || result == null)
+                    {
+                        status = -1;
+                        return;
+                    }
                     using (FileStream fs = File.Create(ExportFileName))
                     {
                         fs.Write(result, 0, result.Length);
