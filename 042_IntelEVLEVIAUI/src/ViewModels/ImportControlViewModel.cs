@@ -102,7 +102,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
         /// <summary>
         /// _importErrorList is replaced only when an import reports errors. _importApps is the
         /// lazily built cache behind ImportApps and becomes null again whenever the initial page is
-        /// set.
+        /// set or a profile is checked.
         /// </summary>
         private List<ImportErrorNotification> _importErrorList;
         private List<ImportUiApp> _importApps;
@@ -443,6 +443,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
             // ImportApps returns a new list, but its items are the cached objects, so the IsActive
             // change persists in _importApps. A Guid missing from the profile dictionary makes the
             // indexer throw, and SelectImportFile logs it.
+            _importApps = null; // rebuild from this PC's status so only this profile narrows it
             foreach (ImportUiApp app in ImportApps)
             {
                 app.IsActive = app.IsActive && appsStatuses[app.AppID].IsActive;
@@ -600,7 +601,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
             bool isFirstTime = LoginService.CheckServiceConfigured(); // first time?
             // Read before the import. Whether the credentials area is selected decides whether the
             // in-process path logs in again after success.
-            bool refreshConfig = ImportApps.FirstOrDefault(app => app.AppID == GlobalApplicationInfo.EvleviaCredentialsGuid).AppSelected;
+            bool refreshConfig = ImportApps.Any(app => app.AppID == GlobalApplicationInfo.EvleviaCredentialsGuid && app.AppSelected);
             CcfOperationsMng ccfOperationMng = CcfOperationsMng.Instance;
             // When CCF initializes, this user's associate data is pushed to the service before the
             // import. When it does not, the import goes on without it.
@@ -885,8 +886,8 @@ namespace Intel.EVLEVIA.UI.ViewModels
         }
         /// <summary>
         /// Builds the cached area list lazily from this PC's export and import status, once until
-        /// ShowInitialPage clears it. Every read returns a new list holding only the active items.
-        /// Those items are shared with the cache, so edits to them persist.
+        /// ShowInitialPage or CheckProfile clears it. Every read returns a new list holding only the
+        /// active items. Those items are shared with the cache, so edits to them persist.
         /// </summary>
         public List<ImportUiApp> ImportApps
         {
