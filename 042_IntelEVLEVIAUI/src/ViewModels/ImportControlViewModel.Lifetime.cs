@@ -1,7 +1,7 @@
 /*
  * The start and end of the import panel's view model: it opens on the initial page with this
  * station's CCF data (null when none is defined), and it holds nothing that needs releasing
- * (ImportExportViewModel disposes it after each leaving question and goes on using it).
+ * (ImportExportViewModel disposes it when it is disposed itself).
  */
 using System;
 

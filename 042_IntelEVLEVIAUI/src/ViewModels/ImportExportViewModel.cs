@@ -188,7 +188,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
             // Stays true unless the confirmation callback sets it from the dialog answer, where a
             // null answer counts as no.
             bool result = true;
-            using (var dataContext = _importControl != null ? _importControl.DataContext as ImportControlViewModel : null)
+            var dataContext = _importControl != null ? _importControl.DataContext as ImportControlViewModel : null;
             {
                 // The prompt appears only while the import side is selected and its view model is
                 // showing the selection page; in every other case the method returns true.
