@@ -31,7 +31,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
     class ProgressViewModel : ViewModelBase
     {
         /// <summary>
-        /// Held around the dispatcher call in LaunchProgressWindow, so only one caller at a time
+        /// Held inside the dispatcher call in LaunchProgressWindow, so only one caller at a time
         /// runs the check for an existing view and creates one.
         /// </summary>
         private static readonly object SynchProgressWindowLaunch = new object();
@@ -240,8 +240,8 @@ namespace Intel.EVLEVIA.UI.ViewModels
             }
             set
             {
-                _useIntelProductName = !value;
-                _useCustomProductName = value;
+                _useIntelProductName = value;
+                _useCustomProductName = !value;
                 NotifyPropertyChanged("UseIntelProductName");
                 NotifyPropertyChanged("UseCustomProductName");
             }
@@ -533,18 +533,19 @@ namespace Intel.EVLEVIA.UI.ViewModels
 
         /// <summary>
         /// May be called from any thread; the work is run synchronously on the UI dispatcher.
-        /// ShowDialog blocks inside that call until the dialog closes, so the lock is held all that
-        /// time. A call from another thread waits, while a call from the UI thread's nested message
-        /// loop re-enters the same lock, finds _progressView set, and only focuses the dialog.
+        /// ShowDialog blocks inside that call until the dialog closes, and the lock is taken on the
+        /// UI thread. A later call, from any thread, runs in the dialog's nested message loop,
+        /// re-enters the same lock, finds _progressView set, and only focuses the dialog.
         /// </summary>
         public static void LaunchProgressWindow(bool launchedFromTray)
         {
             try
             {
-                lock (SynchProgressWindowLaunch)
                 {
                     System.Windows.Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, (Action)delegate
                     {
+                      lock (SynchProgressWindowLaunch)
+                      {
                         if (_progressView == null)
                         {
                             if (_progressViewModel == null)
@@ -579,6 +580,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                         // closed a new dialog, _progressView is already null and nothing happens.
                         // It has an effect only when a dialog was already open.
                         FocusProgressWindow();
+                      }
                     });
                 }
             }
