@@ -314,8 +314,8 @@ namespace Intel.EVLEVIA.UI.ViewModels
                                     // Places the dialog in the lower-right corner of the primary
                                     // screen's working area. For example, bottom 1040 and height
                                     // 300 give Top 740; right 1920 and width 400 give Left 1520.
-                                    _checkUpdateView.Top = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Bottom - _checkUpdateView.Height;
-                                    _checkUpdateView.Left = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Right - _checkUpdateView.Width;
+                                    _checkUpdateView.Top = System.Windows.SystemParameters.WorkArea.Bottom - _checkUpdateView.Height;
+                                    _checkUpdateView.Left = System.Windows.SystemParameters.WorkArea.Right - _checkUpdateView.Width;
                                     _checkUpdateView.ShowDialog();
                                 }
 

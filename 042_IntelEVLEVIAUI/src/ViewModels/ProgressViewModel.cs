@@ -562,9 +562,9 @@ namespace Intel.EVLEVIA.UI.ViewModels
                             if (launchedFromTray)
                             {
                                 _progressView.WindowStartupLocation = WindowStartupLocation.Manual;
-                                _progressView.Top = Screen.PrimaryScreen.WorkingArea.Bottom -
+                                _progressView.Top = SystemParameters.WorkArea.Bottom -
                                     _progressView.Height;
-                                _progressView.Left = Screen.PrimaryScreen.WorkingArea.Right -
+                                _progressView.Left = SystemParameters.WorkArea.Right -
                                     _progressView.Width;
                             }
                             else

@@ -38,8 +38,8 @@ namespace Intel.EVLEVIA.UI.ViewModels
                         {
                             if (_updateView.WindowStartupLocation == WindowStartupLocation.Manual)
                             {
-                                _updateView.Top = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Bottom / 2 - _updateView.Height / 2;
-                                _updateView.Left = System.Windows.Forms.Screen.PrimaryScreen.WorkingArea.Right / 2 - _updateView.Width / 2;
+                                _updateView.Top = SystemParameters.WorkArea.Bottom / 2 - _updateView.Height / 2;
+                                _updateView.Left = SystemParameters.WorkArea.Right / 2 - _updateView.Width / 2;
                             }
                         };
                         _updateView.Closed += CloseUpdateWindow;

@@ -47,19 +47,24 @@ namespace Intel.EVLEVIA.UI.Views
                 _pushedIntoView = true;
 
                 System.Windows.Forms.Screen screen = System.Windows.Forms.Screen.FromHandle(new WindowInteropHelper(this).Handle);
+                double scaleX = PresentationSource.FromVisual(this).CompositionTarget.TransformToDevice.M11;
+                double screenLeft = screen.Bounds.Left / scaleX;
+                double screenRight = screen.Bounds.Right / scaleX;
+                double screenWidth = screen.Bounds.Width / scaleX;
                 // The monitor is found from the window's native handle, and the window is moved
                 // only when it fits across that monitor; a wider window keeps its position.
-                // Example: bounds 0 to 1920, Left 1200, ActualWidth 950 gives a right edge at
-                // 2150, so Left becomes 970.
-                if (screen.Bounds.Width > this.ActualWidth)
+                // The bounds are in device pixels, so they are scaled to the window's units first.
+                // Example at 100%: bounds 0 to 1920, Left 1200, ActualWidth 950 gives a right edge
+                // at 2150, so Left becomes 970.
+                if (screenWidth > this.ActualWidth)
                 {
-                    if (this.Left < screen.Bounds.Left)
+                    if (this.Left < screenLeft)
                     {
-                        this.Left = screen.Bounds.Left;
+                        this.Left = screenLeft;
                     }
-                    else if (this.Left + this.ActualWidth > screen.Bounds.Right)
+                    else if (this.Left + this.ActualWidth > screenRight)
                     {
-                        this.Left = screen.Bounds.Right - this.ActualWidth;
+                        this.Left = screenRight - this.ActualWidth;
                     }
                 }
             }

@@ -23,9 +23,9 @@ namespace Intel.EVLEVIA.UI.Views
         {
             this.InitializeComponent();
             // This runs after InitializeComponent so that Width and Height hold their markup
-            // values. WorkingArea excludes the taskbar, so a 1920x1040 area and a 300x150 window
+            // values. WorkArea excludes the taskbar, so a 1920x1040 area and a 300x150 window
             // give Left 1620 and Top 890.
-            System.Drawing.Rectangle workingArea = Screen.PrimaryScreen.WorkingArea;
+            Rect workingArea = SystemParameters.WorkArea;
             Left = workingArea.Right - Width;
             Top = workingArea.Bottom - Height;
         }
