@@ -198,7 +198,7 @@ namespace Intel.EVLEVIA.Security.Authenticode
                 if (1 == this.DwUnionChoice)
                 {
                     WINTRUST_FILE_INFO info = new WINTRUST_FILE_INFO();
-                    Marshal.PtrToStructure(this.PFile, info);
+                    info = (WINTRUST_FILE_INFO)Marshal.PtrToStructure(this.PFile, typeof(WINTRUST_FILE_INFO));
                     info.Dispose();
                     Marshal.DestroyStructure(this.PFile, typeof(WINTRUST_FILE_INFO));
                     Marshal.FreeHGlobal(this.PFile);
@@ -257,6 +257,7 @@ namespace Intel.EVLEVIA.Security.Authenticode
             string expandedFileName = Environment.ExpandEnvironmentVariables(fileName);
             IntPtr pActionGuid = IntPtr.Zero;
             IntPtr pTrustData = IntPtr.Zero;
+            WINTRUST_DATA trustData = new WINTRUST_DATA();
 
             try
             {
@@ -271,7 +272,7 @@ namespace Intel.EVLEVIA.Security.Authenticode
                     CbStruct = (uint)Marshal.SizeOf(typeof(WINTRUST_FILE_INFO))
                 };
 
-                WINTRUST_DATA trustData = new WINTRUST_DATA()
+                trustData = new WINTRUST_DATA()
                 {
                     CbStruct = (uint)Marshal.SizeOf(typeof(WINTRUST_DATA)),
                     DwProvFlags = WTD_CACHE_ONLY_URL_RETRIEVAL | WTD_REVOCATION_CHECK_END_CERT,
@@ -315,8 +316,9 @@ namespace Intel.EVLEVIA.Security.Authenticode
             }
             finally
             {
-                // Only the GUID and trust data blocks are freed here; the block at trustData.PFile
-                // is never released, and neither Dispose method is called.
+                // The file info block at trustData.PFile is released through Dispose, then the
+                // GUID and trust data blocks are freed.
+                trustData.Dispose();
                 if (IntPtr.Zero != pActionGuid)
                 {
                     Marshal.FreeHGlobal(pActionGuid);
@@ -419,15 +421,16 @@ namespace Intel.EVLEVIA.Security.Authenticode
 
             if (!isValid)
             {
-                // On a partial chain a fresh chain object replaces the built one, but it is never
-                // built, so ChainElements is empty and the root lookup below throws and leaves
-                // RootThumbprint null.
+                // On a partial chain a fresh chain object replaces the built one and is built
+                // again, so the root lookup below reads its topmost element.
                 if (chain.ChainStatus.Any(status => status.Status == X509ChainStatusFlags.PartialChain))
                 {
                     //// Root CA is untrusted or missing from windows root locations (for example: WS2008R2 root locations do not contain chain used by iSCT install exe)
                     //// Verify chain without root certificate to get proper RootThumbprint
+                    chain.Reset();
                     chain = new X509Chain(false);
                     chain.ChainPolicy.RevocationMode = X509RevocationMode.NoCheck;
+                    chain.Build(cert);
                 }
             }
 
@@ -491,7 +494,12 @@ namespace Intel.EVLEVIA.Security.Authenticode
                 throw new ArgumentException();
             }
 
-            // Throws for unsigned or missing files; this method does not catch it.
+            if (!Authenticode.VerifyFileTrust(fileName))
+            {
+                return false;
+            }
+
+            // Reached only for files that pass the trust check; exceptions here are not caught.
             X509Certificate cert = X509Certificate.CreateFromSignedFile(fileName);
             // This is the signer certificate's SHA-1 hash, not the root's, despite the method
             // name.
