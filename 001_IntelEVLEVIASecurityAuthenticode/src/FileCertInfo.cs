@@ -105,7 +105,7 @@ namespace Intel.EVLEVIA.Security.Authenticode {
             }
             // For example, if this root is "A" and the argument's is null with its flag set, "A"
             // is copied and the flag cleared, so the root comparison below then succeeds.
-            if(fileCertInfo._rootThumbprint == null && !_rootThumbprintRetrievedFailedBecauseNoNetworkAndWereOKWithThat) {
+            if(fileCertInfo._rootThumbprint == null && _rootThumbprint != null && !_rootThumbprintRetrievedFailedBecauseNoNetworkAndWereOKWithThat) {
                 if(fileCertInfo.RootThumbprintRetrievedFailedBecauseNoNetworkAndWereOKWithThat) {
                     fileCertInfo.RootThumbprint = RootThumbprint;
                     fileCertInfo.RootThumbprintRetrievedFailedBecauseNoNetworkAndWereOKWithThat = false;

@@ -113,7 +113,7 @@ namespace Intel.EVLEVIA.Security.Authenticode
             // Only copies the root when this side has a real root and the argument's root lookup
             // failed for network-only reasons; the argument's flag is cleared so it is compared by
             // root from now on.
-            if(fileCertInfo.RootThumbprint == null && !RootThumbprintRetrievedFailedBecauseNoNetworkAndWereOKWithThat && fileCertInfo.RootThumbprintRetrievedFailedBecauseNoNetworkAndWereOKWithThat)
+            if(fileCertInfo.RootThumbprint == null && RootThumbprint != null && !RootThumbprintRetrievedFailedBecauseNoNetworkAndWereOKWithThat && fileCertInfo.RootThumbprintRetrievedFailedBecauseNoNetworkAndWereOKWithThat)
             {
                 fileCertInfo.RootThumbprint = RootThumbprint;
                 fileCertInfo.RootThumbprintRetrievedFailedBecauseNoNetworkAndWereOKWithThat = false;
