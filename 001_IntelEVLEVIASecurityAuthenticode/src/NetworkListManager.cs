@@ -94,6 +94,7 @@ namespace Intel.EVLEVIA.Security.Authenticode
                         var response = (HttpWebResponse)request.GetResponse();
                         if (response.StatusCode != HttpStatusCode.OK)
                         {
+                            response.Close();
                             _lastResult = false;
                             return _lastResult;
                         }
@@ -106,8 +107,14 @@ namespace Intel.EVLEVIA.Security.Authenticode
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    WebException webException = ex as WebException;
+                    if (webException != null && webException.Response != null)
+                    {
+                        webException.Response.Close();
+                    }
+
                     // Takes the lock to keep the write ordered with other threads; _lastChecked
                     // was already set, so the false result is cached.
                     lock (SyncCache)

@@ -125,11 +125,12 @@ namespace Intel.EVLEVIA.Security.Authenticode
                         // The HTTP probe waits up to 10 seconds, on top of the 5-second DNS wait.
                         webRequest.Timeout = 10 * 1000;
 
-                        // The response is not disposed; non-success statuses usually throw here
+                        // The response is closed once checked or read; non-success statuses usually throw here
                         // and land in the catch below.
                         HttpWebResponse webResponse = (HttpWebResponse)webRequest.GetResponse();
                         if (webResponse.StatusCode != HttpStatusCode.OK)
                         {
+                            webResponse.Close();
                             _lastResult = false;
                             return _lastResult;
                         }
@@ -144,8 +145,14 @@ namespace Intel.EVLEVIA.Security.Authenticode
                         }
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    WebException webException = ex as WebException;
+                    if (webException != null && webException.Response != null)
+                    {
+                        webException.Response.Close();
+                    }
+
                     // Exceptions also record false, but the timestamp set earlier keeps it cached
                     // for the interval.
                     lock (SyncCache)
