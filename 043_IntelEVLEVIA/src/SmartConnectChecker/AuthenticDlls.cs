@@ -90,6 +90,8 @@ namespace Intel.EVLEVIA.SmartConnectChecker
 
             IntPtr pgActionID = IntPtr.Zero;
             IntPtr pWVTData = IntPtr.Zero;
+            IntPtr pFileInfo = IntPtr.Zero;
+            bool fileInfoMarshaled = false;
 
             try
             {
@@ -106,7 +108,7 @@ namespace Intel.EVLEVIA.SmartConnectChecker
 
                 WINTRUST_DATA sWintrustData = new WINTRUST_DATA
                 {
-                    PFile = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(WINTRUST_FILE_INFO))),
+                    PFile = pFileInfo = Marshal.AllocHGlobal(Marshal.SizeOf(typeof(WINTRUST_FILE_INFO))),
 
                     CbStruct = (uint)Marshal.SizeOf(typeof(WINTRUST_DATA)),
                     DwProvFlags = WTD_REVOCATION_CHECK_END_CERT | WTD_CACHE_ONLY_URL_RETRIEVAL,
@@ -122,6 +124,7 @@ namespace Intel.EVLEVIA.SmartConnectChecker
                 };
 
                 Marshal.StructureToPtr(sFileInfo, sWintrustData.PFile, false);
+                fileInfoMarshaled = true;
                 Marshal.StructureToPtr(WINTRUST_ACTION_GENERIC_VERIFY_V2, pgActionID, true);
                 Marshal.StructureToPtr(sWintrustData, pWVTData, true);
 
@@ -140,6 +143,13 @@ namespace Intel.EVLEVIA.SmartConnectChecker
 
                 if (IntPtr.Zero != pWVTData)
                     Marshal.FreeHGlobal(pWVTData);
+
+                if (IntPtr.Zero != pFileInfo)
+                {
+                    if (fileInfoMarshaled)
+                        Marshal.DestroyStructure(pFileInfo, typeof(WINTRUST_FILE_INFO));
+                    Marshal.FreeHGlobal(pFileInfo);
+                }
             }
         }
 
@@ -209,6 +219,9 @@ namespace Intel.EVLEVIA.SmartConnectChecker
         {
             if (string.IsNullOrEmpty(fileName))
                 throw new ArgumentException();
+
+            if (!VerifyFileTrust(fileName))
+                return false;
 
             X509Certificate x509Cert = X509Certificate.CreateFromSignedFile(fileName);
             string currenthash = x509Cert.GetCertHashString();
