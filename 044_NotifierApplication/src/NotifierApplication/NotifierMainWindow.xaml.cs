@@ -93,6 +93,7 @@ namespace NotifierApplication
                 int seconds = _behaviour >= 2 ? 30 : 5;
 
                 _dispatcherTimer.Stop();
+                _dispatcherTimer.Tick -= DispatcherTimerTick;
                 _dispatcherTimer.Tick += DispatcherTimerTick;
                 _dispatcherTimer.Interval = TimeSpan.FromSeconds(seconds);
                 _dispatcherTimer.Start();
