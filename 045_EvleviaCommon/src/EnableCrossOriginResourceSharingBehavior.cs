@@ -24,7 +24,7 @@ namespace EvleviaCommon
             var requiredHeaders = new Dictionary<string, string>
             {
                 {"Access-Control-Allow-Origin", "*"},
-                {"Access-Control-Request-Method", "POST,OPTIONS"},
+                {"Access-Control-Allow-Methods", "POST,OPTIONS"},
                 {"Access-Control-Allow-Headers", "Content-Type"}
             };
             
