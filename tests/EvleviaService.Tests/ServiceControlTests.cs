@@ -34,6 +34,10 @@ namespace EvleviaService.Tests
                     // A locale the product does not ship falls back to en-US.
                     Post("LocaleSetter/SetServiceLocale", "{\"uiCulture\":\"nl-NL\",\"culture\":\"nl-NL\"}");
                     Assert.Equal("en-US", LocalizedUtils.UiCulture.Name);
+
+                    // So does a missing one, instead of faulting the call.
+                    Post("LocaleSetter/SetServiceLocale", "{\"culture\":\"fr-FR\"}");
+                    Assert.Equal("en-US", LocalizedUtils.UiCulture.Name);
                 }
                 finally
                 {

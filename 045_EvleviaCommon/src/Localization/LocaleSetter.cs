@@ -52,9 +52,21 @@ namespace EvleviaCommon.Localization
             string culture
             )
         {
-            LocalizedUtils.UiCulture = new System.Globalization.CultureInfo(uiCulture);
-            LocalizedUtils.Culture = new System.Globalization.CultureInfo(culture);
+            LocalizedUtils.UiCulture = CreateCultureOrDefault(uiCulture);
+            LocalizedUtils.Culture = CreateCultureOrDefault(culture);
             Logger.WriteDebug("SetServiceLocale: " + "uiCulture: " + uiCulture + ", culture: " + culture);
+        }
+
+        private static CultureInfo CreateCultureOrDefault(string name)
+        {
+            try
+            {
+                return new CultureInfo(name);
+            }
+            catch (ArgumentException)
+            {
+                return new CultureInfo("en-US");
+            }
         }
     }
 
