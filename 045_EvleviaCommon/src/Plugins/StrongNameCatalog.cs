@@ -4,6 +4,7 @@ using System.ComponentModel.Composition.Primitives;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 
 namespace EvleviaCommon.Plugins
 {
@@ -19,6 +20,15 @@ namespace EvleviaCommon.Plugins
         /// queries from the composition containter.
         /// </summary>
         private readonly AggregateCatalog _aggregateCatalog = new AggregateCatalog();
+
+        [DllImport("mscoree.dll", CharSet = CharSet.Unicode)]
+        private static extern bool StrongNameSignatureVerificationEx(string wszFilePath, bool fForceVerification, ref bool pfWasVerified);
+
+        private static bool IsSignatureValid(string filePath)
+        {
+            bool wasVerified = false;
+            return StrongNameSignatureVerificationEx(filePath, true, ref wasVerified) && wasVerified;
+        }
         
         /// <summary>
         /// Initializes a new instance of the <see cref="StrongNameCatalog"/> class.
@@ -44,7 +54,7 @@ namespace EvleviaCommon.Plugins
                     // this file is not an assembly
                 }
 
-                if (assemblyName != null && assemblyName.GetPublicKey() != null && assemblyName.GetPublicKey().SequenceEqual(key))
+                if (assemblyName != null && key != null && key.Length > 0 && assemblyName.GetPublicKey() != null && assemblyName.GetPublicKey().SequenceEqual(key) && IsSignatureValid(filePath))
                 {
                     _aggregateCatalog.Catalogs.Add(new AssemblyCatalog(filePath));
                 }
