@@ -3,8 +3,8 @@
  * hosts, event hosts, and plug-ins from the shared plugin manager. Start only queues this work on
  * a BackgroundWorker so the start callback returns quickly. The worker opens each host, starts
  * each plug-in and then sends a platform type event. Stop reverses the order, stopping plug-ins
- * before closing hosts and the web socket server. The worker fills the host list and Stop reads
- * it, so Stop closes only the hosts added by then.
+ * before closing hosts and the web socket server. The worker fills the host list, and Stop waits
+ * for the worker before it reads the list, so it closes every host the worker added.
  */
 using System;
 using System.Collections.Generic;
@@ -13,6 +13,7 @@ using System.Linq;
 using System.Reflection;
 using System.ServiceModel;
 using System.ServiceProcess;
+using System.Threading;
 using EvleviaCommon;
 using EvleviaCommon.Extensions;
 using EvleviaCommon.Localization;
@@ -202,6 +203,9 @@ namespace EvleviaService
         public void Stop()
         {
             Logger.WriteInfo(LocalizedMessagesId.EvleviaService_Stopping);
+
+            // Any running startup work ends first, so every host it adds is in the list.
+            SpinWait.SpinUntil(() => !_setupThread.IsBusy);
 
             // Plug-ins stop before the hosts close and before the web socket server goes down.
             StopPlugins();

@@ -10,6 +10,7 @@ namespace EvleviaService
     using System.Reflection;
     using System.ServiceModel;
     using System.ServiceProcess;
+    using System.Threading;
     using EvleviaCommon;
     using EvleviaCommon.Consts;
     using EvleviaCommon.Localization;
@@ -69,6 +70,11 @@ namespace EvleviaService
         private readonly BackgroundWorker _setupThread;
 
         /// <summary>
+        /// Set while no startup work is running; Stop waits on it before stopping anything.
+        /// </summary>
+        private readonly ManualResetEvent _setupDone = new ManualResetEvent(true);
+
+        /// <summary>
         /// Defines the _pluginManager
         /// </summary>
         private readonly IPluginManager<IServicePlugin> _pluginManager;
@@ -81,14 +87,15 @@ namespace EvleviaService
             // The plug-in manager is a shared singleton, so StopPlugins asks the same instance for
             // the names that StartPlugins loaded.
             _pluginManager = PluginManager<IServicePlugin>.Instance;
-            // The worker thread fills this list and StopHostComponents reads it. If Stop runs
-            // before the worker has added a host, that host is never closed.
+            // The worker thread fills this list and StopHostComponents reads it. Stop waits for
+            // the worker to finish before reading it.
             _hosts = new List<ServiceHost>();
             _setupThread = new BackgroundWorker();
             // The handler is attached once, here. RunWorkerAsync throws InvalidOperationException
             // if the worker is still busy, so a second Start must wait until the first startup has
             // finished.
             _setupThread.DoWork += StartServiceThread;
+            _setupThread.RunWorkerCompleted += (sender, e) => _setupDone.Set();
         }
 
         /// <summary>
@@ -102,6 +109,8 @@ namespace EvleviaService
             {
                 _setupThread.Dispose();
             }
+
+            _setupDone.Dispose();
         }
 
         #region IServiceControl Members
@@ -115,7 +124,7 @@ namespace EvleviaService
             string serviceName = LocalizedUtils.GetMessage(LocalizedMessagesId.ApplicationError);
             Version version = Assembly.GetExecutingAssembly().GetName().Version;
             Logger.WriteInfo(LocalizedMessagesId.Service_NameBuildVersion, serviceName, version);
-            _setupForTesting = false;
+            _setupForTesting = setupForTesting;
 
             // Everything the worker needs is passed in one argument object, because
             // StartServiceThread is static and cannot read instance fields.
@@ -129,6 +138,7 @@ namespace EvleviaService
             // Returns immediately and runs StartServiceThread on a thread-pool thread. An
             // exception that escapes DoWork is caught by BackgroundWorker and handed to
             // RunWorkerCompleted, which has no handler here.
+            _setupDone.Reset();
             _setupThread.RunWorkerAsync(startupArgs);
 
             // This message is logged as soon as the worker is queued, before any host or plug-in
@@ -261,6 +271,9 @@ namespace EvleviaService
         public void Stop()
         {
             Logger.WriteInfo(LocalizedMessagesId.Service_Stopping);
+
+            // Wait for any running startup work, so every host it adds is in the list.
+            _setupDone.WaitOne();
 
             // Plug-ins are stopped before the hosts are closed, which reverses the start order.
             StopPlugins();
