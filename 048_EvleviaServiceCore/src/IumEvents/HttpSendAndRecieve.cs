@@ -17,9 +17,10 @@ namespace EvleviaServiceCore.IumEvents
         {
             var dataBytes = Encoding.ASCII.GetBytes(data);
             request.ContentLength = dataBytes.Length;
-            var requestStream = request.GetRequestStream();
-            requestStream.Write(dataBytes, 0, dataBytes.Length);
-            requestStream.Close();
+            using (var requestStream = request.GetRequestStream())
+            {
+                requestStream.Write(dataBytes, 0, dataBytes.Length);
+            }
             using (var response = (HttpWebResponse)request.GetResponse())
             {
                 var responseStream = response.GetResponseStream();
