@@ -145,6 +145,10 @@ namespace Intel.EVLEVIA.Notifications
                         pipes.SendNamedPipe(pipes.CAROUSEL_PIPE_NAME, args);
 
                     }
+                    else
+                    {
+                        alertView.Close();
+                    }
                 }
             }
         }
