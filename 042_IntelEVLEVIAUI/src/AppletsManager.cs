@@ -334,15 +334,15 @@ namespace Intel.EVLEVIA.UI
             }
 
             // The description image is optional: its size is checked only when its original string
-            // is non-blank, using the local path behind the image's UriSource.
-            if (!StringUtils.IsTrimmedStringNullOrEmpty(app.DescriptionImageOriginalString) && !ValidationUtils.ValidateMaxImageSize(app.DescriptionImage.UriSource.LocalPath.ToString(CultureInfo.InvariantCulture)))
+            // is non-blank, using the path behind the image's UriSource.
+            if (!StringUtils.IsTrimmedStringNullOrEmpty(app.DescriptionImageOriginalString) && !ValidationUtils.ValidateMaxImageSize(app.DescriptionImage.UriSource.IsAbsoluteUri ? app.DescriptionImage.UriSource.LocalPath : app.DescriptionImage.UriSource.OriginalString))
             {
                 EvleviaLogger.Instance.SupportInfo(string.Format(SupportInfo.ImageSizeError, app.ApplicationName, app.DescriptionImageOriginalString));
                 return false;
             }
 
-            // The large image is checked for size on every entry that gets this far.
-            if (!ValidationUtils.ValidateMaxImageSize(app.LargeImage.UriSource.LocalPath.ToString(CultureInfo.InvariantCulture)))
+            // The large image is checked for size on every entry that gets this far and has one.
+            if (app.LargeImage != null && !ValidationUtils.ValidateMaxImageSize(app.LargeImage.UriSource.IsAbsoluteUri ? app.LargeImage.UriSource.LocalPath : app.LargeImage.UriSource.OriginalString))
             {
                 EvleviaLogger.Instance.SupportInfo(string.Format(SupportInfo.ImageSizeError, app.ApplicationName, app.LargeImageOriginalString));
                 return false;
@@ -493,8 +493,11 @@ namespace Intel.EVLEVIA.UI
                 // OpenSubKey returns null for a missing key, and GetValue returns null for a
                 // missing value, so either case throws on the next call; the catch-all turns that,
                 // like a denied access, into false.
-                Microsoft.Win32.RegistryKey acpKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(registryPath);
-                string binPathValue = acpKey.GetValue(binPathKey).ToString();
+                string binPathValue;
+                using (Microsoft.Win32.RegistryKey acpKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(registryPath))
+                {
+                    binPathValue = acpKey.GetValue(binPathKey).ToString();
+                }
 
                 // The registry value is joined by plain concatenation, so it must end with a
                 // separator: "C:\Bin\" plus "ccdash.exe" works, while "C:\Bin" gives
