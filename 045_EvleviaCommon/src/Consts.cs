@@ -50,7 +50,7 @@ namespace EvleviaCommon
                     var userFolders = usersFolder.GetDirectories("*", SearchOption.TopDirectoryOnly);
                     foreach (var userFolder in userFolders)
                     {
-                        var userDataFolder = Path.Combine(Path.Combine(userFolder.FullName, userRoamingPath.Substring(userName.FullName.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar)),
+                        var userDataFolder = Path.Combine(userFolder.FullName, userRoamingPath.Substring(userName.FullName.Length).TrimStart(Path.DirectorySeparatorChar, Path.AltDirectorySeparatorChar),
                                                           LocalizedUtils.GetMessage(NonLocalizedMessagesId.AppDataPath),
                                                           LocalizedUtils.GetMessage(NonLocalizedMessagesId.ProgramDataFolderName));
                         evleviaAllUsersDataFolders.Add(userDataFolder);

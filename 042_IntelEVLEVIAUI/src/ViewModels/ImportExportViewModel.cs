@@ -189,20 +189,18 @@ namespace Intel.EVLEVIA.UI.ViewModels
             // null answer counts as no.
             bool result = true;
             var dataContext = _importControl != null ? _importControl.DataContext as ImportControlViewModel : null;
+            // The prompt appears only while the import side is selected and its view model is
+            // showing the selection page; in every other case the method returns true.
+            if (!_isExportButtonPressed && dataContext != null && dataContext.ShowSelectionPage)
             {
-                // The prompt appears only while the import side is selected and its view model is
-                // showing the selection page; in every other case the method returns true.
-                if (!_isExportButtonPressed && dataContext != null && dataContext.ShowSelectionPage)
-                {
-                    MessageBoxView.WarnConfirm(Resources.ImportExport_MessageWhenExitingImporting, msgResult => { result = msgResult.HasValue && msgResult.Value; }, false);
+                MessageBoxView.WarnConfirm(Resources.ImportExport_MessageWhenExitingImporting, msgResult => { result = msgResult.HasValue && msgResult.Value; }, false);
 
-                    if (result)
-                    {
-                        // A confirmed prompt already marks export as selected here, before the
-                        // command sets the flag itself.
-                        _isExportButtonPressed = true;
-                        return true;
-                    }
+                if (result)
+                {
+                    // A confirmed prompt already marks export as selected here, before the
+                    // command sets the flag itself.
+                    _isExportButtonPressed = true;
+                    return true;
                 }
             }
 

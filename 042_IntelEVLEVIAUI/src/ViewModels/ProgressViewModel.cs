@@ -541,11 +541,10 @@ namespace Intel.EVLEVIA.UI.ViewModels
         {
             try
             {
+                System.Windows.Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, (Action)delegate
                 {
-                    System.Windows.Application.Current.Dispatcher.Invoke(DispatcherPriority.Normal, (Action)delegate
+                    lock (SynchProgressWindowLaunch)
                     {
-                      lock (SynchProgressWindowLaunch)
-                      {
                         if (_progressView == null)
                         {
                             if (_progressViewModel == null)
@@ -580,9 +579,8 @@ namespace Intel.EVLEVIA.UI.ViewModels
                         // closed a new dialog, _progressView is already null and nothing happens.
                         // It has an effect only when a dialog was already open.
                         FocusProgressWindow();
-                      }
-                    });
-                }
+                    }
+                });
             }
             catch (Exception exception)
             {
