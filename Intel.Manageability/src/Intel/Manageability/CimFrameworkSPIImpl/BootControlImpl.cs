@@ -141,18 +141,18 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
             
             if (!IsSupportedInAMT(bootSource))
             {
-                notSupportedMessageBuilder.Append(((BootSourceEnum)bootSource.Source).ToString() + ",");
+                notSupportedMessageBuilder.Append(bootSource.Source.ToString() + ",");
             }
 
             if (!IsSupportedInAMT(FWVerbosity))
             {
-                notSupportedMessageBuilder.Append(((FirmwareVerbosityEnum)FWVerbosity).ToString() + ",");
+                notSupportedMessageBuilder.Append(FWVerbosity.ToString() + ",");
             }
 
             BootOptionsFlags notSupportedOptions = BootOptionsFlags.NONE;
             if (!IsSupportedInAMT(options, out notSupportedOptions))
             {
-                notSupportedMessageBuilder.Append(((BootOptionsFlags)notSupportedOptions).ToString() + ",");
+                notSupportedMessageBuilder.Append(notSupportedOptions.ToString() + ",");
             }
 
             if (notSupportedMessageBuilder.Length != 0)

@@ -79,20 +79,20 @@ namespace SecurityAdministrationInterface {
         public event SetRealmAuthOptionsCompletedEventHandler SetRealmAuthOptionsCompleted;
         public event SetTLSCredentialsCompletedEventHandler SetTLSCredentialsCompleted;
         public event SetZeroTouchConfigurationModeCompletedEventHandler SetZeroTouchConfigurationModeCompleted;
-        public event SetEnvironmentDetectionCompletedEventHandler hx;
-        public event GetEnvironmentDetectionCompletedEventHandler hy;
-        public event EnumeratePowerPackagesCompletedEventHandler hz;
-        public event GetPowerPackageCompletedEventHandler ia;
-        public event GetActivePowerPackageCompletedEventHandler ib;
-        public event SetActivePowerPackageCompletedEventHandler ic;
-        public event SetGlobalPowerPolicyCompletedEventHandler ie;
-        public event GetGlobalPowerPolicyCompletedEventHandler ig;
-        public event CertStoreAddKeyCompletedEventHandler ih;
-        public event CertStoreGetKeyCompletedEventHandler ii;
-        public event CertStoreEnumerateKeysCompletedEventHandler ij;
-        public event CertStoreRemoveKeyCompletedEventHandler ik;
-        public event CertStoreGetPKCS10RequestCompletedEventHandler il;
-        public event CertStoreAddCertificateCompletedEventHandler im;
+        public event SetEnvironmentDetectionCompletedEventHandler SetEnvironmentDetectionCompleted;
+        public event GetEnvironmentDetectionCompletedEventHandler GetEnvironmentDetectionCompleted;
+        public event EnumeratePowerPackagesCompletedEventHandler EnumeratePowerPackagesCompleted;
+        public event GetPowerPackageCompletedEventHandler GetPowerPackageCompleted;
+        public event GetActivePowerPackageCompletedEventHandler GetActivePowerPackageCompleted;
+        public event SetActivePowerPackageCompletedEventHandler SetActivePowerPackageCompleted;
+        public event SetGlobalPowerPolicyCompletedEventHandler SetGlobalPowerPolicyCompleted;
+        public event GetGlobalPowerPolicyCompletedEventHandler GetGlobalPowerPolicyCompleted;
+        public event CertStoreAddKeyCompletedEventHandler CertStoreAddKeyCompleted;
+        public event CertStoreGetKeyCompletedEventHandler CertStoreGetKeyCompleted;
+        public event CertStoreEnumerateKeysCompletedEventHandler CertStoreEnumerateKeysCompleted;
+        public event CertStoreRemoveKeyCompletedEventHandler CertStoreRemoveKeyCompleted;
+        public event CertStoreGetPKCS10RequestCompletedEventHandler CertStoreGetPKCS10RequestCompleted;
+        public event CertStoreAddCertificateCompletedEventHandler CertStoreAddCertificateCompleted;
         public event GetUnprovisioningBlockingComponentsCompletedEventHandler GetUnprovisioningBlockingComponentsCompleted;
 
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://schemas.intel.com/platform/client/SecurityAdministration/2004/01/AddUserAclEntryEx", RequestNamespace="http://schemas.intel.com/platform/client/SecurityAdministration/2004/01", ResponseNamespace="http://schemas.intel.com/platform/client/SecurityAdministration/2004/01", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]

@@ -10,18 +10,18 @@ namespace SecurityAdministrationInterface {
 
         /// <summary>
         /// Runs after an asynchronous SetEnvironmentDetection call finishes. The base class passes
-        /// an InvokeCompletedEventArgs as arg. When hx is null the result is dropped and nothing is
+        /// an InvokeCompletedEventArgs as arg. When SetEnvironmentDetectionCompleted is null the result is dropped and nothing is
         /// raised.
         /// </summary>
         private void OnSetEnvironmentDetectionOperationCompleted(object arg) {
-            if ((this.hx != null)) {
+            if ((this.SetEnvironmentDetectionCompleted != null)) {
                 // This cast always holds, because InvokeAsync is the only caller of this callback
                 // and it always passes InvokeCompletedEventArgs.
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
                 // Results, Error, Cancelled and UserState are passed on unchanged. A handler must
                 // check Error and Cancelled before reading any result, since Results carries no
                 // usable values when the call failed or was cancelled.
-                this.hx(this, new SetEnvironmentDetectionCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.SetEnvironmentDetectionCompleted(this, new SetEnvironmentDetectionCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -87,12 +87,12 @@ namespace SecurityAdministrationInterface {
         }
         
         /// <summary>
-        /// Same pattern as the other completion callbacks. The event is raised only when hy is set.
+        /// Same pattern as the other completion callbacks. The event is raised only when GetEnvironmentDetectionCompleted is set.
         /// </summary>
         private void OnGetEnvironmentDetectionOperationCompleted(object arg) {
-            if ((this.hy != null)) {
+            if ((this.GetEnvironmentDetectionCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.hy(this, new GetEnvironmentDetectionCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.GetEnvironmentDetectionCompleted(this, new GetEnvironmentDetectionCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -137,12 +137,12 @@ namespace SecurityAdministrationInterface {
         }
         
         /// <summary>
-        /// Raises the event only when hz is set. Otherwise the results are discarded.
+        /// Raises the event only when EnumeratePowerPackagesCompleted is set. Otherwise the results are discarded.
         /// </summary>
         private void OnEnumeratePowerPackagesOperationCompleted(object arg) {
-            if ((this.hz != null)) {
+            if ((this.EnumeratePowerPackagesCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.hz(this, new EnumeratePowerPackagesCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.EnumeratePowerPackagesCompleted(this, new EnumeratePowerPackagesCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -188,12 +188,12 @@ namespace SecurityAdministrationInterface {
         }
         
         /// <summary>
-        /// Raises the event only when ia is set.
+        /// Raises the event only when GetPowerPackageCompleted is set.
         /// </summary>
         private void OnGetPowerPackageOperationCompleted(object arg) {
-            if ((this.ia != null)) {
+            if ((this.GetPowerPackageCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ia(this, new GetPowerPackageCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.GetPowerPackageCompleted(this, new GetPowerPackageCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -230,12 +230,12 @@ namespace SecurityAdministrationInterface {
         }
         
         /// <summary>
-        /// Raises the event only when ib is set.
+        /// Raises the event only when GetActivePowerPackageCompleted is set.
         /// </summary>
         private void OnGetActivePowerPackageOperationCompleted(object arg) {
-            if ((this.ib != null)) {
+            if ((this.GetActivePowerPackageCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ib(this, new GetActivePowerPackageCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.GetActivePowerPackageCompleted(this, new GetActivePowerPackageCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -280,12 +280,12 @@ namespace SecurityAdministrationInterface {
         }
         
         /// <summary>
-        /// Raises the event only when ic is set. The event args still carry the status in Results.
+        /// Raises the event only when SetActivePowerPackageCompleted is set. The event args still carry the status in Results.
         /// </summary>
         private void OnSetActivePowerPackageOperationCompleted(object arg) {
-            if ((this.ic != null)) {
+            if ((this.SetActivePowerPackageCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ic(this, new SetActivePowerPackageCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.SetActivePowerPackageCompleted(this, new SetActivePowerPackageCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -326,12 +326,12 @@ namespace SecurityAdministrationInterface {
         }
         
         /// <summary>
-        /// Raises the event only when ie is set.
+        /// Raises the event only when SetGlobalPowerPolicyCompleted is set.
         /// </summary>
         private void OnSetGlobalPowerPolicyOperationCompleted(object arg) {
-            if ((this.ie != null)) {
+            if ((this.SetGlobalPowerPolicyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ie(this, new SetGlobalPowerPolicyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.SetGlobalPowerPolicyCompleted(this, new SetGlobalPowerPolicyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -368,12 +368,12 @@ namespace SecurityAdministrationInterface {
         }
         
         /// <summary>
-        /// Raises the event only when ig is set.
+        /// Raises the event only when GetGlobalPowerPolicyCompleted is set.
         /// </summary>
         private void OnGetGlobalPowerPolicyOperationCompleted(object arg) {
-            if ((this.ig != null)) {
+            if ((this.GetGlobalPowerPolicyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ig(this, new GetGlobalPowerPolicyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.GetGlobalPowerPolicyCompleted(this, new GetGlobalPowerPolicyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -418,12 +418,12 @@ namespace SecurityAdministrationInterface {
         }
         
         /// <summary>
-        /// Raises the event only when ih is set.
+        /// Raises the event only when CertStoreAddKeyCompleted is set.
         /// </summary>
         private void OnCertStoreAddKeyOperationCompleted(object arg) {
-            if ((this.ih != null)) {
+            if ((this.CertStoreAddKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ih(this, new CertStoreAddKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.CertStoreAddKeyCompleted(this, new CertStoreAddKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -468,12 +468,12 @@ namespace SecurityAdministrationInterface {
         }
         
         /// <summary>
-        /// Raises the event only when ii is set.
+        /// Raises the event only when CertStoreGetKeyCompleted is set.
         /// </summary>
         private void OnCertStoreGetKeyOperationCompleted(object arg) {
-            if ((this.ii != null)) {
+            if ((this.CertStoreGetKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ii(this, new CertStoreGetKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.CertStoreGetKeyCompleted(this, new CertStoreGetKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -530,12 +530,12 @@ namespace SecurityAdministrationInterface {
         }
         
         /// <summary>
-        /// Raises the event only when ij is set.
+        /// Raises the event only when CertStoreEnumerateKeysCompleted is set.
         /// </summary>
         private void OnCertStoreEnumerateKeysOperationCompleted(object arg) {
-            if ((this.ij != null)) {
+            if ((this.CertStoreEnumerateKeysCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ij(this, new CertStoreEnumerateKeysCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.CertStoreEnumerateKeysCompleted(this, new CertStoreEnumerateKeysCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -575,12 +575,12 @@ namespace SecurityAdministrationInterface {
         }
         
         /// <summary>
-        /// Raises the event only when ik is set.
+        /// Raises the event only when CertStoreRemoveKeyCompleted is set.
         /// </summary>
         private void OnCertStoreRemoveKeyOperationCompleted(object arg) {
-            if ((this.ik != null)) {
+            if ((this.CertStoreRemoveKeyCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.ik(this, new CertStoreRemoveKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.CertStoreRemoveKeyCompleted(this, new CertStoreRemoveKeyCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -633,12 +633,12 @@ namespace SecurityAdministrationInterface {
         }
         
         /// <summary>
-        /// Raises the event only when il is set.
+        /// Raises the event only when CertStoreGetPKCS10RequestCompleted is set.
         /// </summary>
         private void OnCertStoreGetPKCS10RequestOperationCompleted(object arg) {
-            if ((this.il != null)) {
+            if ((this.CertStoreGetPKCS10RequestCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.il(this, new CertStoreGetPKCS10RequestCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.CertStoreGetPKCS10RequestCompleted(this, new CertStoreGetPKCS10RequestCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
         
@@ -682,12 +682,12 @@ namespace SecurityAdministrationInterface {
         }
         
         /// <summary>
-        /// Raises the event only when im is set.
+        /// Raises the event only when CertStoreAddCertificateCompleted is set.
         /// </summary>
         private void OnCertStoreAddCertificateOperationCompleted(object arg) {
-            if ((this.im != null)) {
+            if ((this.CertStoreAddCertificateCompleted != null)) {
                 System.Web.Services.Protocols.InvokeCompletedEventArgs invokeArgs = ((System.Web.Services.Protocols.InvokeCompletedEventArgs)(arg));
-                this.im(this, new CertStoreAddCertificateCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
+                this.CertStoreAddCertificateCompleted(this, new CertStoreAddCertificateCompletedEventArgs(invokeArgs.Results, invokeArgs.Error, invokeArgs.Cancelled, invokeArgs.UserState));
             }
         }
     }
