@@ -312,10 +312,10 @@ namespace CarouselControl
             this.CommandBindings.Add(leftNavigation);
             CommandBinding rightNavigation = new CommandBinding(ComponentCommands.MoveRight, SelectPreviousItem);
             this.CommandBindings.Add(rightNavigation);
-            CommandBinding up = new CommandBinding(ComponentCommands.MoveDown, SelectPreviousItem);
-            this.CommandBindings.Add(up);
-            CommandBinding down = new CommandBinding(ComponentCommands.MoveUp, SelectNextItem);
-            this.CommandBindings.Add(down);
+            CommandBinding downNavigation = new CommandBinding(ComponentCommands.MoveDown, SelectPreviousItem);
+            this.CommandBindings.Add(downNavigation);
+            CommandBinding upNavigation = new CommandBinding(ComponentCommands.MoveUp, SelectNextItem);
+            this.CommandBindings.Add(upNavigation);
             
         }
 
@@ -968,7 +968,7 @@ namespace CarouselControl
                 childPosition.Offset(0, Math.Max(Math.Sin(NormalizeAngle((childAngle - InternalAngle), Math.PI, -Math.PI) / 2), 0) * -this.VerticalShift * (width));
                 
                 // Items closer to the camera get a higher z-index, so they draw on top.
-                Panel.SetZIndex(child, GetIndexFromAngle((double)distance));
+                Panel.SetZIndex(child, GetIndexFromAngle(distance));
 
                 ScaleTransform st = GetTransform(child);
                 // The selected item gets the highlight only while it is within 0.1 radian of the
@@ -984,10 +984,10 @@ namespace CarouselControl
                 {
                     // Other items shrink with depth. With zero tilt and a camera distance of 7.25,
                     // the front item gets 1 and the back item gets 6.25/8.25 ≈ 0.76.
-                    st.ScaleX = st.ScaleY = NormalizeDistanceToCamera((double)distance);
+                    st.ScaleX = st.ScaleY = NormalizeDistanceToCamera(distance);
                 }
                 // Opacity always follows depth, even for the enlarged selected item.
-                child.Opacity = NormalizeDistanceToCamera((double)distance);
+                child.Opacity = NormalizeDistanceToCamera(distance);
 
                 // Places the child at its desired size, centred on the computed point.
                 child.Arrange(GetRectFromCenter(childPosition, child.DesiredSize));
@@ -1046,7 +1046,7 @@ namespace CarouselControl
             // Perspective divide by depth; the item at the front projects to x = 0.
             double x_prime = (F_P.X * SCALE / F_P.Z);
             // With zero tilt this term is 0 and a point on the ring's plane projects to y = 0.
-            double y_prime = (F_P.Y) + (Math.Cos(focalRadian) * Math.Sin(focalRadian) / (double)(D));
+            double y_prime = (F_P.Y) + (Math.Cos(focalRadian) * Math.Sin(focalRadian) / D);
             y_prime *= D;
             y_prime /= F_P.Z;
 
@@ -1183,7 +1183,7 @@ namespace CarouselControl
         private double DegreesToRadians(double degrees)
         {
             // For example, 180 degrees gives π.
-            return ((double)degrees / 180) * Math.PI;
+            return (degrees / 180) * Math.PI;
         }
 
         private void UpdateChildrenAngles()
@@ -1195,8 +1195,7 @@ namespace CarouselControl
             foreach (FrameworkElement elem in realChildrenList)
             {
                 double startingAngle = index * rotationPerChild;
-                double childAngle = startingAngle;
-                SetChildAngle(elem, childAngle);
+                SetChildAngle(elem, startingAngle);
                 index++;
             }
 

@@ -98,7 +98,7 @@ namespace EvleviaService
                 Hosts = _hosts
             };
 
-            // RunWorkerAsync returns at once, so ServiceStarted is logged before any host is open.
+            // RunWorkerAsync returns at once, so EvleviaService_Started is logged before any host is open.
             // Calling it again while the worker is still busy throws InvalidOperationException.
             _setupThread.RunWorkerAsync(args);
 
@@ -172,7 +172,7 @@ namespace EvleviaService
             {
                 Logger.WriteDebug("Begin loading EVLEVIA Service plug-ins...");
                 // If loading throws, pluginNames stays empty and no plug-in starts, yet
-                // PluginsLoaded is still logged.
+                // EvleviaServicePlugins_Started is still logged.
                 pluginManager.LoadPlugins();
                 pluginNames = pluginManager.GetPluginNames().ToList();
             }

@@ -219,7 +219,7 @@ namespace HealthCenter.CleanupTool
             var names = Registry.Users.GetSubKeyNames();
             var explorerKey = Registry.Users.OpenSubKey(@"S-1-5-18" + UserShellFoldersPath);
 
-            string sid = string.Empty;
+            string userIeFolder = string.Empty;
             string ieFolder = string.Empty;
 
             // using this as the default path in case we don't find anything
@@ -233,14 +233,14 @@ namespace HealthCenter.CleanupTool
                     explorerKey = Registry.Users.OpenSubKey(nm + UserShellFoldersPath);
                     if (explorerKey != null)
                     {
-                        sid = cookies ? (explorerKey.GetValue("Cookies", string.Empty, RegistryValueOptions.DoNotExpandEnvironmentNames) as string) : (explorerKey.GetValue("Cache", string.Empty, RegistryValueOptions.DoNotExpandEnvironmentNames) as string);
+                        userIeFolder = cookies ? (explorerKey.GetValue("Cookies", string.Empty, RegistryValueOptions.DoNotExpandEnvironmentNames) as string) : (explorerKey.GetValue("Cache", string.Empty, RegistryValueOptions.DoNotExpandEnvironmentNames) as string);
                         explorerKey.Close();
-                        if (!string.IsNullOrEmpty(sid))
+                        if (!string.IsNullOrEmpty(userIeFolder))
                         {
                             if (nm.Equals((string)profile["SID"], StringComparison.InvariantCultureIgnoreCase))
                             {
                                 // Delete User Cache
-                                DeleteAction(alsoFireFox, cookies, sid, profile);
+                                DeleteAction(alsoFireFox, cookies, userIeFolder, profile);
                                 deleted = true;
                                 break;
                             }
@@ -251,13 +251,13 @@ namespace HealthCenter.CleanupTool
                 if (!deleted)
                 {
                     // then we delete in the default and hope it's good
-                    sid = ieFolder;
-                    DeleteAction(alsoFireFox, cookies, sid, profile);
+                    userIeFolder = ieFolder;
+                    DeleteAction(alsoFireFox, cookies, userIeFolder, profile);
                 }
             }
 
             // Delete METRO APP Cookies/Cache
-            if (cookies && (8 <= (int)WindowsVersion.Version))
+            if (cookies && WindowsVersion.Version >= OperatingSystemVersion.Windows8)
             {
                 DeleteMetroCookies();
             }

@@ -5,7 +5,6 @@ using System.Security;
 using System.Security.Cryptography;
 using System.Runtime.ConstrainedExecution;
 using System.Runtime.CompilerServices;
-using RuntimeHelpers = Intel.EVLEVIA.Common.Unsafe.GuaranteedCleanup;
 
 namespace Intel.EVLEVIA.Common.Unsafe
 {
@@ -120,7 +119,7 @@ namespace Intel.EVLEVIA.Common.Unsafe
             IntPtr passPtr = IntPtr.Zero;
             // The cleanup delegate runs even if the body throws, so the unmanaged BSTR copy is
             // zeroed and freed in every case.
-            RuntimeHelpers.ExecuteCodeWithGuaranteedCleanup(
+            GuaranteedCleanup.ExecuteCodeWithGuaranteedCleanup(
                 (_) =>
                 {
                     passPtr = Marshal.SecureStringToBSTR(passwordToCheck);
@@ -379,50 +378,50 @@ namespace Intel.EVLEVIA.Common.Unsafe
 			// One random byte is used per output character, plus extra bytes read from the end for
 			// the shuffle. A negative len throws here.
 			byte[] bytes = new byte[len + CharsGroupSizes.Length * 2];
-		    RuntimeHelpers.ExecuteCodeWithGuaranteedCleanup(
+		    GuaranteedCleanup.ExecuteCodeWithGuaranteedCleanup(
 		        (_) =>
 		        {
                     cryptoProvider.GetBytes(bytes);
                     // Creating an array of possible letter types like: [a/A/#/*]
-                    int[] groupSizes = new int[Math.Max(len, CharsGroupSizes.Length)];
+                    int[] groupIndexes = new int[Math.Max(len, CharsGroupSizes.Length)];
                     for (int i = 0; i < CharsGroupSizes.Length; i++)
                     {
-                        groupSizes[i] = i;
+                        groupIndexes[i] = i;
                     }
 
                     // Filling the rest of the array with a randomly chosen letter type                
-                    for (int i = CharsGroupSizes.Length; i < groupSizes.Length; i++)
+                    for (int i = CharsGroupSizes.Length; i < groupIndexes.Length; i++)
                     {
                         // Bytes at these same indices are reused later to pick the character
                         // inside each group, so the group choice and the character choice are tied
                         // together.
-                        groupSizes[i] = (int)bytes[i] % CharsGroupSizes.Length;
+                        groupIndexes[i] = (int)bytes[i] % CharsGroupSizes.Length;
                     }
 
                     // Shuffle the values for a random order
-                    if (groupSizes.Length > 1 && bytes.Length >= groupSizes.Length)
+                    if (groupIndexes.Length > 1 && bytes.Length >= groupIndexes.Length)
                     {
-                        for (int i = 0; i < groupSizes.Length; i++)
+                        for (int i = 0; i < groupIndexes.Length; i++)
                         {
-                            int swap = groupSizes[i];
+                            int swap = groupIndexes[i];
                             // Indexes from the end of the byte array so the shuffle draws on the
                             // trailing extra bytes first.
-                            int j = (int)bytes[bytes.Length - 1 - i] % groupSizes.Length;
-                            groupSizes[i] = groupSizes[j];
-                            groupSizes[j] = swap;
+                            int j = (int)bytes[bytes.Length - 1 - i] % groupIndexes.Length;
+                            groupIndexes[i] = groupIndexes[j];
+                            groupIndexes[j] = swap;
                         }
                     }
 
                     for (int i = 0; i < len; i++)
                     {
-                        int sz = CharsGroupSizes[groupSizes[i]];
+                        int sz = CharsGroupSizes[groupIndexes[i]];
                         int idx = (int)bytes[i] % sz;
                         // Moves the in-group index up to the start of the chosen group in
                         // AllChars. Example: group 2 (lower case) with idx 3 becomes 3 + 10 + 26 =
                         // 39, which is 'd'.
-                        if (groupSizes[i] > 0)
+                        if (groupIndexes[i] > 0)
                         {
-                            for (int j = 0; j < groupSizes[i]; j++) idx += CharsGroupSizes[j];
+                            for (int j = 0; j < groupIndexes[i]; j++) idx += CharsGroupSizes[j];
                         }
                         password.AppendChar((char)(AllChars[idx]));
                     }
@@ -454,7 +453,7 @@ namespace Intel.EVLEVIA.Common.Unsafe
             byte[] computeHashBytes = new byte[sha.HashSize / 8];
             char[] base64Chars = new char[computeHashBytes.Length * 2];
             IntPtr pstr = IntPtr.Zero;
-            RuntimeHelpers.ExecuteCodeWithGuaranteedCleanup(
+            GuaranteedCleanup.ExecuteCodeWithGuaranteedCleanup(
                 (_) =>
                 {
                     if (legacy)
@@ -522,7 +521,7 @@ namespace Intel.EVLEVIA.Common.Unsafe
 			byte[] bytes = new byte[input.Length * 2];
 			IntPtr pstr = IntPtr.Zero;
 			byte[] output = null;
-            RuntimeHelpers.ExecuteCodeWithGuaranteedCleanup(
+            GuaranteedCleanup.ExecuteCodeWithGuaranteedCleanup(
                 (_) =>
                 {
                     pstr = Marshal.SecureStringToGlobalAllocUnicode(input);
@@ -558,7 +557,7 @@ namespace Intel.EVLEVIA.Common.Unsafe
             SecureString aSecureString = new SecureString();
 			byte[] decryptedPassword = null;
 			char[] chars = null;
-            RuntimeHelpers.ExecuteCodeWithGuaranteedCleanup(
+            GuaranteedCleanup.ExecuteCodeWithGuaranteedCleanup(
                 (_) =>
                 {
                     // Must use OAEP to match EncryptSymmetricKeyWithPublicKey. The result is read
@@ -612,7 +611,7 @@ namespace Intel.EVLEVIA.Common.Unsafe
 
             IntPtr bstr1 = IntPtr.Zero, bstr2 = IntPtr.Zero;
 			bool eq = true;
-            RuntimeHelpers.ExecuteCodeWithGuaranteedCleanup(
+            GuaranteedCleanup.ExecuteCodeWithGuaranteedCleanup(
                 (_) =>
                 {
                     bstr1 = Marshal.SecureStringToBSTR(s1); // Appends (null)
@@ -660,7 +659,7 @@ namespace Intel.EVLEVIA.Common.Unsafe
             if (passwordToCheck == null) return false;
             IntPtr passPtr = IntPtr.Zero;
             bool ok = false;
-            RuntimeHelpers.ExecuteCodeWithGuaranteedCleanup(
+            GuaranteedCleanup.ExecuteCodeWithGuaranteedCleanup(
                 (_) =>
                 {
                     passPtr = Marshal.SecureStringToBSTR(passwordToCheck);
@@ -740,7 +739,7 @@ namespace Intel.EVLEVIA.Common.Unsafe
             IntPtr pstr = IntPtr.Zero;
             // I cannot prove that there is no guarantee it would not be executed,
             // so let's do it safe
-            RuntimeHelpers.ExecuteCodeWithGuaranteedCleanup(
+            GuaranteedCleanup.ExecuteCodeWithGuaranteedCleanup(
                 (_) =>
                 {
                     pstr = Marshal.SecureStringToGlobalAllocAnsi(input);
@@ -778,7 +777,7 @@ namespace Intel.EVLEVIA.Common.Unsafe
             SecureString ret = null;
             GCHandle gchChars = new GCHandle();
             GCHandle gchStr = new GCHandle();
-            RuntimeHelpers.ExecuteCodeWithGuaranteedCleanup(
+            GuaranteedCleanup.ExecuteCodeWithGuaranteedCleanup(
                 (_) =>
                 {
                     unsafe

@@ -12,8 +12,8 @@ namespace Intel.EVLEVIA.PCHealthCenter.UI
             {
                 if (!((DateTime)value).Equals(DateTime.MinValue))
                 {
-                    var add = (DateTime)value; 
-                    return add.ToString("g");
+                    var dateTime = (DateTime)value; 
+                    return dateTime.ToString("g");
                 }
             }
             return "--";

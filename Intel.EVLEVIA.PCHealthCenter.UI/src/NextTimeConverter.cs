@@ -14,10 +14,10 @@ namespace Intel.EVLEVIA.PCHealthCenter.UI
             {
                 return value;
             }
-            var add=(DateTime) value;
-            if (add.CompareTo(MinValue) > 0)
+            var dateTime=(DateTime) value;
+            if (dateTime.CompareTo(MinValue) > 0)
             {
-                return add.ToString("g");
+                return dateTime.ToString("g");
             }
             return string.Empty;
         }

@@ -13,7 +13,7 @@ namespace Intel.EVLEVIA.Security.Authenticode {
         /// <summary>
         /// Backing field for SubjectThumbprint.
         /// </summary>
-        private string _finalResultHash;
+        private string _subjectThumbprint;
         private string _rootThumbprint;
         private bool _isSign;
         private bool _fileExist;
@@ -31,8 +31,8 @@ namespace Intel.EVLEVIA.Security.Authenticode {
         }
 
         public string SubjectThumbprint {
-            get { return _finalResultHash; }
-            set { _finalResultHash = value; }
+            get { return _subjectThumbprint; }
+            set { _subjectThumbprint = value; }
         }
 
         public string FileHash {
@@ -97,7 +97,7 @@ namespace Intel.EVLEVIA.Security.Authenticode {
             // Hashes are copied only when the argument has neither of them and the full
             // comparison, including root thumbprint, already holds. This step runs before the root
             // thumbprint is filled in, so a root the argument still lacks blocks the copy.
-            if(fileCertInfo._fileHash == null && fileCertInfo._finalResultHash == null) {
+            if(fileCertInfo._fileHash == null && fileCertInfo._subjectThumbprint == null) {
                 if(IsSignatureEqual(fileCertInfo)) {
                     fileCertInfo.SubjectThumbprint = SubjectThumbprint;
                     fileCertInfo.FileHash = FileHash;
