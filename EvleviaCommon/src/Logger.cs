@@ -76,7 +76,7 @@ namespace EvleviaCommon
             {
                 Layout = new PatternLayout("[%-5level] (%thread) - %message%newline%exception")
             };
-            ((AppenderSkeleton)traceAppender).Threshold = GetLoggingLevelThreshold(_currentVerbosityLevel);
+            traceAppender.Threshold = GetLoggingLevelThreshold(_currentVerbosityLevel);
             traceAppender.ActivateOptions();
 
             return new IAppender[]
@@ -113,7 +113,7 @@ namespace EvleviaCommon
             {
                 Layout = new PatternLayout("[%date] (%thread) %level - %message%newline%exception")
             };
-            ((AppenderSkeleton)consoleAppender).Threshold = GetLoggingLevelThreshold(_currentVerbosityLevel);
+            consoleAppender.Threshold = GetLoggingLevelThreshold(_currentVerbosityLevel);
 
             consoleAppender.ActivateOptions();
             log4net.Config.BasicConfigurator.Configure(consoleAppender);

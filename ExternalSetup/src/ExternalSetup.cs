@@ -96,7 +96,7 @@ namespace ExternalSetup
 			catch (Exception generalExp)
 			{
 				EvleviaLogger.Instance.Error(generalExp);
-				return 1;
+				return (int)ExitCode.Fail;
 			}
 		}
 

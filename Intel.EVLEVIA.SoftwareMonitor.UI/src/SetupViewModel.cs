@@ -153,10 +153,10 @@ namespace Intel.EVLEVIA.SoftwareMonitor.UI
                                                      if (status != Status.Ok)
                                                      {
                                                          closesetupDetailsView = false;
-                                                         if ((int)status == (int)Status.NoFreeDiskSpace ||
-                                                             (int)status == (int)Status.MaxLimitOfMonitoredSelected)
+                                                         if (status == Status.NoFreeDiskSpace ||
+                                                             status == Status.MaxLimitOfMonitoredSelected)
                                                          {
-                                                             var errMsg = ((int)status == (int)Status.NoFreeDiskSpace)
+                                                             var errMsg = (status == Status.NoFreeDiskSpace)
                                                                  ? MessagesId.NoFreeDiskSpaceForConfigurationMenu
                                                                  : MessagesId.MaxLimitMonitoredSelectedMenu;
 

@@ -104,7 +104,6 @@ namespace Shell.UI.Helper
                 profileZipFile.Close();
             }
 
-            var profileZipFile64ByteArray = profileZipFileData;
             var profilePassword =
                 SecurityUtils.ConvertToSecureString(
                     _arguments[ProcessUtils.LaunchedProcEnvVariable.ProcImportProfileZipFilePassword.ToString()]);
@@ -133,7 +132,7 @@ namespace Shell.UI.Helper
             var additionalTokens = new[] { serviceProvisionPIN, serviceProvisionPSK };
 
             var profileId = string.Empty;
-            var importStatus = serviceManager.ImportProfileByIDs(serviceProvisionPassword, profileZipFile64ByteArray,
+            var importStatus = serviceManager.ImportProfileByIDs(serviceProvisionPassword, profileZipFileData,
                 profilePassword, serviceUuid, additionalTokens, out profileId);
 
             // Only status 0 counts as success and writes "True". The profile id is written

@@ -1840,7 +1840,7 @@ namespace SynoLor
                     return getAlarmsStatus;
                 // The firmware keeps at most 5 EVLEVIA alarms. Updating an alarm whose name already
                 // exists is allowed at the limit, but a new name is refused once 5 exist.
-                if (allAlarmClockSettings.Any(alarmSettings => alarmSettings.Name == alarmClockSettings.Name) == false && allAlarmClockSettings.Count == 5)
+                if (allAlarmClockSettings.Any(alarmSettings => alarmSettings.Name == alarmClockSettings.Name) == false && allAlarmClockSettings.Count == AlarmClockSettings.MaxAlarmClockSettings)
                     return Status.MaxLimitReached;
 
                 // Invoke

@@ -149,7 +149,7 @@ namespace EvleviaCommon.Localization
                 }
             }
 
-            // evlevia-3221: This will log an error if the culture string is invalid.
+            // This will log an error if the culture string is invalid.
             if (String.IsNullOrEmpty(cultureStr))
             {
                 return null;

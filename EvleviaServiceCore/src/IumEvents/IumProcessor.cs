@@ -59,7 +59,7 @@ namespace EvleviaServiceCore.IumEvents
             _webSocket = eventSocket;
             _platformDetection = platformDetection;
             var timerCallback = new TimerCallback(SendEulaTimerCallback);
-            _sendEulaTimer = new Timer(timerCallback, null, -1, -1); // create timer but don't start it yet
+            _sendEulaTimer = new Timer(timerCallback, null, Timeout.Infinite, Timeout.Infinite); // create timer but don't start it yet
         }
 
         public void SetEulaTimeout(int timeout) { _eulaTimeout = timeout; }
@@ -93,7 +93,7 @@ namespace EvleviaServiceCore.IumEvents
         {
             if (GetCurrentEulaStatus() != EulaStatus.AcceptedNotSent)
             {
-                _sendEulaTimer.Change(-1, -1);
+                _sendEulaTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 return;
             }
             var evleviaType = _platformDetection.GetEvleviaType();
@@ -101,7 +101,7 @@ namespace EvleviaServiceCore.IumEvents
             {
                 Logger.WriteDebug("Only send EULA Accepted to IUM for EVLEVIA or SBB mode");
                 SetCurrentEulaStatus(EulaStatus.ModeNotSupported);
-                _sendEulaTimer.Change(-1, -1);
+                _sendEulaTimer.Change(Timeout.Infinite, Timeout.Infinite);
                 return;
             }
             if (!_httpSendAndRecieve.GetIsNetworkAvailable())
@@ -114,7 +114,7 @@ namespace EvleviaServiceCore.IumEvents
             if (HttpPostEvent(ium))
             {
                 SetCurrentEulaStatus(EulaStatus.Sent);
-                _sendEulaTimer.Change(-1, -1);
+                _sendEulaTimer.Change(Timeout.Infinite, Timeout.Infinite);
             }
         }
 

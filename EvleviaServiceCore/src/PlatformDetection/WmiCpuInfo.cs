@@ -6,8 +6,6 @@ namespace EvleviaServiceCore.PlatformDetection
 {
     public class WmiCpuInfo : ICpuInfo
     {
-        private const object NullObj = null;
-
         public CpuInfo GetCpuInfo()
         {
             CpuInfo result;

@@ -113,8 +113,7 @@ namespace Intel.EVLEVIA.SoftwareMonitor.UI.ViewModel
                                     continue;
                                 try
                                 {
-                                    var currentFileInfo = fileIter;
-                                    var currentSoftwareMonitorData = LoadSpecificLocal(currentFileInfo.FullName, XmlFileSecurity.None, language);
+                                    var currentSoftwareMonitorData = LoadSpecificLocal(fileIter.FullName, XmlFileSecurity.None, language);
                                     var currentSoftwareData = currentSoftwareMonitorData.SoftwareData;
                                     if (currentSoftwareData != null)
                                         localizedSoftwareData.AddRange(currentSoftwareData);
@@ -178,8 +177,7 @@ namespace Intel.EVLEVIA.SoftwareMonitor.UI.ViewModel
                                     continue;
                                 try
                                 {
-                                    var currentFileInfo = fileIter;
-                                    var currentSoftwareMonitorData = Load(currentFileInfo.FullName, XmlFileSecurity.None, !LoadDefault);
+                                    var currentSoftwareMonitorData = Load(fileIter.FullName, XmlFileSecurity.None, !LoadDefault);
                                     var currentSoftwareData = currentSoftwareMonitorData.SoftwareData;
                                     if (currentSoftwareData != null)
                                         softwareMonitorData.SoftwareData.AddRange(currentSoftwareData);
