@@ -67,7 +67,7 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                 // is kept as Task so later reads see the new action.
                 Task = TaskFolder.RegisterTaskDefinition(TaskName,
                     taskDefinition,
-                    (int)TASK_CREATION.TASK_CREATE_OR_UPDATE,
+                    (int)_TASK_CREATION.TASK_CREATE_OR_UPDATE,
                     "System",
                     null,
                     _TASK_LOGON_TYPE.TASK_LOGON_SERVICE_ACCOUNT,
@@ -125,8 +125,7 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
             get
             {
                 var baseRes = base.Running;
-                // 267009 is treated as the cache task still running.
-                var deleteCacheRes = DeleteCacheEntriesTask != null && DeleteCacheEntriesTask.LastTaskResult == 267009;
+                var deleteCacheRes = DeleteCacheEntriesTask != null && DeleteCacheEntriesTask.LastTaskResult == WindowsTaskSchedulerLastTaskResultTaskIsCurrentlyRunning;
                 if (baseRes)
                 {
                     return true;

@@ -31,11 +31,6 @@ namespace TaskScheduler
         TASK_CREATE_OR_UPDATE = 6
     }
 
-    public enum TASK_CREATION
-    {
-        TASK_CREATE_OR_UPDATE = 6
-    }
-
     public enum _TASK_RUN_FLAGS
     {
         TASK_RUN_IGNORE_CONSTRAINTS = 2
