@@ -31,7 +31,7 @@ namespace Intel.EVLEVIA.Common.UI
         /// C:\App\Documentation\en-US\. This field depends on LocalCulture and ChmPathLocation
         /// being initialised first, so it must stay declared below them.
         /// </summary>
-        static string CultureInfos = Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory)
+        static string CultureDocumentationPath = Path.GetDirectoryName(AppDomain.CurrentDomain.BaseDirectory)
                                      + ChmPathLocation + LocalCulture + Path.DirectorySeparatorChar;
         static HelpProvider()
         {
@@ -50,7 +50,7 @@ namespace Intel.EVLEVIA.Common.UI
         }
         static void Executed(object sender, ExecutedRoutedEventArgs e)
         {
-            HelpMessage.HtmlHelp_HelpContext(0, CultureInfos +
+            HelpMessage.HtmlHelp_HelpContext(0, CultureDocumentationPath +
                                              GetChmFile(sender as FrameworkElement),
                                              GetId(sender as FrameworkElement));
         }

@@ -27,10 +27,10 @@ namespace Intel.EVLEVIA.IsvSdk.Common
 			requestHolder.Version = currentVersion;
 			requestHolder.InnerXml = Serializer.SerializeObject(request);
 
-			var innerXmlDummy = IsvFactory.InvokeIsvSdkMethod("RegisterApplication",
+			var serializedHolder = IsvFactory.InvokeIsvSdkMethod("RegisterApplication",
 				new object[] { Serializer.SerializeObject(requestHolder), applicationName });
 
-			var holder = Serializer.DeserializeObject((string)innerXmlDummy, typeof(XmlHolder)) as XmlHolder;
+			var holder = Serializer.DeserializeObject((string)serializedHolder, typeof(XmlHolder)) as XmlHolder;
 
 			var applicationInfo = Serializer.DeserializeObject(holder.InnerXml, typeof(ApplicationRegistrationInfo)) as ApplicationRegistrationInfo;
 
@@ -67,9 +67,9 @@ namespace Intel.EVLEVIA.IsvSdk.Common
 
 		public string GetApplicationsStatus()
 		{
-			var holderDummy = IsvFactory.InvokeIsvSdkMethod("GetApplicationsStatus", new object[] { currentVersion });
+			var serializedHolder = IsvFactory.InvokeIsvSdkMethod("GetApplicationsStatus", new object[] { currentVersion });
 
-			var holder = Serializer.DeserializeObject((string)holderDummy, typeof(XmlHolder)) as XmlHolder;
+			var holder = Serializer.DeserializeObject((string)serializedHolder, typeof(XmlHolder)) as XmlHolder;
 
 			var result = Serializer.DeserializeObject(holder.InnerXml, typeof(string)) as string;
 
@@ -80,9 +80,9 @@ namespace Intel.EVLEVIA.IsvSdk.Common
 		{
 			var parameters = guid == null ? new object[] { currentVersion } : new object[] { currentVersion, guid };
 
-			var holderDummy = IsvFactory.InvokeIsvSdkMethod("GetAlerts", parameters);
+			var serializedHolder = IsvFactory.InvokeIsvSdkMethod("GetAlerts", parameters);
 
-			var holder = Serializer.DeserializeObject((string)holderDummy, typeof(XmlHolder)) as XmlHolder;
+			var holder = Serializer.DeserializeObject((string)serializedHolder, typeof(XmlHolder)) as XmlHolder;
 
 			var result = Serializer.DeserializeObject(holder.InnerXml, typeof(string)) as string;
 
@@ -91,9 +91,9 @@ namespace Intel.EVLEVIA.IsvSdk.Common
 
 		public byte[] ExportProfile(SecureString servicePassword)
 		{
-			var holderDummy = IsvFactory.InvokeIsvSdkMethod("ExportProfile", new object[] { currentVersion, servicePassword });
+			var serializedHolder = IsvFactory.InvokeIsvSdkMethod("ExportProfile", new object[] { currentVersion, servicePassword });
 
-			var holder = Serializer.DeserializeObject((string)holderDummy, typeof(XmlHolder)) as XmlHolder;
+			var holder = Serializer.DeserializeObject((string)serializedHolder, typeof(XmlHolder)) as XmlHolder;
 
 			var b64String = (string)Serializer.DeserializeObject(holder.InnerXml, typeof(string));
             var bytes = Convert.FromBase64String(b64String);
@@ -110,9 +110,9 @@ namespace Intel.EVLEVIA.IsvSdk.Common
 
 		public int CheckProfile(SecureString encryptionPassword, byte[] profileData)
 		{
-			var holderDummy = IsvFactory.InvokeIsvSdkMethod("CheckProfile", new object[] { currentVersion, encryptionPassword, profileData });
+			var serializedHolder = IsvFactory.InvokeIsvSdkMethod("CheckProfile", new object[] { currentVersion, encryptionPassword, profileData });
 
-			var holder = Serializer.DeserializeObject((string)holderDummy, typeof(XmlHolder)) as XmlHolder;
+			var holder = Serializer.DeserializeObject((string)serializedHolder, typeof(XmlHolder)) as XmlHolder;
 
 			var result = (int)Serializer.DeserializeObject(holder.InnerXml, typeof(int));
 

@@ -15,11 +15,11 @@ namespace Intel.EVLEVIA.IsvSdk.Common
 			{
 				var stream = new MemoryStream();
 				var serializer = new XmlSerializer(obj.GetType());
-				var xmlHolder = new XmlTextWriter(stream, Encoding.UTF8);
+				var xmlWriter = new XmlTextWriter(stream, Encoding.UTF8);
 
-				serializer.Serialize(xmlHolder, obj);
+				serializer.Serialize(xmlWriter, obj);
 
-				result = new UTF8Encoding().GetString(((MemoryStream)xmlHolder.BaseStream).ToArray());
+				result = new UTF8Encoding().GetString(((MemoryStream)xmlWriter.BaseStream).ToArray());
 			}
 			catch (Exception)
 			{

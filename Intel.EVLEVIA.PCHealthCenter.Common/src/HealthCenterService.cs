@@ -102,7 +102,7 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                 // One of the two tasks is always dropped, chosen by the Windows version: above 7
                 // the driver update task goes, otherwise the health check task. If the chosen task
                 // is absent, Remove is given null and removes nothing.
-                intelTaskList.Remove((int)WindowsVersion.Version > 7 
+                intelTaskList.Remove(WindowsVersion.Version > OperatingSystemVersion.Windows7 
                                          ? intelTaskList.Find(task => task.TaskType == TaskType.DellDriverUpdates)
                                          : intelTaskList.Find(task => task.TaskType == TaskType.DellPcHealthCheck));
 
@@ -217,7 +217,7 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                                 .Union(vendorSpecificTasks, vendorSpecificTaskListCompare);
 
 
-                var videoConfiguration = new HealthCenterConfiguration
+                var healthCenterConfiguration = new HealthCenterConfiguration
                 {
                     Items = tasksData.ToList(),
                     TimeOfDay = TimeSpan.FromHours(DefaultTimeOfDay),
@@ -227,38 +227,38 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
 
                 if (originalConfiguration)
                 {
-                    videoConfiguration.IsConfigured = false;
+                    healthCenterConfiguration.IsConfigured = false;
                 }
                 else
                 {
-                    videoConfiguration.IsConfigured = true;
+                    healthCenterConfiguration.IsConfigured = true;
                     // A configured schedule takes its day and time from the first selected task,
                     // not the 2:00 Sunday default.
-                    var firstSelectedTask = videoConfiguration.Items.FirstOrDefault(task => task.IsSelected == true);
+                    var firstSelectedTask = healthCenterConfiguration.Items.FirstOrDefault(task => task.IsSelected == true);
                     if (firstSelectedTask != null)
                     {
-                        videoConfiguration.TimeOfDay = firstSelectedTask.TimeOfDay;
-                        videoConfiguration.DayOfWeek = firstSelectedTask.DayOfWeek;
+                        healthCenterConfiguration.TimeOfDay = firstSelectedTask.TimeOfDay;
+                        healthCenterConfiguration.DayOfWeek = firstSelectedTask.DayOfWeek;
                     }
                 }
 
                 // When no task is scheduled yet, meaning every item is missing or ignored, the
                 // missing tasks fall back to their recommended selection.
-                if (!videoConfiguration.Items.Any(tmpItem => tmpItem != null && tmpItem.Status != TaskStatus.TaskNotExist && tmpItem.Status != TaskStatus.TaskIgnored))
+                if (!healthCenterConfiguration.Items.Any(tmpItem => tmpItem != null && tmpItem.Status != TaskStatus.TaskNotExist && tmpItem.Status != TaskStatus.TaskIgnored))
                 {
-                    foreach (var task in videoConfiguration.Items.Where(task => task != null && task.Status == TaskStatus.TaskNotExist))
+                    foreach (var task in healthCenterConfiguration.Items.Where(task => task != null && task.Status == TaskStatus.TaskNotExist))
                     {
                         task.IsSelected = task.IsTaskRecommended;
                     }
                 }
 
                 // Suppress selecting ignored tasks
-                foreach (var task in videoConfiguration.Items.Where(task => task != null && TaskStatusExtensions.HasFlag(task.Status, TaskStatus.TaskIgnored)))
+                foreach (var task in healthCenterConfiguration.Items.Where(task => task != null && TaskStatusExtensions.HasFlag(task.Status, TaskStatus.TaskIgnored)))
                 {
                     task.IsSelected = false;
                 }
 
-                return videoConfiguration;
+                return healthCenterConfiguration;
             }
         }
 
@@ -402,9 +402,9 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
         {
             // Tasks that exist and are neither ForceOn nor Broken; Except against them with the
             // full comparer leaves only the items whose settings differ from the current schedule.
-            var ss = healthCenterImpl.Tasks();
+            var currentTasks = healthCenterImpl.Tasks();
             // Check if some tasks in the current configuration are broken tasks.
-            var brokenTasks = ss.Where(item =>
+            var brokenTasks = currentTasks.Where(item =>
                 (
                     item.Status != TaskStatus.TaskNotExist && 
                     !TaskStatusExtensions.HasFlag(item.Status, TaskStatus.ForceOn) &&
@@ -412,13 +412,13 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                 )
             );
 
-            var ttl = brokenTasks.ToList();
+            var currentTaskList = brokenTasks.ToList();
 
-            var tasksThatAreDisabled = configuration.Items.Except(ttl, new HealthCenterConfigurationItemFullComparer());
+            var tasksThatAreDisabled = configuration.Items.Except(currentTaskList, new HealthCenterConfigurationItemFullComparer());
 
             // New items, unknown by Guid to the current schedule, that are not selected are taken
             // out below, so they are never scheduled.
-            var tasksThatAreEnabled  = configuration.Items.Except(ss, new HealthCenterConfigurationItemGuidComparer());
+            var tasksThatAreEnabled  = configuration.Items.Except(currentTasks, new HealthCenterConfigurationItemGuidComparer());
 
             var tasksThatAreUnselected = tasksThatAreEnabled.Where(task => task.IsSelected != true);
 

@@ -107,16 +107,16 @@ namespace Intel.EVLEVIA.UI
 		{
 			get
 			{
-				List<BottomAppViewModel> bottomAppVormwModelList = new List<BottomAppViewModel>();
+				List<BottomAppViewModel> bottomAppViewModelList = new List<BottomAppViewModel>();
 
-				BottomAppViewModel bottomAppVormwModelHybrid = LoadHybridBottomApp();
+				BottomAppViewModel bottomAppViewModelHybrid = LoadHybridBottomApp();
 
-				if (bottomAppVormwModelHybrid != null)
+				if (bottomAppViewModelHybrid != null)
 				{
-					bottomAppVormwModelList.Add(bottomAppVormwModelHybrid);
+					bottomAppViewModelList.Add(bottomAppViewModelHybrid);
 				}
 
-				return bottomAppVormwModelList;
+				return bottomAppViewModelList;
 			}
 		}
 

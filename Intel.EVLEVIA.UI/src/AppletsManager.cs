@@ -199,7 +199,7 @@ namespace Intel.EVLEVIA.UI
                     {
                         // For each install-gated Guid the method returns true whether or not the
                         // check passes; a failed check only writes a support message.
-                        if (CheckWifiOnPc())
+                        if (CheckWidiOnPc())
                         {
                             applets.Add(appModel);
                         }
@@ -394,7 +394,7 @@ namespace Intel.EVLEVIA.UI
         /// Determines whether the WIDI is installed on the specified machine.
         /// </summary>
         /// <returns>Returns true if does, else false</returns>
-        public static bool CheckWifiOnPc()
+        public static bool CheckWidiOnPc()
         {
             // Both candidates join the drive from GetcurrentWininstalledDrive with a relative path
             // from resources; the 64-bit location is tried first.
@@ -486,7 +486,7 @@ namespace Intel.EVLEVIA.UI
             string binPathKey = @"PROSetBinDir";
             // Windows version 8 or later selects the first file name, and older versions select
             // the second.
-            string connectCenterName = (int)WindowsVersion.Version >= 8 ? "IntelConnectCenter.exe" : "ccdash.exe";
+            string connectCenterName = WindowsVersion.Version >= OperatingSystemVersion.Windows8 ? "IntelConnectCenter.exe" : "ccdash.exe";
 
             try
             {
@@ -802,12 +802,12 @@ namespace Intel.EVLEVIA.UI
         }
 
         /// <summary>
-        /// Adds the view model only when one of the two CheckWifiOnPc locations passes; otherwise
+        /// Adds the view model only when one of the two CheckWidiOnPc locations passes; otherwise
         /// it writes a support message.
         /// </summary>
         private static void AddWiDiApp(List<object> applets, ApplicationViewModelBase am)
         {
-            if (CheckWifiOnPc())
+            if (CheckWidiOnPc())
             {
                 applets.Add(am);
             }

@@ -210,7 +210,7 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
 			                                               out reqSize);
 
 			var capabilities = BitConverter.ToUInt32(propertyBuffer, 0);
-			return (capabilities & (uint) WinConstants.CM_DEVCAP_UNIQUEID) == (uint) WinConstants.CM_DEVCAP_UNIQUEID;
+			return (capabilities & WinConstants.CM_DEVCAP_UNIQUEID) == WinConstants.CM_DEVCAP_UNIQUEID;
 		}
 
 		private static int GetStringPropertyForDevice(IntPtr info, NativeMethods.SP_DEVINFO_DATA devdata, NativeMethods.DEVPROPKEY key)
@@ -275,7 +275,7 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
 				{
 					uint status, probNum;
 					var configRetVal = NativeMethods.CM_Get_DevNode_Status(out status, out probNum, devInfoData.DevInst, 0);
-					if (configRetVal == 13)
+					if (configRetVal == WinConstants.CR_NO_SUCH_DEVNODE)
 					{
 						//device is disconnected
 						deviceIndex++;
@@ -337,10 +337,10 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
 		                                           string deviceInstanceId)
 		{
 			var deviceDesc = GetDeviceProperty(usbDev, ref devInfoData, WinConstants.SPDRP_DEVICEDESC, GetDeviceName);
-			var classID = GetDeviceProperty(usbDev, ref devInfoData, 2, GetClassId);
-			var hardwareID = GetDeviceProperty(usbDev, ref devInfoData, 7,
+			var classID = GetDeviceProperty(usbDev, ref devInfoData, WinConstants.SPDRP_COMPATIBLEIDS, GetClassId);
+			var deviceClass = GetDeviceProperty(usbDev, ref devInfoData, WinConstants.SPDRP_CLASS,
 			                                   Encoding.GetString);
-			var manufacturer = GetDeviceProperty(usbDev, ref devInfoData, 4, Encoding.GetString);
+			var deviceService = GetDeviceProperty(usbDev, ref devInfoData, WinConstants.SPDRP_SERVICE, Encoding.GetString);
 
 			string hardwareId = null;
 
@@ -363,12 +363,12 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
 				if (deviceDesc.ToLowerInvariant().Contains("game"))
 				{
 					result = new UsbInfoObject(deviceInstanceId, hardwareId, deviceDesc, 5,
-					                           hardwareID, manufacturer, true);
+					                           deviceClass, deviceService, true);
 				}
 			}
 			else
 			{
-				result = new UsbInfoObject(deviceInstanceId, hardwareId, deviceDesc, (int) classID, hardwareID, manufacturer, false);
+				result = new UsbInfoObject(deviceInstanceId, hardwareId, deviceDesc, (int) classID, deviceClass, deviceService, false);
 			}
 
 			return result;
@@ -388,10 +388,10 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
             try
             {
                 int DevInst = 0;
-                int retCode = NativeMethods.CM_Locate_DevNodeA(ref DevInst, null, 0);
+                int retCode = NativeMethods.CM_Locate_DevNodeA(ref DevInst, null, WinConstants.CM_LOCATE_DEVNODE_NORMAL);
                 if (retCode == 0)
                 {
-                    retCode = NativeMethods.CM_Reenumerate_DevNode(DevInst, 4);
+                    retCode = NativeMethods.CM_Reenumerate_DevNode(DevInst, WinConstants.CM_REENUMERATE_ASYNCHRONOUS);
                 }
 
                 return retCode == 0;
@@ -469,7 +469,7 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
 		private static string GetHardwareId(IntPtr usbDev, ref NativeMethods.SP_DEVINFO_DATA devInfoData)
 		{
 			var hardwareId = GetDeviceProperty(usbDev, ref devInfoData,
-			                                   1,
+			                                   WinConstants.SPDRP_HARDWAREID,
 			                                   GetHardwareId);
 			return hardwareId;
 		}

@@ -277,8 +277,8 @@ namespace Intel.EVLEVIA.Common.UI.Controls
                         // "NotifyIcon" property, and that object must in turn have a "NotifyIcon"
                         // property of type NotifyIcon. After the first success the icon is kept in
                         // the static field.
-                        var tabCtrl = Application.Current.MainWindow.GetType().GetProperty("NotifyIcon").GetValue(Application.Current.MainWindow, null);
-                        appNotifyIcon = tabCtrl.GetType().GetProperty("NotifyIcon").GetValue(tabCtrl, null) as NotifyIcon;
+                        var notificationIcon = Application.Current.MainWindow.GetType().GetProperty("NotifyIcon").GetValue(Application.Current.MainWindow, null);
+                        appNotifyIcon = notificationIcon.GetType().GetProperty("NotifyIcon").GetValue(notificationIcon, null) as NotifyIcon;
                         // If no tray icon can be resolved, nothing is shown and the reply callback
                         // is not called.
                         if (appNotifyIcon == null)
@@ -355,8 +355,8 @@ namespace Intel.EVLEVIA.Common.UI.Controls
                 {
                     // The tray icon is resolved the same reflective way as in ShowMsgInThread and
                     // shares the same cached field.
-                    var tabCtrl = Application.Current.MainWindow.GetType().GetProperty("NotifyIcon").GetValue(Application.Current.MainWindow, null);
-                    appNotifyIcon = tabCtrl.GetType().GetProperty("NotifyIcon").GetValue(tabCtrl, null) as NotifyIcon;
+                    var notificationIcon = Application.Current.MainWindow.GetType().GetProperty("NotifyIcon").GetValue(Application.Current.MainWindow, null);
+                    appNotifyIcon = notificationIcon.GetType().GetProperty("NotifyIcon").GetValue(notificationIcon, null) as NotifyIcon;
                     if (appNotifyIcon == null)
                     {
                         return;

@@ -434,11 +434,11 @@ namespace Intel.EVLEVIA.UI.ViewModels
             evleviaService.CheckProfile(encryptionPassword, _encryptedProfileData, out profileDataStatus, out hostName, out isCCFNoteVisible);
 
             EvleviaName = hostName;
-            string ScreenString;
+            string expImpAppsStatus;
             // The profile's own per-area status comes back as an XML string, keyed by area Guid.
-            evleviaService.GetExpImpAppsStatusFromProfile(encryptionPassword, _encryptedProfileData, out ScreenString);
+            evleviaService.GetExpImpAppsStatusFromProfile(encryptionPassword, _encryptedProfileData, out expImpAppsStatus);
             
-            var appsStatuses = StringSerializer.DeserializeObject(ScreenString, typeof(XmlSerializableDictionary<Guid, ExpImpAppStatus>)) as XmlSerializableDictionary<Guid, ExpImpAppStatus>;
+            var appsStatuses = StringSerializer.DeserializeObject(expImpAppsStatus, typeof(XmlSerializableDictionary<Guid, ExpImpAppStatus>)) as XmlSerializableDictionary<Guid, ExpImpAppStatus>;
             // An area stays offered only if it is active both on this PC and in the profile.
             // ImportApps returns a new list, but its items are the cached objects, so the IsActive
             // change persists in _importApps. A Guid missing from the profile dictionary makes the
@@ -638,7 +638,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                         var appsStatuses = StringSerializer.DeserializeObject(appsResults, typeof(XmlSerializableDictionary<Guid, string>)) as XmlSerializableDictionary<Guid, string>;
                         // Success needs both a zero status and no per-area errors. For example,
                         // status 0 with one mail error becomes the fixed failed code.
-                        status = (status == 0 && (appsStatuses == null || appsStatuses.Count == 0)) ? 0 : -2146893823/*APP_STATUS_FAILED*/;
+                        status = (status == 0 && (appsStatuses == null || appsStatuses.Count == 0)) ? 0 : (int)Status.Failed;
                         SetAllErrorNotifications(appsStatuses);
                     };
 
@@ -897,11 +897,11 @@ namespace Intel.EVLEVIA.UI.ViewModels
                 if (_importApps == null)
                 {
                     ServiceManager evleviaService = new ServiceManager();
-                    string ScreenString;
-                    evleviaService.GetExpImpAppsStatus(out ScreenString);
+                    string expImpAppsStatus;
+                    evleviaService.GetExpImpAppsStatus(out expImpAppsStatus);
                     // The indexer is used for each fixed area, so the status dictionary must
                     // contain every area's Guid.
-                    var appsStatuses = StringSerializer.DeserializeObject(ScreenString, typeof(XmlSerializableDictionary<Guid, ExpImpAppStatus>)) as XmlSerializableDictionary<Guid, ExpImpAppStatus>;
+                    var appsStatuses = StringSerializer.DeserializeObject(expImpAppsStatus, typeof(XmlSerializableDictionary<Guid, ExpImpAppStatus>)) as XmlSerializableDictionary<Guid, ExpImpAppStatus>;
                     _importApps = new List<ImportUiApp>
                         {
                             new ImportUiApp

@@ -140,9 +140,8 @@ namespace Intel.EVLEVIA.UI.ViewModels
             UseCustomProductName = StringUtils.ToLowerReplaceCopyrights(ProductName) !=
                                    StringUtils.ToLowerReplaceCopyrights(LocalizedMessages.GetMessage(
                                        MessagesId.AboutApplicationName));
-            var fileNotFoundAlias = false;
-            ShowHomeSubContent = fileNotFound ? fileNotFoundAlias : uiData.AppUpStoreDisplayed;
-            DownloadMoreAppsIsVisible = fileNotFound ? fileNotFoundAlias : uiData.AppUpStoreDisplayed;
+            ShowHomeSubContent = fileNotFound ? false : uiData.AppUpStoreDisplayed;
+            DownloadMoreAppsIsVisible = fileNotFound ? false : uiData.AppUpStoreDisplayed;
 
             MoveToNextPageCommand = new RelayCommand(MoveToNextPageAction);
             MoveToPrevPageCommand = new RelayCommand(MoveToPrevPageAction);
@@ -381,8 +380,8 @@ namespace Intel.EVLEVIA.UI.ViewModels
             {
                 if (!AllUsersGuiData.Instance.LicenseEventSent.Value)
                 {
-                    var retValue = new Thread(new ThreadStart(SendEulaAcceptanceEvent));
-                    retValue.Start();
+                    var sendThread = new Thread(new ThreadStart(SendEulaAcceptanceEvent));
+                    sendThread.Start();
                 }
             }
 

@@ -149,13 +149,13 @@ namespace Intel.EVLEVIA.UsbBlocker.Service.pinvoke
             /// Fixed 256-character buffers inlined in the structure, the same length as
             /// WinConstants.LINE_LEN.
             /// </summary>
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = WinConstants.LINE_LEN)]
             public string Description;
 
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = WinConstants.LINE_LEN)]
             public string MfgName;
 
-            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = 256)]
+            [MarshalAs(UnmanagedType.ByValTStr, SizeConst = WinConstants.LINE_LEN)]
             public string ProviderName;
 
             public System.Runtime.InteropServices.ComTypes.FILETIME DriverDate;
