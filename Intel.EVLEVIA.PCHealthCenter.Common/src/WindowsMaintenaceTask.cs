@@ -42,7 +42,7 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                 // Version 10 or above yields "WinSAT" and anything lower yields "Manual
                 // Maintenance". This test must stay in step with the one in TaskFolderPath, or the
                 // lookup searches the wrong folder.
-                if ((int)WindowsVersion.Version >= 10)
+                if (WindowsVersion.Version >= OperatingSystemVersion.Windows10)
                 {
                     return "WinSAT";
                 }
@@ -198,7 +198,7 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
         {
             get
             {
-                if ((int)WindowsVersion.Version >= 10)
+                if (WindowsVersion.Version >= OperatingSystemVersion.Windows10)
                 {
                     // This folder goes with the name returned by TaskName for the same Windows
                     // version.

@@ -23,8 +23,7 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
         protected const string TaskSchedulerDateTimeFormat = "yyyy-MM-ddTHH:mm:ss";
 
         /// <summary>
-        /// HRESULT raised when the Task Scheduler service is not running. The same value shows up
-        /// below as the signed literal -2147216619.
+        /// HRESULT raised when the Task Scheduler service is not running.
         /// </summary>
         private const uint TaskSchedulerNotRunning = 0x80041315;
 
@@ -520,7 +519,7 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                     {
                         // The scheduler service is not running. It is started and the folder is
                         // fetched once more.
-                        if (e.ErrorCode == -2147216619)
+                        if (e.ErrorCode == unchecked((int)TaskSchedulerNotRunning))
                         {
                             WindowsServiceAPIs.StartService(WindowsServiceAPIs.TaskSchedulerServiceName, 1);
                             return _taskSchedulerClass.GetFolder(TaskFolderPath);
@@ -534,7 +533,7 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                 }
                 catch (ExternalException e1)
                 {
-                    if (e1.ErrorCode == -2147216619) // Failed to retrieve the list of tasks
+                    if (e1.ErrorCode == unchecked((int)TaskSchedulerNotRunning)) // Failed to retrieve the list of tasks
                     {
                         WindowsServiceAPIs.StartService(WindowsServiceAPIs.TaskSchedulerServiceName, 1);
                     }

@@ -113,7 +113,7 @@ namespace Intel.EVLEVIA.ServiceManager.Common
                     EvleviaLogger.Instance.Error("failed to retrieve RSA parameters creating a new RSA pair");
                     EvleviaLogger.Instance.Error(ex);
                     rsa.Clear();//just in case there is a partial key stored.                    
-                    rsa = new RSACryptoServiceProvider(new CspParameters { KeyNumber = (int)(rsaKeyType == RSAKeyType.Signing ? 2 : 1)});
+                    rsa = new RSACryptoServiceProvider(new CspParameters { KeyNumber = (int)(rsaKeyType == RSAKeyType.Signing ? KeyNumber.Signature : KeyNumber.Exchange)});
                     switch (rsaKeyType)
                     {
                         case RSAKeyType.ManagementEncryption:
@@ -131,7 +131,7 @@ namespace Intel.EVLEVIA.ServiceManager.Common
             else
             {
                 rsa.Clear();//just in case there is a partial key stored.
-                rsa = new RSACryptoServiceProvider(new CspParameters() { KeyNumber = (int)(rsaKeyType == RSAKeyType.Signing ? 2 : 1) });
+                rsa = new RSACryptoServiceProvider(new CspParameters() { KeyNumber = (int)(rsaKeyType == RSAKeyType.Signing ? KeyNumber.Signature : KeyNumber.Exchange) });
                 switch (rsaKeyType)
                 {
                     case RSAKeyType.ManagementEncryption:
@@ -166,17 +166,17 @@ namespace Intel.EVLEVIA.ServiceManager.Common
 
         internal void GenerateRSA(SecureString servicePassword)
         {
-            using (var tempRSA = new RSACryptoServiceProvider(new CspParameters { KeyNumber = 1 }))
+            using (var tempRSA = new RSACryptoServiceProvider(new CspParameters { KeyNumber = (int)KeyNumber.Exchange }))
             {
                 _managementRsaParameters = GetRsaParameters(tempRSA, servicePassword, RSAKeyType.ManagementEncryption);
             }
 
-            using (var tempRSA = new RSACryptoServiceProvider(new CspParameters { KeyNumber = 1 }))
+            using (var tempRSA = new RSACryptoServiceProvider(new CspParameters { KeyNumber = (int)KeyNumber.Exchange }))
             {
                 _regularRsaParameters = GetRsaParameters(tempRSA, servicePassword, RSAKeyType.RegularEncryption);
             }
 
-            using (RSACryptoServiceProvider tempRSA = new RSACryptoServiceProvider(new CspParameters { KeyNumber = 2 }))
+            using (RSACryptoServiceProvider tempRSA = new RSACryptoServiceProvider(new CspParameters { KeyNumber = (int)KeyNumber.Signature }))
             {
                 _signingRsaParameters = GetRsaParameters(tempRSA, servicePassword, RSAKeyType.Signing);
             }
@@ -222,7 +222,7 @@ namespace Intel.EVLEVIA.ServiceManager.Common
             if (MyEvleviaUser.IsManager != isManager)
             {
                 MyEvleviaUser.IsManager = isManager;
-                using (var tempRSA = new RSACryptoServiceProvider(new CspParameters { KeyNumber = 1 }))
+                using (var tempRSA = new RSACryptoServiceProvider(new CspParameters { KeyNumber = (int)KeyNumber.Exchange }))
                 {
                     _managementRsaParameters = GetRsaParameters(tempRSA, newPassword, RSAKeyType.ManagementEncryption);
                 }

@@ -1,7 +1,7 @@
 namespace Intel.EVLEVIA.SoftwareMonitor.Service
 {
     /// <summary>
-    /// Has no members and is not referenced by the other classes shown.
+    /// Has no members and is not referenced by any other class.
     /// </summary>
     class SelfMonitor
     {

@@ -75,7 +75,6 @@ namespace Intel.EVLEVIA.UI
 				{
 					if (tmp.TrayIconSuccess != null)
 					{
-						//i90871
 						_okIcon = new Icon(tmp.TrayIconSuccessOriginalString);
 					}
 					if (tmp.TrayIconWarning != null)
@@ -114,7 +113,6 @@ namespace Intel.EVLEVIA.UI
 
 				ToastLauncher.LaunchProcess(path2);
 
-				// i96987
 				ToastProcessMonitor.Instance.ToastNotRunning += delegate
 				{
 					string message;
@@ -382,7 +380,6 @@ namespace Intel.EVLEVIA.UI
 
 			_notifyIcon.ShowBalloonTip(DefaultBalloonTipTimeout, evleviaMessage.ApplicationName, message, tipIcon);
 
-			//workaround for JIRA-573 
 			System.Threading.Thread.Sleep(MinimalBalloonTipTimeoutShowUp); // must be here for incremental messages processing
 		}
 
@@ -438,7 +435,6 @@ namespace Intel.EVLEVIA.UI
 			}
 		}
 
-        //i95887
 		private void NotifyIconCheckForUpdateClick(object sender, EventArgs e)
 		{
 			if (CheckUpdateClick != null)

@@ -31,7 +31,7 @@ namespace Intel.EVLEVIA.Utils
             : base(MessagesId.CommunicationLayerException)
         {
             // With no details given, Bad is the only status that the formatted message can show.
-            _status = (Status)Status.Bad;
+            _status = Status.Bad;
         }
 
         /// <summary>
@@ -44,7 +44,7 @@ namespace Intel.EVLEVIA.Utils
             // s reaches the base as a format argument for the unlocalized
             // CommunicationLayerException text, not as the message itself, and Message does not
             // show it.
-            _status = (Status)Status.Bad;
+            _status = Status.Bad;
         }
 
         /// <summary>
@@ -75,7 +75,7 @@ namespace Intel.EVLEVIA.Utils
         {
             // This path goes through the plain-string base constructor, so EventId is None, unlike
             // the other constructors here.
-            _status = (Status)Status.Bad;
+            _status = Status.Bad;
         }
 
         #endregion

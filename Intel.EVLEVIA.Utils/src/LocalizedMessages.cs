@@ -106,9 +106,9 @@ namespace Intel.EVLEVIA.Utils
             {
                 return string.Empty;
             }
-            // A description whose numeric value is 0 gives the title alone. Any other description
+            // A description of MessagesId.None gives the title alone. Any other description
             // gives "title: description", with each part looked up in Culture.
-            if ((int)description == 0)
+            if (description == MessagesId.None)
             {
                 return GetMessage(title);
             }

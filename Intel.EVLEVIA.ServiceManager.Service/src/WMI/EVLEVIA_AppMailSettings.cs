@@ -57,7 +57,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service.WMI
         {
             if (!Enum.IsDefined(typeof(SendMailFrequency), sendMailFrequency))
             {
-                return -2146893822;
+                return (int)Status.InvalidParameter;
             }
 
             return SafeRunWmiTask(() =>

@@ -207,7 +207,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service.WMI
             }
             catch (Exception)
             {
-                return -2146893823;
+                return ErrorCodes.UnspecifiedError;
             }
         }
 
@@ -232,7 +232,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service.WMI
             }
             catch (Exception)
             {
-                return -2146893823;
+                return ErrorCodes.UnspecifiedError;
             }
         }
 

@@ -69,7 +69,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service.WMI
                 Imports.Messages.AddMessage(evleviaMessage);
                 Imports.IsvManager.UpdateIsvAppSeverityStatus(applicationId);
             });
-            return Imports.ActionLocker.ProcessAction(addIsvMessageLockSettings, applicationId, action, default(int), -2146893803);
+            return Imports.ActionLocker.ProcessAction(addIsvMessageLockSettings, applicationId, action, default(int), (int)Status.OperationLocked);
         }
 
         [ManagementTask]
@@ -79,7 +79,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service.WMI
             isvAppExist = false;
             if (String.IsNullOrEmpty(serializedApplicationRequest))
             {
-                return -2146893822;
+                return (int)Status.InvalidParameter;
             }
 
             int internalResult = IsvSafeRunWmiTask(() =>
@@ -97,7 +97,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service.WMI
         {
             if (String.IsNullOrEmpty(applicationId) || (isvPassword == null))
             {
-                return -2146893822;
+                return (int)Status.InvalidParameter;
             }
 
             return IsvSafeRunWmiTask(() =>
@@ -112,7 +112,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service.WMI
         {
             if (String.IsNullOrEmpty(applicationId) || String.IsNullOrEmpty(applicationRequest) || (isvPassword == null))
             {
-                return -2146893822;
+                return (int)Status.InvalidParameter;
             }
 
             return IsvSafeRunWmiTask(() =>
@@ -127,7 +127,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service.WMI
         {
             if (String.IsNullOrEmpty(applicationId) || String.IsNullOrEmpty(applicationRequest) || (isvPassword == null))
             {
-                return -2146893822;
+                return (int)Status.InvalidParameter;
             }
 
             return IsvSafeRunWmiTask(() =>

@@ -45,7 +45,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service.WMI
         {
             if (!Enum.IsDefined(typeof(MailServerAuthentication), serverAuthentication))
             {
-                return -2146893822;
+                return (int)Status.InvalidParameter;
             }
 
             return SafeRunWmiTask(() => Imports.MailSetting.SetSmtpConfiguration(new SmtpData
@@ -64,7 +64,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service.WMI
         {
             if (!Enum.IsDefined(typeof(MailServerAuthentication), serverAuthentication))
             {
-                return -2146893822;
+                return (int)Status.InvalidParameter;
             }
 
             return SafeRunWmiTask(() =>

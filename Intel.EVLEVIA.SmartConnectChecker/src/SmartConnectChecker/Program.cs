@@ -79,7 +79,7 @@ namespace Intel.EVLEVIA.SmartConnectChecker
                 {
                     // The state method must return a boxed uint or the cast throws and the result
                     // becomes -3; zero means disabled, anything else enabled.
-                    ret = (ReturnValue)((uint)agentConnect.GetMethod("isctGetEnableState").Invoke(null, null) == 0 ? ReturnValue.iSctDisabled : ReturnValue.iSctEnabled);
+                    ret = ((uint)agentConnect.GetMethod("isctGetEnableState").Invoke(null, null) == 0 ? ReturnValue.iSctDisabled : ReturnValue.iSctEnabled);
                 }
 
                 agentConnect.GetMethod("isctDisconnect").Invoke(null, null);

@@ -46,7 +46,7 @@ namespace Intel.EVLEVIA.UI.Internal
 
                 // Setting this before Show makes the window Application.Current.MainWindow from
                 // the moment it first appears.
-                System.Windows.Application.Current.MainWindow = MainApplicationWindow as System.Windows.Window;
+                System.Windows.Application.Current.MainWindow = MainApplicationWindow;
                 MainApplicationWindow.Show(); 
             }
         }

@@ -414,7 +414,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                 NotifyPropertyChanged("PasswordStrength");
 
                 // Once the user types here, FuturePassword switches to this box;
-                // resetPasswordSettingPage is the only shown code that sets the flag back.
+                // resetPasswordSettingPage is the only code that sets the flag back.
                 if (!HaveNewPassword)
                     HaveNewPassword = true;
             }
@@ -771,7 +771,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                 // through the same logic in the other setters and would otherwise recurse.
                 if (ChangeAllAnswers && !RemediationAnswerChanged)
                 {
-                    // Only the shown code sets this flag, and nothing shown resets it. After the
+                    // Only these setters set this flag, and nothing resets it. After the
                     // first clear, later edits never empty the other answers again.
                     RemediationAnswerChanged = true;
                     RemediationAnswerTwo = String.Empty;
@@ -1160,7 +1160,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                     // current values.
                     if (_mailProvidersData != null && _mailProvidersData.FileLoadStatus != ConfigurationFileLoadStatus.Failed)
                     {
-                        { SmtpData smtpData = GetProviderSupported ; if ((object) smtpData != null)
+                        { SmtpData smtpData = GetProviderSupported ; if (smtpData != null)
                         {
                             // Preset values go through the normal setters, which validate and mark
                             // the page changed.
@@ -1318,9 +1318,6 @@ namespace Intel.EVLEVIA.UI.ViewModels
                     (
                         param =>
                             {
-                                // The window passed to the command, used as the parent of the
-                                // progress dialog and closed after the send.
-                                var parent = param;
                                 // Runs inside the progress dialog, so validation and the send
                                 // happen while the dialog shows progress.
                                 Action<Window> action = (wnd =>
@@ -1352,7 +1349,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                                 try
                                 {
                                     // ShowDialog blocks until the action above has finished.
-                                    ProgressBarDialogView pbdv = new ProgressBarDialogView(action,parent){DataContext = new ProgressBarDialogViewModel(),Owner = Application.Current.MainWindow};
+                                    ProgressBarDialogView pbdv = new ProgressBarDialogView(action,param){DataContext = new ProgressBarDialogViewModel(),Owner = Application.Current.MainWindow};
                                     pbdv.ShowDialog();
                                     pbdv.Close();
                                     // Only when a window was passed is it closed; without one the
@@ -2042,7 +2039,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                                 bool res = false;
                                 // Exactly one of the two branches runs, because the index is
                                 // either 0 or 1.
-                                if (SelectedTabIndex == 0)
+                                if (SelectedTabIndex == (int)SelectedTab.General)
                                 {
                                     res = SavePassword(param);
                                     // Assigned whatever the result, but the getter queries the
@@ -2051,7 +2048,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                                 }
                                 // Checked separately, so an index other than 0 or 1 saves nothing
                                 // and res stays false.
-                                if (SelectedTabIndex == 1)
+                                if (SelectedTabIndex == (int)SelectedTab.Email)
                                 {
                                     res = SaveEmail();
                                 }
@@ -2072,7 +2069,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                                             // Validation is switched off so the reloaded page does
                                             // not show errors right away.
                                             NeedToValidateFields = false;
-                                            if (SelectedTabIndex == 0)
+                                            if (SelectedTabIndex == (int)SelectedTab.General)
                                             {
                                                 PasswordSettingHasChanged = false;
                                                 NotifyPropertyChanged("ServcieConfigured");
@@ -2082,7 +2079,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                                                 resetPasswordSettingPage();
                                                 ShieldSource.UpdateShieldSource();
                                             }
-                                            if (SelectedTabIndex == 1)
+                                            if (SelectedTabIndex == (int)SelectedTab.Email)
                                             {
                                                 EmailSettingHasChanged = false;
                                             }
@@ -2459,7 +2456,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                     return null;
 
                 // The tab-wide check comes first, so a valid page shows no field errors.
-                if (SelectedTabIndex == 0 && !IsPasswordSettingsValid && PasswordSettingsValidationRules.ContainsKey(columnName))
+                if (SelectedTabIndex == (int)SelectedTab.General && !IsPasswordSettingsValid && PasswordSettingsValidationRules.ContainsKey(columnName))
                 {
                     var p = PasswordSettingsValidationRules[columnName];
 
@@ -2468,7 +2465,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                      
                 }
                 // An e-mail page with nothing entered counts as valid here and shows no errors.
-                if (SelectedTabIndex == 1 && !IsEmailSettingValid && EmailSettingsValidationRules.ContainsKey(columnName))
+                if (SelectedTabIndex == (int)SelectedTab.Email && !IsEmailSettingValid && EmailSettingsValidationRules.ContainsKey(columnName))
                 {
                     var p = EmailSettingsValidationRules[columnName];
                     return p.Error();

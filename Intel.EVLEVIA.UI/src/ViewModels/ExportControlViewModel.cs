@@ -285,11 +285,9 @@ namespace Intel.EVLEVIA.UI.ViewModels
 
                     PasswordStrengths passwordStrength = PasswordProtection.CalculatePasswordStrength(password);
 
-                    // The strength enum is compared by its integer value. A score under 5 asks the
-                    // user to confirm, and a refusal ends the action; a score of 5 or more goes
-                    // straight to the dialog.
-                    int passwordScore = (int)passwordStrength;
-                    if (passwordScore < 5 && !WarnMessage(Resources.ExportControl_WeakPasswordWarning))
+                    // A strength under StrongMedium asks the user to confirm, and a refusal ends the
+                    // action; StrongMedium or more goes straight to the dialog.
+                    if (passwordStrength < PasswordStrengths.StrongMedium && !WarnMessage(Resources.ExportControl_WeakPasswordWarning))
                     {
                         return; //don't export file if user didn't confirm
                     }
