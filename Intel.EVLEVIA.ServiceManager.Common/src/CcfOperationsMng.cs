@@ -4,7 +4,7 @@
  * conversations. The first read of Instance creates the object, and its constructor starts a
  * message watcher. Each CCF_CHANGED message then reruns InitCCF, which initialises EvleviaCcf and
  * installs the request and new-conversation callbacks only when that succeeds. Incoming
- * conversations reach newConversationHandler, which passes them to the single static delegate bh.
+ * conversations reach newConversationHandler, which passes them to the single static delegate _newEvleviaCcfConversation.
  * Trust checks and registration go to a new ServiceManager object created on each call.
  */
 using System;
@@ -29,11 +29,11 @@ namespace Intel.EVLEVIA.ServiceManager.Common
             EvleviaCcfConversation conversation);
 
         // event for new conversation.
-        private static DlgNewEvleviaCcfConversation bh = null;
+        private static DlgNewEvleviaCcfConversation _newEvleviaCcfConversation = null;
 
         /// <summary>
-        /// Lock-free accessors: each loop reads bh, builds the combined or reduced delegate, and
-        /// publishes it only if bh still holds the value it read. If another thread swapped bh in
+        /// Lock-free accessors: each loop reads _newEvleviaCcfConversation, builds the combined or reduced delegate, and
+        /// publishes it only if _newEvleviaCcfConversation still holds the value it read. If another thread swapped _newEvleviaCcfConversation in
         /// between, CompareExchange returns that other value and the loop retries, so no concurrent
         /// add or remove is lost.
         /// </summary>
@@ -45,10 +45,10 @@ namespace Intel.EVLEVIA.ServiceManager.Common
                 DlgNewEvleviaCcfConversation dlgND;
                 do
                 {
-                    dlg = bh;
+                    dlg = _newEvleviaCcfConversation;
                     dlgND = (DlgNewEvleviaCcfConversation)System.Delegate.Combine(dlg, value);
                 }
-                while (System.Threading.Interlocked.CompareExchange(ref bh, dlgND, dlg) != dlg);
+                while (System.Threading.Interlocked.CompareExchange(ref _newEvleviaCcfConversation, dlgND, dlg) != dlg);
 
             }
 
@@ -58,10 +58,10 @@ namespace Intel.EVLEVIA.ServiceManager.Common
                 DlgNewEvleviaCcfConversation dlgND;
                 do
                 {
-                    dlg = bh;
+                    dlg = _newEvleviaCcfConversation;
                     dlgND = (DlgNewEvleviaCcfConversation)System.Delegate.Remove(dlg, value);
                 }
-                while (System.Threading.Interlocked.CompareExchange(ref bh, dlgND, dlg) != dlg);
+                while (System.Threading.Interlocked.CompareExchange(ref _newEvleviaCcfConversation, dlgND, dlg) != dlg);
             }
         }
 
@@ -133,10 +133,10 @@ namespace Intel.EVLEVIA.ServiceManager.Common
 
         public static void RegisterToNewEvleviaCcfConversation(DlgNewEvleviaCcfConversation dlgNewEvleviaCcfConversation)
         {
-            // Assigns rather than combines: the given delegate replaces whatever bh held,
+            // Assigns rather than combines: the given delegate replaces whatever _newEvleviaCcfConversation held,
             // including handlers added through the event accessors, and passing null removes all
             // notification.
-            bh = dlgNewEvleviaCcfConversation;
+            _newEvleviaCcfConversation = dlgNewEvleviaCcfConversation;
         }
 
         /// <summary>
@@ -304,12 +304,12 @@ namespace Intel.EVLEVIA.ServiceManager.Common
             }
 
             // registered? notify
-            if (bh != null)
+            if (_newEvleviaCcfConversation != null)
             {
                 // Subscribers receive the associate taken from the conversation along with the
                 // conversation itself. SUCCESS is returned after they run, and an exception from a
                 // subscriber propagates out of this callback.
-                bh(conversation.Associate, conversation);
+                _newEvleviaCcfConversation(conversation.Associate, conversation);
             }
             return (int)EvleviaCcf.EvleviaCcfConversation.RequestResponse.SUCCESS;
         }
