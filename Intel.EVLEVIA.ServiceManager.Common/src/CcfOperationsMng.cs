@@ -4,7 +4,8 @@
  * conversations. The first read of Instance creates the object, and its constructor starts a
  * message watcher. Each CCF_CHANGED message then reruns InitCCF, which initialises EvleviaCcf and
  * installs the request and new-conversation callbacks only when that succeeds. Incoming
- * conversations reach newConversationHandler, which passes them to the single static delegate _newEvleviaCcfConversation.
+ * conversations reach newConversationHandler, which passes them to the single static delegate
+ * _newEvleviaCcfConversation.
  * Trust checks and registration go to a new ServiceManager object created on each call.
  */
 using System;
@@ -32,10 +33,10 @@ namespace Intel.EVLEVIA.ServiceManager.Common
         private static DlgNewEvleviaCcfConversation _newEvleviaCcfConversation = null;
 
         /// <summary>
-        /// Lock-free accessors: each loop reads _newEvleviaCcfConversation, builds the combined or reduced delegate, and
-        /// publishes it only if _newEvleviaCcfConversation still holds the value it read. If another thread swapped _newEvleviaCcfConversation in
-        /// between, CompareExchange returns that other value and the loop retries, so no concurrent
-        /// add or remove is lost.
+        /// Lock-free accessors: each loop reads _newEvleviaCcfConversation, builds the combined or
+        /// reduced delegate, and publishes it only if the field still holds the value it read. If
+        /// another thread swapped the field in between, CompareExchange returns that other value and
+        /// the loop retries, so no concurrent add or remove is lost.
         /// </summary>
         private static event DlgNewEvleviaCcfConversation OnNewEvleviaCcfConversation
         {
@@ -133,7 +134,7 @@ namespace Intel.EVLEVIA.ServiceManager.Common
 
         public static void RegisterToNewEvleviaCcfConversation(DlgNewEvleviaCcfConversation dlgNewEvleviaCcfConversation)
         {
-            // Assigns rather than combines: the given delegate replaces whatever _newEvleviaCcfConversation held,
+            // Assigns rather than combines: the given delegate replaces whatever the field held,
             // including handlers added through the event accessors, and passing null removes all
             // notification.
             _newEvleviaCcfConversation = dlgNewEvleviaCcfConversation;

@@ -140,8 +140,8 @@ namespace Intel.EVLEVIA.UI.ViewModels
             UseCustomProductName = StringUtils.ToLowerReplaceCopyrights(ProductName) !=
                                    StringUtils.ToLowerReplaceCopyrights(LocalizedMessages.GetMessage(
                                        MessagesId.AboutApplicationName));
-            ShowHomeSubContent = fileNotFound ? false : uiData.AppUpStoreDisplayed;
-            DownloadMoreAppsIsVisible = fileNotFound ? false : uiData.AppUpStoreDisplayed;
+            ShowHomeSubContent = !fileNotFound && uiData.AppUpStoreDisplayed;
+            DownloadMoreAppsIsVisible = !fileNotFound && uiData.AppUpStoreDisplayed;
 
             MoveToNextPageCommand = new RelayCommand(MoveToNextPageAction);
             MoveToPrevPageCommand = new RelayCommand(MoveToPrevPageAction);
