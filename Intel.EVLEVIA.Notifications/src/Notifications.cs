@@ -177,13 +177,15 @@ namespace Intel.EVLEVIA.Notifications
         {
             var currentUser = WindowsIdentity.GetCurrent().User;
             PipeSecurity pSec = new PipeSecurity();
-            // Grants the group with this well-known SID read, write, attribute and new-instance
-            // rights, so clients running in other processes of the user can connect.
+            // Grants the group with this well-known SID read, write and attribute rights, so
+            // clients running in other processes of the user can connect; only the current user
+            // may create new instances, so no other user can serve this pipe.
             pSec.AddAccessRule(new PipeAccessRule(new SecurityIdentifier("S-1-5-32-545"),
                 PipeAccessRights.ReadData | PipeAccessRights.WriteData | PipeAccessRights.ReadAttributes |
                 PipeAccessRights.WriteAttributes | PipeAccessRights.ReadExtendedAttributes |
-                PipeAccessRights.WriteExtendedAttributes | PipeAccessRights.CreateNewInstance | PipeAccessRights.ReadPermissions,
+                PipeAccessRights.WriteExtendedAttributes | PipeAccessRights.ReadPermissions,
                 AccessControlType.Allow));
+            pSec.AddAccessRule(new PipeAccessRule(currentUser, PipeAccessRights.CreateNewInstance, AccessControlType.Allow));
 
             // Appending the current user's SID to the pipe name gives each user session its own
             // pipe; up to 10 instances, message mode and 1024-byte buffers.

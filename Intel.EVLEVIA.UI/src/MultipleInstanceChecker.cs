@@ -71,8 +71,10 @@ namespace Intel.EVLEVIA.UI
         {
             var pipeSecurity = new PipeSecurity();
             pipeSecurity.AddAccessRule(new PipeAccessRule(new SecurityIdentifier("S-1-5-32-545"),
-                PipeAccessRights.ReadWrite | PipeAccessRights.CreateNewInstance | PipeAccessRights.ReadPermissions,
+                PipeAccessRights.ReadWrite | PipeAccessRights.ReadPermissions,
                 AccessControlType.Allow));
+            // Only the current user may create new instances, so no other user can serve this pipe.
+            pipeSecurity.AddAccessRule(new PipeAccessRule(WindowsIdentity.GetCurrent().User, PipeAccessRights.CreateNewInstance, AccessControlType.Allow));
             using (var serverPipe = new NamedPipeServerStream(pipes.DASHBOARD_PIPE_NAME + WindowsIdentity.GetCurrent().User, PipeDirection.InOut, 10,
                                                               PipeTransmissionMode.Message, PipeOptions.None, 1024, 1024, pipeSecurity))
             {

@@ -1,9 +1,9 @@
 /*
  * Code-signs a file with Authenticode by running PowerShell commands in an in-process runspace.
  * The certificate path, password and target path are passed in as runspace variables. The
- * certificate is loaded from the file, optionally added to the local machine's trusted root store,
- * and the signing output is scanned for a valid status. Signing is tried first with the store step
- * and, if that throws, retried once without it.
+ * certificate is loaded from the file and the signing output is scanned for a valid status. Neither
+ * attempt adds the certificate to the local machine's trusted root store, which would make anything
+ * signed with its key trusted machine-wide; if the first attempt throws, signing is retried once.
  */
 using System;
 using System.Collections.ObjectModel;
@@ -22,7 +22,7 @@ namespace Intel.EVLEVIA.Utils
             {
                 // Any failure of the first attempt leads to the retry, including output without a
                 // valid status. A failure during the retry propagates to the caller.
-                PerformSigning(certPath, certPass, appPath, true);
+                PerformSigning(certPath, certPass, appPath, false);
             }
             catch (Exception e)
             {

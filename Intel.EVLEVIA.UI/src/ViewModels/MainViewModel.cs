@@ -263,13 +263,15 @@ namespace Intel.EVLEVIA.UI.ViewModels
         {
 
             var pipeSercurity = new PipeSecurity();
-            // Local users get read/write access and may create new instances of this pipe, so
-            // non-elevated user clients can connect.
+            // Local users get read/write access, so non-elevated user clients can connect. Only
+            // this program's own user may create new instances of this pipe, so no other user can
+            // stand in as its server.
             pipeSercurity.AddAccessRule(new PipeAccessRule(
                         new SecurityIdentifier("S-1-5-32-545"), //BUILTIN_USERS_SID,
-                        PipeAccessRights.ReadWrite | PipeAccessRights.CreateNewInstance | PipeAccessRights.ReadPermissions,
+                        PipeAccessRights.ReadWrite | PipeAccessRights.ReadPermissions,
                         AccessControlType.Allow)
                     );
+            pipeSercurity.AddAccessRule(new PipeAccessRule(WindowsIdentity.GetCurrent().User, PipeAccessRights.CreateNewInstance, AccessControlType.Allow));
 
             //Two way stream that runs impersonated in user space.
             var npss = new NamedPipeServerStream(_pipeName, PipeDirection.InOut, 10,

@@ -781,7 +781,7 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
                     CertificateOperations.AddTlsCertificateCache(request.Address.Host, x509_chain);
                 }
             }
-            return true;
+            return sslPolicyErrors == SslPolicyErrors.None;
         }
 
         private X509Certificate LocalCertificateSelectionSink(object sender,
