@@ -34,10 +34,13 @@ namespace Intel.EVLEVIA.BackupRecover.Service
         public override void Start()
         {
             // When not yet configured, runs one update at once, so a backup task that is already
-            // enabled is picked up without waiting for it to change.
+            // enabled is picked up without waiting for it to change. If that changes the state,
+            // this object has been replaced and its successor has started, so it stops here.
             if (Context.Data.BackupRecoverConfigurationState == BackupRecoverConfigurationState.NotConfigured)
             {
                 WindowsBackupRestoreTaskUpdate(null);
+                if (Context.Data.BackupRecoverConfigurationState != BackupRecoverConfigurationState.NotConfigured)
+                    return;
             }
             Context.WindowsBackupRestoreTask.TaskUpdateEvent += WindowsBackupRestoreTaskUpdate;
             try

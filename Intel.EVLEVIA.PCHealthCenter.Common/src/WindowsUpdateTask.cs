@@ -119,8 +119,11 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                     bool isConsistent = true;
 
                     isConsistent &= _automaticUpdates.ServiceEnabled;
+                    // Daily is scheduled as automatic updates turned off.
                     isConsistent &= _automaticUpdates.Settings.NotificationLevel ==
-                                    AutomaticUpdatesNotificationLevel.aunlScheduledInstallation;
+                                    (TaskFrequency == TaskFrequency.Daily
+                                         ? AutomaticUpdatesNotificationLevel.aunlDisabled
+                                         : AutomaticUpdatesNotificationLevel.aunlScheduledInstallation);
                     switch (TaskFrequency)
                     {
                         case TaskFrequency.Weekly:
@@ -227,10 +230,18 @@ namespace Intel.EVLEVIA.PCHealthCenter.Common
                 _watcher = new Timer((o) =>
                     {
                         // The refresh runs under the process identity rather than an impersonated
-                        // caller.
-                        using (new RevertToSelfContext())
+                        // caller. A failed refresh is logged, as an exception on the timer's
+                        // thread would end the process.
+                        try
                         {
-                            _automaticUpdates.Settings.Refresh();    
+                            using (new RevertToSelfContext())
+                            {
+                                _automaticUpdates.Settings.Refresh();    
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            Logger.Error(ex);
                         }
                         if (TaskUpdateEvent != null)
                         {

@@ -115,7 +115,12 @@ namespace Intel.EVLEVIA.ServiceManager.Service
         {
             string cleanXmlMessage;
 
-            ValidateSignature(ccfId, signedXmlMessage, out cleanXmlMessage, out isTrusted);
+            int result = ValidateSignature(ccfId, signedXmlMessage, out cleanXmlMessage, out isTrusted);
+            if (result != ErrorCodes.Success)
+            {
+                decryptedXmlMessage = string.Empty;
+                return result;
+            }
 
             CcfMessage ccfMessageObject = CcfMessage.ExtractTheMessage(cleanXmlMessage);
 

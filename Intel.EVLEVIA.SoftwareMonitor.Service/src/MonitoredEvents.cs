@@ -36,9 +36,9 @@ namespace Intel.EVLEVIA.SoftwareMonitor.Service
 
         private static List<Record> GetExpiredAgentEvents(IEnumerable<Record> agentPresenceLogs)
         {
-            // Slot 7 of EventData holds the agent state. Only records whose state equals
-            // ApplicationDeleted count as expired. A record with fewer than eight entries throws.
-            return agentPresenceLogs.Where(record => record.EventData[7] == (uint)AgentState.ApplicationDeleted ).ToList();
+            // Slot 7 of EventData holds the agent state; only records whose state is Expired
+            // count. A record with fewer than eight entries throws.
+            return agentPresenceLogs.Where(record => record.EventData[7] == (uint)AgentState.Expired ).ToList();
         }
     }
 }

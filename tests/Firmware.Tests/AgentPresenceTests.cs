@@ -24,8 +24,7 @@ namespace Firmware.Tests
             amt.AgentPresence.Remote.DeleteAgent("UsbBlocker");
 
             Assert.Empty(amt.AgentPresence.Remote.GetAllAgents());
-            // The deletion is in the firmware event log as an agent presence event, the way the
-            // software monitor finds deleted agents.
+            // The deletion is in the firmware event log as an agent presence event.
             var last = amt.Events.Log.GetAllRecords().Last();
             Assert.Equal(18u, last.SensorType.Id);
             Assert.Equal(10u, last.EventType.Id);

@@ -105,6 +105,16 @@ namespace ServiceFeatures.Tests
             Assert.False(task.Ignore);
             Assert.True(task.State.HasFlag(TaskStatus.Misconfigured));
         }
+
+        [Fact]
+        public void WindowsUpdateScheduledDailyIsTurnedOffAndConsistent()
+        {
+            var task = TasksFactory.GetTask(new TaskData { Name = "Windows Update", TaskType = TaskType.WindowsUpdate,
+                TaskFrequency = TaskFrequency.Daily, TimeOfDay = new TimeSpan(3, 0, 0), IsPcHealthTask = true }, EvleviaLogger.Instance);
+            task.ScheduleTask();
+
+            Assert.True(task.IsConfigurationConsistent);
+        }
     }
 
     public class WindowsBackupTaskTests

@@ -160,6 +160,10 @@ namespace ServiceHost.Tests
             Assert.NotEqual(signed, tampered);
             Assert.Equal((int)Status.Failed, EVLEVIA_CcfOperations.ValidateSignature(Guid.NewGuid().ToString(), tampered, out clean, out trusted));
             Assert.Equal(string.Empty, clean);
+            // A USB unblock answer that fails the check is refused as corrupted, before it is read.
+            int actionResult;
+            Assert.Equal((int)Status.Failed, EVLEVIA_CcfOperations.RemoteUsbUnblockDevice(Guid.NewGuid().ToString(), tampered, HostedService.Password.ToCharArray(), out actionResult));
+            Assert.Equal((int)CcfUsbUnblockResult.CantDecryptMessage, actionResult);
         }
     }
 }
