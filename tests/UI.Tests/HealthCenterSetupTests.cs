@@ -134,5 +134,14 @@ namespace UI.Tests
                 Assert.Equal(TaskFrequency.Weekly, item.RunInterval);
             });
         }
+
+        [Fact]
+        public void AStatusWithoutTextOfItsOwnShowsItsName()
+        {
+            var task = Task("Defragment disks", true, 1);
+            task.Status = TaskStatus.CriticalFail;
+
+            Assert.Equal("CriticalFail", new HealthCenterTaskViewModel(task).LastRunStatus);
+        }
     }
 }

@@ -19,9 +19,14 @@ namespace Intel.EVLEVIA.PCHealthCenter.UI.ViewModel
 
     internal static class ConfigurationStatusExtensions
     {
+        /// <summary>
+        /// A status with no text of its own, such as the collapsed Repairing or CriticalFail, shows
+        /// its name.
+        /// </summary>
         internal static string ToDisplayName(this TaskStatus value)
         {
-            return ConfigurationStatusNameConverter.LastRunStatusText[value];
+            string text;
+            return ConfigurationStatusNameConverter.LastRunStatusText.TryGetValue(value, out text) ? text : value.ToString();
         }
     }
 

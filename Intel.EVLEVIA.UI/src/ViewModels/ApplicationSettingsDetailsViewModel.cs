@@ -1978,9 +1978,9 @@ namespace Intel.EVLEVIA.UI.ViewModels
         }
 
         /// <summary>
-        /// Sends the security questions and answers to the service when the question differs from
-        /// the stored one or all three answers were re-entered. With no password and neither
-        /// question nor answer set, nothing is sent.
+        /// Sends the security questions and answers to the service when all three answers were
+        /// re-entered; a new question needs its answers. With no password and neither question nor
+        /// answer set, nothing is sent.
         /// </summary>
         private void ResetRemediationInfo(SecureString password, string remediationQuestion, string remediationAnswer)
         {
@@ -1995,11 +1995,9 @@ namespace Intel.EVLEVIA.UI.ViewModels
             }
 
             ServiceManager.Common.ServiceManager serviceManager = new ServiceManager.Common.ServiceManager();
-            string oldremediationQuestion;
-            serviceManager.GetRemediationQuestion(out oldremediationQuestion);
-            // Example: keeping the stored questions with all answers still masked skips the call,
-            // so the masked text is never saved as an answer.
-            if (remediationQuestion != oldremediationQuestion || NonDefaultRemediationAnswers())
+            // Example: any answer still masked skips the call, also for a new question, so the
+            // masked text is never saved as an answer.
+            if (NonDefaultRemediationAnswers())
             {
                 // The packed answer string is converted to a SecureString for the call, and the
                 // password authorises it.

@@ -324,8 +324,8 @@ namespace Intel.EVLEVIA.UI.ViewModels
 
         /// <summary>
         /// Lets the user pick a file, reads all of its bytes and runs CheckProfile. Any exception,
-        /// including one thrown inside CheckProfile, is logged and swallowed, so the screen stays
-        /// on whatever page it last set.
+        /// including one thrown inside CheckProfile, is logged and shown as an import failure, and
+        /// the screen goes back to its initial page.
         /// </summary>
         private void SelectImportFile()
         {
@@ -364,6 +364,8 @@ namespace Intel.EVLEVIA.UI.ViewModels
             catch (Exception e)
             {
                 EvleviaLogger.Instance.Error(e);
+                ShowInitialPage = true;
+                MessageBoxView.Error(Resources.ImportControl_UnableToImportMessage);
             }
         }
 

@@ -1297,6 +1297,7 @@ namespace Intel.EVLEVIA.UI.ViewModels
                     var applicationViewModel = AppletsManager.CreateNewAppletViewModel(isvApplication);
                     if (index == -1)
                     {
+                        applicationViewModel.ItemSelected = OnItemSelected;
                         _applets.Add(applicationViewModel);
                         SetApplets(_applets);
                         return;
@@ -1467,9 +1468,9 @@ namespace Intel.EVLEVIA.UI.ViewModels
         private void AddUnsignedApplets()
         {
             // Runs after configuration ends. It gets the unsigned UI applications from the service
-            // manager and builds view models for any GUIDs not already in this batch, using the
-            // default applets list. It appends them and re-sorts the whole list with the applet
-            // manager's sort. Errors are logged and leave the list unchanged.
+            // manager and builds view models for any GUIDs not already listed or in this batch,
+            // using the default applets list. It appends them and re-sorts the whole list with the
+            // applet manager's sort. Errors are logged and leave the list unchanged.
             try
             {
                 var serviceManager = new ServiceManager.Common.ServiceManager();
@@ -1481,9 +1482,8 @@ namespace Intel.EVLEVIA.UI.ViewModels
                     var applications = new List<object>();
                     foreach (var app in unsignedApplications.Where(app => !(app == null)))
                     {
-                        // Skips duplicates only within this batch; entries already in _applets are
-                        // not compared.
-                        if (applications.Any(tmpApp => (tmpApp != null && ((ApplicationViewModelBase)tmpApp).Guid == app.Guid)))
+                        // Skips entries already in _applets or in this batch.
+                        if (_applets.Concat(applications).Any(tmpApp => (tmpApp != null && ((ApplicationViewModelBase)tmpApp).Guid == app.Guid)))
                             continue;
                         AppletsManager.AddApplicationToAppletsIfNeeded(app, AppletsManager.DefaultApplets, applications);
                         var index = applications.FindIndex(tmpApp => (tmpApp != null && ((ApplicationViewModelBase)tmpApp).Guid == app.Guid));
