@@ -142,6 +142,9 @@ namespace HLAPI.Services
             bool isNewSequence;
             lock (this.sequences)
             {
+                // The number half the 16-bit range ahead is forgotten, so numbers count as new
+                // again once the sender's sequence wraps, and the set stays bounded.
+                this.sequences.Remove(Tuple.Create(eventArgs.SenderGuid.ToString(), (int)(ushort)(eventArgs.SequenceNumber + 0x8000)));
                 isNewSequence = this.sequences.Add(Tuple.Create(eventArgs.SenderGuid.ToString(), (int)eventArgs.SequenceNumber));
             }
 

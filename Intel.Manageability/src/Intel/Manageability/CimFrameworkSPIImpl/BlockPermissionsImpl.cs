@@ -177,7 +177,7 @@ namespace Intel.Manageability.CimFrameworkSPIImpl
             }
 
             _members = newMembers;
-            _memberCount--;
+            _memberCount = j;
         }
         #endregion
 

@@ -539,10 +539,9 @@ namespace Intel.Manageability.HardwareAssets
                 // into catching this kind of code specific errors.
                 if (we.Message.Contains("Not Found")) // catching HTTP specific error code
                 {
-                    // Only errors whose message contains "Not Found" are rethrown. Any other
-                    // failure is swallowed, leaving Batteries either unassigned or partly filled.
                     throw new HardwareAssetManagabilityException("The information about the batteries cannot be retrieved", "GetBatteries", machineAddress, HardwareAssetFailure.GeneralError, "");
                 }
+                throw new HardwareAssetManagabilityException(we.Message, "GetBatteries", machineAddress, HardwareAssetFailure.GeneralError, "");
             }
         }
         /// <summary>
