@@ -38,7 +38,7 @@ namespace Intel.EVLEVIA.BackupRecover.Common
 
         /// <summary>
         /// Builds a display string, not a number. It reports "Disconnected" when the drive is not
-        /// ready or reading it throws an IOException.
+        /// ready or reading it throws an IOException or ArgumentException.
         /// </summary>
         public string FileHistoryTargetCapacity
         {
@@ -71,12 +71,7 @@ namespace Intel.EVLEVIA.BackupRecover.Common
                     }
 
                 }
-                catch (IOException exception)
-                {
-                    EvleviaLogger.Instance.Error(exception);
-                    capacityMessage = "Disconnected";
-                }
-                catch (ArgumentException exception)
+                catch (Exception exception) when (exception is IOException || exception is ArgumentException)
                 {
                     EvleviaLogger.Instance.Error(exception);
                     capacityMessage = "Disconnected";

@@ -10,22 +10,13 @@ namespace Intel.EVLEVIA.IsvSdk.Common
 	{
 		public static string SerializeObject(object obj)
 		{
-			string result = String.Empty;
-			try
-			{
-				var stream = new MemoryStream();
-				var serializer = new XmlSerializer(obj.GetType());
-				var xmlWriter = new XmlTextWriter(stream, Encoding.UTF8);
+			var stream = new MemoryStream();
+			var serializer = new XmlSerializer(obj.GetType());
+			var xmlWriter = new XmlTextWriter(stream, Encoding.UTF8);
 
-				serializer.Serialize(xmlWriter, obj);
+			serializer.Serialize(xmlWriter, obj);
 
-				result = new UTF8Encoding().GetString(((MemoryStream)xmlWriter.BaseStream).ToArray());
-			}
-			catch (Exception)
-			{
-				throw;
-			}
-			return result;
+			return new UTF8Encoding().GetString(((MemoryStream)xmlWriter.BaseStream).ToArray());
 		}
 
 

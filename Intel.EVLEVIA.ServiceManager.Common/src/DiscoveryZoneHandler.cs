@@ -138,10 +138,9 @@ namespace Intel.EVLEVIA.ServiceManager.Common
                         return false;
                     commandKey.SetValue(string.Empty, SynoLorExePath + " \"%1\"");
                 }
+                using (var defaultIcon = protocolKey.CreateSubKey("DefaultIcon"))
+                    defaultIcon.SetValue(string.Empty, SynoLorExePath);
             }
-            using (var key = Registry.ClassesRoot.OpenSubKey(SynoLorProtocolName, true))
-            using (var defaultIcon = key.CreateSubKey("DefaultIcon"))
-                defaultIcon.SetValue(string.Empty, SynoLorExePath);
             return true;
         }
 

@@ -204,7 +204,6 @@ namespace Intel.EVLEVIA.ServiceManager.Common
 
             if (_sessionData.SessionStartTimeStamp != 0 && _sessionData.SessionUnlockTimeStamp != 0)
             {
-                var startTime = new DateTime(_sessionData.SessionStartTimeStamp);
                 var unlockTime = new DateTime(_sessionData.SessionUnlockTimeStamp);
 
                 if (unlockTime.Equals(DateTime.MaxValue))

@@ -80,11 +80,8 @@ namespace Intel.EVLEVIA.ServiceManager.Service
         /// </summary>
         ~Messages()
         {
-            // Right before we destroy, write out our severity state to disk.  Need this so we are
-            // able to fix issues if the service process is nuked and then restarted.
-            SaveMessagesSeverityState();
-
-            // Dispose of other resources.
+            // Dispose writes out our severity state to disk right before we destroy.  Need this so
+            // we are able to fix issues if the service process is nuked and then restarted.
             Dispose();
         }
 

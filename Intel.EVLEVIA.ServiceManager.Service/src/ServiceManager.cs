@@ -419,11 +419,7 @@ namespace Intel.EVLEVIA.ServiceManager.Service
 
                 if (configuredRegKey == null)
                 {
-                    Registry.LocalMachine.CreateSubKey("Software\\Intel\\Intel(R) Small Business Advantage").Close();
-                    configuredRegKey =
-                    Registry.LocalMachine.OpenSubKey(
-                        "Software\\Intel\\Intel(R) Small Business Advantage",
-                        true);
+                    configuredRegKey = Registry.LocalMachine.CreateSubKey("Software\\Intel\\Intel(R) Small Business Advantage");
                 }
 
                 configuredRegKey.SetValue("ServiceConfigured", ServiceConfigured ? 1 : 0);

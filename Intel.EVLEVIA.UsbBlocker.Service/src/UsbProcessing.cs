@@ -868,16 +868,15 @@ namespace Intel.EVLEVIA.UsbBlocker.Service
 
         private void UpdateWhiteListDevice(USBInstanceInfoData deviceInstance, string deviceId)
         {
-            UsbDevice associatedDevice = WhiteList.Find(device => device.DeviceInstanceId == deviceId);
-            if(associatedDevice!=null)
+            int index = WhiteList.FindIndex(device => device.DeviceInstanceId == deviceId);
+            if (index != -1)
             {
-                WhiteList[WhiteList.FindIndex(device => device.DeviceInstanceId == deviceId)] = deviceInstance.usbInfoObject.Device;
+                WhiteList[index] = deviceInstance.usbInfoObject.Device;
             }
         }
 
         /// <summary>
-        /// Like the blocking branch of ScanDevices but without any enabling, and with the
-        /// BlockedDevices insert taken under _sync.
+        /// Like the blocking branch of ScanDevices but without any enabling.
         /// </summary>
         private void DisableAllUsbDevices(bool game)
         {

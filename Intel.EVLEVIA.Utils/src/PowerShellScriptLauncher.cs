@@ -52,8 +52,8 @@ namespace Intel.EVLEVIA.Utils
             //Load the certificate
             pipeline.Commands.AddScript(ScriptLoadCert);
 
-            // Writing to LocalMachine\Root needs administrative rights. The retry path skips this
-            // whole block.
+            // Writing to LocalMachine\Root needs administrative rights. Neither attempt of SignFile
+            // asks for this block.
             if (addToCertStore)
             {
                 //Add the certificate to trusted root store

@@ -3450,16 +3450,6 @@ namespace SynoLor
         }
 
         /// <summary>
-        /// Checks whether the current instance runs on an EVLEVIA machine
-        /// </summary>
-        /// <param name="returnStatus">Status of the check</param>
-        /// <returns>Whether the machine is an EVLEVIA machine</returns>
-        private static bool IsSbt(out Status returnStatus)
-        {
-            return IsSbt(_instance, out returnStatus);
-        }
-
-        /// <summary>
         /// Checks whether the given manager runs on an EVLEVIA machine
         /// </summary>
         /// <param name="manager">Manager to check</param>

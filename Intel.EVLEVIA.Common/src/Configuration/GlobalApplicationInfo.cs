@@ -167,13 +167,8 @@ namespace Intel.EVLEVIA.Common.Configuration
             {
                 if (_uiSettingsData == null && !_corruptedRetrieved)
                 {
-                    lock (SynchRoot)
-                    {
-                        if (_uiSettingsData == null)
-                        {
-                            _uiSettingsData = UISettingsData;
-                        }
-                    }
+                    // Loading the settings records whether they are corrupted.
+                    _uiSettingsData = UISettingsData;
                 }
 
                 return _corrupted;

@@ -541,11 +541,6 @@ namespace Intel.EVLEVIA.ServiceManager.Service.WMI
                 },
                 out isServiceReady);
 
-            if (result != WmiOkResult)
-            {
-                isServiceReady = false;
-            }
-
             return result;
         }
 

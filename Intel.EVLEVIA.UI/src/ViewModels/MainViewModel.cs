@@ -1295,9 +1295,9 @@ namespace Intel.EVLEVIA.UI.ViewModels
                 if (AppletsManager.ValidateApp(isvApplication))
                 {
                     var applicationViewModel = AppletsManager.CreateNewAppletViewModel(isvApplication);
+                    applicationViewModel.ItemSelected = OnItemSelected;
                     if (index == -1)
                     {
-                        applicationViewModel.ItemSelected = OnItemSelected;
                         _applets.Add(applicationViewModel);
                         SetApplets(_applets);
                         return;
@@ -1307,7 +1307,6 @@ namespace Intel.EVLEVIA.UI.ViewModels
                     bool selected = (SelectedItemViewModel == _applets[index]);
 
                     _applets[index] = applicationViewModel;
-                    ((ApplicationViewModelBase)_applets[index]).ItemSelected = OnItemSelected;
                     if (selected)
                     {
                         OnItemSelected(Applets.FirstOrDefault(tmpApp => (tmpApp != null && ((ApplicationViewModelBase)tmpApp).Guid == new Guid(guid))));

@@ -31,8 +31,9 @@ namespace Intel.EVLEVIA.UI.ViewModels
     class ProgressViewModel : ViewModelBase
     {
         /// <summary>
-        /// Held inside the dispatcher call in LaunchProgressWindow, so only one caller at a time
-        /// runs the check for an existing view and creates one.
+        /// Held inside the dispatcher call in LaunchProgressWindow, so only the UI thread takes it;
+        /// the dispatcher already runs one launch at a time, and a launch from the dialog's nested
+        /// message loop re-enters it.
         /// </summary>
         private static readonly object SynchProgressWindowLaunch = new object();
 

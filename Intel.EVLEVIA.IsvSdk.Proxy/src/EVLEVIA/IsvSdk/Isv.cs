@@ -146,14 +146,7 @@ namespace Intel.EVLEVIA.IsvSdk
                                 // Server is busy with other Isv. 
                                 
                                 var randomtimeOut = new Random().Next(3000, 11000);
-                                try
-                                {
-                                    System.Threading.Thread.Sleep(randomtimeOut);
-                                }
-                                catch (System.TimeoutException)
-                                {
-                                    throw new System.TimeoutException(IsvResources.UI_communication_exception);
-                                }
+                                System.Threading.Thread.Sleep(randomtimeOut);
 
                                 srw.Write(writeLines);
                                 readLines = srw.Read(2);

@@ -1767,10 +1767,6 @@ namespace HLAPI.Wireless
                 if (_securityAdministrationService != null)
                 {
                     _securityAdministrationService.Dispose();
-                }
-
-                if (_securityAdministrationService != null)
-                {
                     _securityAdministrationService = null;
                 }
 

@@ -93,24 +93,22 @@ namespace Intel.Manageability.Impl
                             AddCertificateWithRetHandle(certificateArr[i], out existArr[i]);
                         }
                     }
-                    catch (CertificateManagementManageabilityException e)
+                    catch (CertificateManagementManageabilityException)
                     {
                         // Any failure rolls back the certificates added by this call, and the
                         // exception is then rethrown so the caller sees that the chain was not added.
+                        //Remove the certificates of this chain that were added before the failure
+                        for (i--; i >= 0; i--)
                         {
-                            //Remove the certificates of this chain that were added before the failure
-                            for (i--; i >= 0; i--)
+                            // The element that failed is never removed, because the backward
+                            // walk starts one below it. If the first element fails, i becomes
+                            // -1 and nothing is removed.
+                            if (!existArr[i])
                             {
-                                // The element that failed is never removed, because the backward
-                                // walk starts one below it. If the first element fails, i becomes
-                                // -1 and nothing is removed.
-                                if (!existArr[i])
-                                {
-                                    // Uses the X509Certificate2 overload. It decides between
-                                    // trusted-root and ordinary removal by comparing subject and
-                                    // issuer, which mirrors the test used when adding.
-                                    RemoveCertificate(certificateArr[i]);
-                                }
+                                // Uses the X509Certificate2 overload. It decides between
+                                // trusted-root and ordinary removal by comparing subject and
+                                // issuer, which mirrors the test used when adding.
+                                RemoveCertificate(certificateArr[i]);
                             }
                         }
                         throw;
